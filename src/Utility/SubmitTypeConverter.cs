@@ -1,0 +1,58 @@
+using CaldeRia.ClassLib;
+using System;
+using System.Windows.Data;
+
+namespace CaldeRia.Utility
+{
+    /// <summary>
+    /// Builds the "Submit type(direction)" label for a ClientTask row. Anything else gives an empty
+    /// string.
+    /// </summary>
+    public class SubmitTypeConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            try
+            {
+                // Stays empty for a SubmitType outside Plugin and Manual, so only "(direction)"
+                // may show.
+                string SUBMITTYPE = string.Empty;
+
+                if (value is ClientTask)
+                {
+                    ClientTask task = (ClientTask)value;
+                    SubmitType SubmitTypes = task.SubmitType;
+                    switch (SubmitTypes)
+                    {
+                        case SubmitType.Plugin: SUBMITTYPE = LangHelper.GetLiteral("Utility.Converter.L1"); break;
+                        case SubmitType.Manual: SUBMITTYPE = LangHelper.GetLiteral("Utility.Converter.L2"); break;
+                    }
+                    // Upload and Download each add their own suffix. Any other transfer status
+                    // leaves the label bare.
+                    if (task.TransferType == TransferStatus.Upload)
+                    {
+                        SUBMITTYPE = SUBMITTYPE + "(" + LangHelper.GetLiteral("Utility.Converter.L29") + ")";
+                    }
+                    if (task.TransferType == TransferStatus.Download)
+                    {
+                        SUBMITTYPE = SUBMITTYPE + "(" + LangHelper.GetLiteral("Utility.Converter.L28") + ")";
+                    }
+                }
+
+                return SUBMITTYPE;
+            }
+            catch (Exception)
+            {
+                // Any failure, for example in LangHelper, gives an empty cell instead of breaking
+                // the binding.
+                return "";
+            }
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // One-way converter. Binding must not use TwoWay mode.
+            throw new NotSupportedException();
+        }
+    }
+}
