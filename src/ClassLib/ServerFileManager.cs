@@ -154,7 +154,7 @@ namespace CaldeRia.ClassLib
         public static bool RenameFile(string originalPath,string targetPath)
         {
 
-            x<string, string> o = new x<string, string>(originalPath.TrimStart('/'), targetPath.TrimStart('/'));           
+            var o = new { originalPath = originalPath.TrimStart('/'), targetPath = targetPath.TrimStart('/') };           
             string returnStr = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.FTP_RENAME_FILE, Helper.ToJson(o), 0, 0);//调用平台API
             if ("True" == returnStr)
             {
@@ -172,7 +172,7 @@ namespace CaldeRia.ClassLib
         public static bool DeleteFiles(string path)
         {
 
-             y<string> o = new y<string>(path.Trim('/'));          
+             var o = new { serverPath = path.Trim('/') };          
              string returnStr = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_DELETEASSETS, Helper.ToJson(o), 0, 0);//调用平台API
             if ("True" == returnStr)
             {
@@ -342,7 +342,7 @@ namespace CaldeRia.ClassLib
         /// </summary>
         public static bool DeleteProject(string guidCode)
         {       
-            z<string> o = new z<string>(guidCode); 
+            var o = new { projectCode = guidCode }; 
             string returnStr = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.FTP_DELETE_PROJECT, Helper.ToJson(o), 0, 0);//调用平台API
             if ("True" == returnStr)
             {
@@ -360,7 +360,7 @@ namespace CaldeRia.ClassLib
         public static bool RenameProject(string guidCode, string newName)
         {           
 
-            aa<string,string> o = new aa<string, string>(guidCode, newName);
+            var o = new { projectCode = guidCode, projectName = newName };
             string returnStr = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.FTP_REMANE_PROJECT, Helper.ToJson(o), 0, 0);//调用平台API
             if ("True" == returnStr)
             {

@@ -14,7 +14,6 @@ namespace CaldeRia.Content
   using Newtonsoft.Json.Linq;
 
   using Microsoft.Win32;
-  using Microsoft.Windows.Controls;
 
   /// <summary>
   /// BillConfirmation.xaml 的交互逻辑

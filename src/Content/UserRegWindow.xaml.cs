@@ -1,5 +1,3 @@
-using CaldeRia.CloudService;
-using CaldeRia.CloudService.Vos;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -1477,7 +1477,7 @@ namespace CaldeRia.Content
                     foreach (var item in lbFiles.SelectedItems)
                     {
                         ExplorerInfo ei = (ExplorerInfo)item;
-                        var usernamepath = new cq<string, string>(CustomerInfo.UserInfo.AccountSID, ei.Location);
+                        var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = ei.Location };
                         string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.IS_MEDIA_EXIST, Helper.ToJson(usernamepath));
                         // Only a response of exactly "False" holds an item back for the overwrite
                         // prompt. Any other response adds it at once.
@@ -1498,7 +1498,7 @@ namespace CaldeRia.Content
                     {
                         ExplorerInfo ei = (ExplorerInfo)item;
 
-                        var usernamepath = new cq<string, string>(CustomerInfo.UserInfo.AccountSID, ei.Location);
+                        var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = ei.Location };
                         string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.IS_MEDIA_EXIST, Helper.ToJson(usernamepath));
                         if (result == "False")
                         {
@@ -1523,7 +1523,7 @@ namespace CaldeRia.Content
                                 CustomMessageBox.Show("请等待其他操作执行完毕，再执行此操作。");
                                 return;
                             }
-                            var usernamepath = new cq<string, string>(CustomerInfo.UserInfo.AccountSID, item.Location);
+                            var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = item.Location };
                             string result = RestfulHelper.PostData(CONSTANT.PLATFORMURL + CONSTANT.ADD_INTO_MEDIA, Helper.ToJson(usernamepath));
                         }
 
@@ -1639,7 +1639,7 @@ namespace CaldeRia.Content
                 if (IsSaveResource)
                 {
                     //判断是否存在                    
-                    var usernamepath = new cq<string, string>(CustomerInfo.UserInfo.AccountSID, newei.ShowName);
+                    var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = newei.ShowName };
                     string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.IS_MEDIA_EXIST, Helper.ToJson(usernamepath));
 
                     // When saving to the media library, an existing library entry with that name
@@ -1721,7 +1721,7 @@ namespace CaldeRia.Content
                     if (IsSaveResource)
                     {
                         //判断是否存在
-                        var usernamepath = new cq<string, string>(CustomerInfo.UserInfo.AccountSID, name);
+                        var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = name };
                         string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.IS_MEDIA_EXIST, Helper.ToJson(usernamepath));
                         if (result == "True")
                         {

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Data;
-using Microsoft.Windows.Controls;
 using System.Threading;
 using CaldeRia.ClassLib;
 using Newtonsoft.Json;

@@ -13,9 +13,7 @@ using CaldeRia.Utility;
 using System.Threading;
 using CaldeRia.ClassLib;
 using System.IO.Compression;
-using Microsoft.Windows.Controls;
 using System.Data;
-using CaldeRia.Views;
 using Newtonsoft.Json;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -893,7 +891,7 @@ namespace CaldeRia.Content
         /// </summary>
         /// <param name="sender">触发对象</param>
         /// <param name="e">触发事件</param>
-        private void dg1_Sorting(object sender, Microsoft.Windows.Controls.DataGridSortingEventArgs e)
+        private void dg1_Sorting(object sender, System.Windows.Controls.DataGridSortingEventArgs e)
         {
             sortName = e.Column.SortMemberPath.ToString();
             // Each sort click toggles between -1 and 1, whatever column was clicked before.

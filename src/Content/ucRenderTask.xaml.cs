@@ -9,11 +9,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using CaldeRia.ClassLib;
-using CaldeRia.Common;
 using CaldeRia.Controls;
-using CaldeRia.Obj;
 using CaldeRia.Utility;
-using Microsoft.Windows.Controls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows.Threading;
@@ -625,7 +622,7 @@ namespace CaldeRia.Content
 
         private void dg1_MouseLeftButtonUp_1(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Microsoft.Windows.Controls.DataGridRow row = (Microsoft.Windows.Controls.DataGridRow)dg1.ItemContainerGenerator.ContainerFromIndex(dg1.SelectedIndex);
+            System.Windows.Controls.DataGridRow row = (System.Windows.Controls.DataGridRow)dg1.ItemContainerGenerator.ContainerFromIndex(dg1.SelectedIndex);
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using System.Windows.Threading;
 using CaldeRia.Utility;
 using CaldeRia.ClassLib;
 using System.IO;
-using Microsoft.Windows.Controls;
 using CaldeRia.Controls;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

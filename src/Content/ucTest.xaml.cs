@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using CaldeRia.Utility;
 using CaldeRia.ClassLib;
 using System.Xml.Serialization;
-using Microsoft.Windows.Controls;
 
 namespace CaldeRia.Content
 {

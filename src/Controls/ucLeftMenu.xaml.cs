@@ -1,5 +1,3 @@
-using CaldeRia.Localizations.Interface;
-using CaldeRia.Localizations.LangProvider;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -98,11 +98,11 @@ namespace CaldeRia.Utility
                     // The upload is attempted whichever value MaikDir returns.
                     if (ftpClient.MaikDir(checkpath))
                     {
-                        ftpClient.ftpUpload(path, remotePath);
+                        ftpClient.ftpUpload(path, remotePath, 0);
                     }
                     else
                     {
-                        ftpClient.ftpUpload(path, remotePath);
+                        ftpClient.ftpUpload(path, remotePath, 0);
                     }
                 }
             }
