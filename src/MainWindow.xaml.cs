@@ -358,8 +358,9 @@ namespace CaldeRia
                     }
 
                     #endregion
+                    GetSpace();
                 }
-                // The balance and messages are polled once a minute for the life of the process.
+                // The balance, messages and storage space are polled once a minute for the life of the process.
                 // This is a background thread, so it ends when the application exits.
                 Thread.Sleep(60000);
             }

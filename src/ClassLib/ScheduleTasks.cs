@@ -1079,11 +1079,10 @@ namespace CaldeRia.ClassLib
         /// </summary>
         public static void ResetDownLoad(string taskCode)
         {
-            // The task object is added to the list a second time, on top of its current place, so
-            // the download loop then visits it twice per pass.
+            // taskCode is the scene's upload code; the download task carries it as OldTaskCode.
             lock (new object())
             {
-                ClientTask task = CustomerInfo.ClientTasks.Find(e => e.TaskCode == taskCode);
+                ClientTask task = CustomerInfo.ClientTasks.Find(e => e.OldTaskCode == taskCode);
                 if (task != null)
                 {
                     LogHelper.WriteLog(string.Format("重启了一条新回传任务,TaskName:{0},TaskCode:{1}", task.TaskName, task.TaskCode));
@@ -1095,7 +1094,6 @@ namespace CaldeRia.ClassLib
                     // The download is rebuilt from OldTaskCode, the code of the upload task the
                     // results belong to, not this task's own GUID.
                     task.DownloadJob = new DownloadJob(task.OldTaskCode, serverPath, task.TaskDesc.SubTaskList);
-                    CustomerInfo.ClientTasks.Add(task);
                     task.DownloadJob.DoJobAsync();
                  
                 }

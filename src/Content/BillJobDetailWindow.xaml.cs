@@ -22,6 +22,9 @@ namespace CaldeRia.Content
         public BillJobDetailWindow()
         {
             InitializeComponent();
+            dataPager1.PageSize = 10;
+            dataPager1.PageIndex = 1;
+            dataPager1.PageChanged += new PageChangedRouteEventHandler(dataPager1_PageChanged);
         }
 
 

@@ -101,6 +101,7 @@ namespace CaldeRia.Content
             dgTask.Children.Add(rt);
             rt.onTabItemSelected += new EventHandler(rt_onTabItemSelected);
             ro.onTabItemSelected += new EventHandler(ro_onTabItemSelected);
+            ro.onEyesImage += new EventHandler(ro_onEyesImage);
         }
         #endregion
 
@@ -148,6 +149,14 @@ namespace CaldeRia.Content
                 ro.LoadDataGridAsync();
                 this.tiJob.IsSelected = true;
             }
+        }
+
+        /// <summary>
+        /// The operation panel passes the frame data as sender.
+        /// </summary>
+        void ro_onEyesImage(object sender, EventArgs e)
+        {
+            showImage.Show(sender as Dictionary<string, string>, "");
         }
 
         private void ro_onTabItemSelected(object sender, EventArgs e)
