@@ -48,9 +48,7 @@ namespace CaldeRia.Tests
                     Thread.Sleep(500);
                 }
             }
-            // Under Mono the first log line fails once: it loads CustomerInfo.UserInfo, whose
-            // WPF-typed field cannot load there. Later calls log normally.
-            new CaldeRia.Utility.FTPHelper(FtpRoot, "renderftp", "renderftp-pass").ftpconn();
+            MonoLog.Ready();
         }
 
         private static int FreePort()
