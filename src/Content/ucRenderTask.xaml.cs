@@ -644,6 +644,7 @@ namespace CaldeRia.Content
                 RenderTask task = dg1.SelectedItem as RenderTask;
                 ro.taskSid = task.taskSid;
                 ro.onEyesImage += new EventHandler(ro_onEyesImage);
+                ro.onTabItemSelected += new EventHandler(ro_onTabItemSelected);
                 dgJob.Children.Add(ro);
                 ro.LoadDataGridAsync();
             }
@@ -653,6 +654,15 @@ namespace CaldeRia.Content
         /// The operation panel passes the frame data as sender. A sender of any other type becomes
         /// null here.
         /// </summary>
+        /// <summary>
+        /// A job's task number leads back to its task, the row whose jobs this panel shows.
+        /// </summary>
+        void ro_onTabItemSelected(object sender, EventArgs e)
+        {
+            dg1.SelectedIndex = selectedIndex;
+            dg1.ScrollIntoView(dg1.SelectedItem);
+        }
+
         void ro_onEyesImage(object sender, EventArgs e)
         {
             Dictionary<string, string> frameInfo = sender as Dictionary<string, string>;
