@@ -1,5 +1,6 @@
 // Part of the render-platform stand-in (see Program.cs): the REST services, their in-memory state
 // and the simulated renders. Request and reply shapes follow what the client sends and parses.
+using System.Globalization;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
@@ -36,7 +37,7 @@ namespace Platform
         {
             public int Sid;
             public string SceneNo, Code, Name, Product, Project, SourceFile;
-            public string Status = "20";
+            public string Status = "11";
             public DateTime Created = DateTime.Now, RenderStart = DateTime.Now;
             public DateTime? End;
             public List<RenderTask> Tasks = new List<RenderTask>();
@@ -111,7 +112,7 @@ namespace Platform
                     return Text(balance.ToString());
                 case ws + "/user/verify": return Login(json);
                 case ws + "/system/CURR_STATUS":
-                    return Codes(("10", "等待"), ("20", "渲染中"), ("71", "完成"), ("81", "已结算"));
+                    return Codes(("11", "渲染中"), ("91", "完成"), ("81", "已结算"));
                 case ws + "/system/JOB_STATUS":
                     return Codes(("1", "等待"), ("3", "渲染中"), ("4", "完成"), ("5", "暂停"), ("7", "已取消"));
                 case ws + "/system/MSG_TYPE": return Codes(("01", "通知"), ("02", "消息"));
@@ -136,11 +137,11 @@ namespace Platform
                 case ws + "/task/findByCriteria": return FindTasks(p);
                 case ws + "/job/findByCriteria": return FindJobs(p);
                 case ws + "/request/deleteRequest":
-                    scenes.RemoveAll(s => s.Sid.ToString() == Str(json, "requestSid") && (s.Status == "71" || s.Status == "81"));
+                    scenes.RemoveAll(s => s.Sid.ToString() == Str(json, "requestSid") && s.Status == "81");
                     return Text("True");
                 case ws + "/request/forceCompleteRequest":
                     Scene forced = scenes.FirstOrDefault(s => s.Sid.ToString() == Str(json, "requestSid"));
-                    if (forced != null && forced.Status == "20") Finish(forced);
+                    if (forced != null && forced.Status == "11") Finish(forced);
                     return Text("True");
                 case ws + "/billingOperation/getBillingJobCpuAndUserLevelInfo":
                     Scene billed = scenes.FirstOrDefault(s => s.Sid.ToString() == p.GetValueOrDefault("requestSid"));
@@ -170,7 +171,7 @@ namespace Platform
                 case storage + "/filediff/processDirectly": return SceneFromUpload(json, false);
                 case "/filemgr/checkZip": return Text(IsZip(p.GetValueOrDefault("fileName", "")) ? "True" : "False");
                 case storage + "/ManualTrans/beforeupload":
-                    Reply diff = MarkExisting(json, a => knownMd5.Contains(Str(a, "MD5") ?? ""));
+                    Reply diff = MarkExisting(json, a => false);
                     JsonObject task = JsonNode.Parse(diff.Body).AsObject();
                     long bytes = task["AssetFileList"]?.AsArray().Sum(a => long.Parse(Str(a, "Size") ?? "0")) ?? 0;
                     if (task["ExtendInfo"] is JsonObject info) info["IsSpaceNotEnough"] = bytes / 1048576d > QuotaMB - UsedMB();
@@ -188,7 +189,7 @@ namespace Platform
                 case storage + "/ManualTrans/renameFile": return Text(Move(Str(json, "originalPath"), Str(json, "targetPath"), false) ? "True" : "False");
                 case storage + "/ManualTrans/delProject":
                     projectNames.Remove(Str(json, "projectCode") ?? "");
-                    return Text(Delete(Str(json, "projectCode")) ? "True" : "False");
+                    return Text("True");
                 case storage + "/ManualTrans/renameProject":
                     projectNames[Str(json, "projectCode") ?? ""] = Str(json, "projectName");
                     return Text("True");
@@ -231,7 +232,7 @@ namespace Platform
                     return Reply.Text("<?xml version=\"1.0\" encoding=\"utf-8\"?><AutoUpdater><URLAddres>http://" + restHost + "/</URLAddres><UpdateTime>2018-01-01T00:00:00</UpdateTime><Version>"
                         + (path == "/AutoUpdater.xml" ? "1.0.2" : "1.0") + "</Version><UpdateFile>" + Path.GetFileNameWithoutExtension(path).Replace("Updater", "") + ".zip</UpdateFile></AutoUpdater>", "text/xml; charset=utf-8");
             }
-            if (path.EndsWith(".html") || path.EndsWith(".jsp"))
+            if (path == "" || path.EndsWith(".html") || path.EndsWith(".jsp"))
                 return Reply.Text("<html><body><h3>渲染平台</h3><p>" + path + "</p></body></html>", "text/html; charset=utf-8");
             return null;
         }
@@ -284,11 +285,11 @@ namespace Platform
 
         /// <summary>
         /// Renders finish RenderTime after they start: each job leaves a blank image in the
-        /// scene's Output folder, and the scene then waits for its bill (status 71).
+        /// scene's Output folder, and the scene then waits for its bill (status 91).
         /// </summary>
         private void Advance()
         {
-            foreach (Scene scene in scenes.Where(s => s.Status == "20" && DateTime.Now - s.RenderStart >= RenderTime))
+            foreach (Scene scene in scenes.Where(s => s.Status == "11" && DateTime.Now - s.RenderStart >= RenderTime))
                 Finish(scene);
         }
 
@@ -308,7 +309,7 @@ namespace Platform
             }
             if (scene.Tasks.All(t => t.Status == "4" || t.Status == "7"))
             {
-                scene.Status = "71";
+                scene.Status = "91";
                 scene.End = DateTime.Now;
             }
         }
@@ -320,7 +321,7 @@ namespace Platform
 
         private Reply ConfirmBill(string requestSid)
         {
-            Scene scene = scenes.FirstOrDefault(s => s.Sid.ToString() == requestSid && s.Status == "71");
+            Scene scene = scenes.FirstOrDefault(s => s.Sid.ToString() == requestSid && s.Status == "91");
             if (scene == null)
                 return Json(new JsonObject { ["status"] = "failure", ["message"] = "账单不存在" });
             if (balance < Cost(scene))
@@ -352,11 +353,11 @@ namespace Platform
                     task.Jobs.ForEach(j => j.Done = false);
                     task.Start = DateTime.Now;
                     task.End = null;
-                    scene.Status = "20";
+                    scene.Status = "11";
                     scene.RenderStart = DateTime.Now;
                     break;
             }
-            if (scene.Status == "20" && scene.Tasks.All(t => t.Status == "4" || t.Status == "7"))
+            if (scene.Status == "11" && scene.Tasks.All(t => t.Status == "4" || t.Status == "7"))
                 Finish(scene);
             return Json(new JsonObject { ["status"] = before == task.Status ? "failure" : "success" });
         }
@@ -381,7 +382,7 @@ namespace Platform
                                 ["fileFullPath"] = job.Output.Substring(("working/" + AccountName).Length).Replace("/", "\\\\")
                             });
                 result["requestStatus"] = scene == null ? "-1" : "1";
-                result["isCompleted"] = scene != null && (scene.Status == "71" || scene.Status == "81");
+                result["isCompleted"] = scene != null && scene.Status == "81";
                 result["cls"] = files;
             }
             else
@@ -404,7 +405,7 @@ namespace Platform
                 && (!DateTime.TryParse(p.GetValueOrDefault("startTimeTo"), out DateTime to) || s.Created <= to));
             var rows = new JsonArray(found.OrderByDescending(s => s.Sid).Select(s => (JsonNode)SceneRow(s)).ToArray());
             if (p.GetValueOrDefault("pagesize") == "0")
-                return Json(rows);
+                return Json(new JsonObject { ["Rows"] = rows, ["TotalRows"] = rows.Count.ToString() });
             return Page(rows, p);
         }
 
@@ -420,13 +421,14 @@ namespace Platform
                 ["uncompletedJobNum"] = (all - done).ToString(), ["failedJobNum"] = "0", ["nodeNumber"] = "1",
                 ["outputPathTag"] = $"working/{AccountName}/{s.Project}/Output/{s.SceneNo}", ["productPayType"] = "0",
                 ["productType"] = "01", ["uprice"] = "1", ["isUsedMemberDiscount"] = "0", ["taskType"] = "渲染",
-                ["RenderProgress"] = all == 0 ? "0" : (done * 100 / all).ToString(), ["taskTimeLeftSum"] = s.Status == "20" ? "00:01" : "00:00"
+                ["RenderProgress"] = all == 0 ? "0" : (done * 100 / all).ToString(), ["startTime"] = Time(s.RenderStart),
+                ["taskTimeLeftSum"] = s.Status == "11" ? Math.Max(0, (RenderTime - (DateTime.Now - s.RenderStart)).TotalHours).ToString("0.####", CultureInfo.InvariantCulture) : "0"
             };
         }
 
         private static string StatusName(string status)
         {
-            switch (status) { case "10": return "等待"; case "20": return "渲染中"; case "71": return "完成"; default: return "已结算"; }
+            switch (status) { case "11": return "渲染中"; case "91": return "完成"; default: return "已结算"; }
         }
 
         private Reply FindTasks(Dictionary<string, string> p)
@@ -441,7 +443,8 @@ namespace Platform
                     ["taskStatusName"] = new Dictionary<string, string> { ["1"] = "等待", ["3"] = "渲染中", ["4"] = "完成", ["5"] = "暂停", ["7"] = "已取消" }[t.Status],
                     ["taskStageName"] = t.Stage, ["taskTypeName"] = "渲染", ["totalFrameNum"] = t.Jobs.Count.ToString(),
                     ["cpuUsage"] = (t.Jobs.Count(j => j.Done) * 0.5m).ToString("0.00"), ["completedJobNum"] = t.Jobs.Count(j => j.Done).ToString(),
-                    ["failedJobNum"] = "0", ["startTime"] = Time(t.Start), ["endTime"] = Time(t.End), ["timeLeft"] = t.Status == "3" ? "1" : "0"
+                    ["failedJobNum"] = "0", ["startTime"] = Time(t.Start), ["endTime"] = Time(t.End), ["timeLeft"] = t.Status == "3" ? "1" : "0",
+                    ["progress"] = (t.Jobs.Count == 0 ? 0 : t.Jobs.Count(j => j.Done) * 100 / t.Jobs.Count).ToString()
                 });
             return Page(rows, p);
         }
@@ -450,7 +453,8 @@ namespace Platform
         {
             RenderTask task = scenes.SelectMany(s => s.Tasks).FirstOrDefault(t => t.Sid.ToString() == p.GetValueOrDefault("taskSid"));
             var rows = new JsonArray();
-            foreach (Job j in task?.Jobs.Where(j => string.IsNullOrEmpty(p.GetValueOrDefault("frameStart")) || j.Frame == p["frameStart"]) ?? Enumerable.Empty<Job>())
+            foreach (Job j in task?.Jobs.Where(j => Matches(p, "frameStart", j.Frame) && Matches(p, "jobNo", j.Sid.ToString())
+                && Matches(p, "jobStatus", j.Done ? "4" : task.Status)) ?? Enumerable.Empty<Job>())
                 rows.Add(new JsonObject
                 {
                     ["jobSid"] = j.Sid.ToString(), ["jobNo"] = j.Sid.ToString(), ["taskNo"] = task.Sid.ToString(), ["frameStart"] = j.Frame,
@@ -459,6 +463,12 @@ namespace Platform
                     ["thumbnail"] = j.Done ? $"http://{restHost}/output/{j.Output}" : ""
                 });
             return Page(rows, p);
+        }
+
+        /// <summary>A filter parameter that is absent or empty matches every value.</summary>
+        private static bool Matches(Dictionary<string, string> p, string name, string value)
+        {
+            return string.IsNullOrEmpty(p.GetValueOrDefault(name)) || p[name] == value;
         }
 
         private Reply Thumbnails(string jobSid)
@@ -497,10 +507,7 @@ namespace Platform
             string target = Str(task, "TargetRootPath") ?? "";
             target = target.Contains("{assetfolder}") ? "Asset/" : target.TrimStart('/');
             if (!string.IsNullOrEmpty(Str(task, "Name")))
-            {
                 projectNames[code] = Str(task, "Name");
-                target += code + "/";
-            }
             try
             {
                 ZipFile.ExtractToDirectory(Local("uploaded/" + code + ".zip"), Local($"working/{AccountName}/{target}"), true);

@@ -6,6 +6,7 @@
 //
 // Usage: Platform [restPort=8080] [ftpPort=21] [dataFolder=./platform-data]
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Claims;
 using System.Text;
 using FubarDev.FtpServer;
@@ -33,23 +34,54 @@ using var ftpProvider = ftpServices.BuildServiceProvider();
 var ftpHost = ftpProvider.GetRequiredService<IFtpServerHost>();
 await ftpHost.StartAsync(CancellationToken.None);
 
-var builder = WebApplication.CreateBuilder();
-builder.Logging.ClearProviders();
-builder.WebHost.UseUrls("http://127.0.0.1:" + restPort);
-var app = builder.Build();
-app.Run(async context =>
-{
-    string body;
-    using (var reader = new StreamReader(context.Request.Body, Encoding.UTF8))
-        body = await reader.ReadToEndAsync();
-    Reply reply = state.Handle(context.Request.Method, context.Request.Path.Value, context.Request.QueryString.Value, body);
-    context.Response.StatusCode = reply.Status;
-    context.Response.ContentType = reply.ContentType;
-    await context.Response.Body.WriteAsync(reply.Body);
-});
+// REST on a plain listener: the client posts some requests over HTTP/1.0 with no body and no
+// Content-Length, which a stricter web server refuses before any handler sees them.
+var listener = new TcpListener(IPAddress.Loopback, restPort);
+listener.Start();
 Console.WriteLine($"Platform stand-in: REST http://127.0.0.1:{restPort}, FTP 127.0.0.1:{ftpPort}, data {dataFolder}");
-await app.RunAsync();
-await ftpHost.StopAsync(CancellationToken.None);
+while (true)
+{
+    TcpClient client = await listener.AcceptTcpClientAsync();
+    _ = Task.Run(() => Serve(client));
+}
+
+// One request a connection: the request line, the headers and a body of Content-Length bytes
+// when there is one, answered with Connection: close.
+async Task Serve(TcpClient client)
+{
+    using (client)
+    using (NetworkStream stream = client.GetStream())
+    {
+        var head = new List<byte>();
+        while (head.Count < 4 || head[^4] != '\r' || head[^3] != '\n' || head[^2] != '\r' || head[^1] != '\n')
+        {
+            int next = stream.ReadByte();
+            if (next < 0) return;
+            head.Add((byte)next);
+        }
+        string[] lines = Encoding.UTF8.GetString(head.ToArray()).Split("\r\n");
+        string[] start = lines[0].Split(' ');
+        string Header(string name) => lines.Where(l => l.StartsWith(name + ":", StringComparison.OrdinalIgnoreCase)).Select(l => l.Substring(name.Length + 1).Trim()).FirstOrDefault();
+        if (Header("Expect")?.ToLowerInvariant() == "100-continue")
+            await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+        byte[] body = new byte[int.Parse(Header("Content-Length") ?? "0")];
+        await stream.ReadExactlyAsync(body);
+        int query = start[1].IndexOf('?');
+        Reply reply;
+        try
+        {
+            reply = state.Handle(start[0], Uri.UnescapeDataString(query < 0 ? start[1] : start[1].Substring(0, query)),
+                query < 0 ? "" : start[1].Substring(query), Encoding.UTF8.GetString(body));
+        }
+        catch (Exception e)
+        {
+            reply = new Reply { Status = 500, Body = Encoding.UTF8.GetBytes(e.ToString()) };
+        }
+        string status = reply.Status + " " + (HttpStatusCode)reply.Status;
+        await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Type: {reply.ContentType}\r\nContent-Length: {reply.Body.Length}\r\nConnection: close\r\n\r\n"));
+        await stream.WriteAsync(reply.Body);
+    }
+}
 
 namespace Platform
 {
