@@ -634,6 +634,7 @@ namespace CaldeRia.Content
                         CustomerInfo.UserInfo = dn.EndInvoke(r);
                         if (CustomerInfo.UserInfo !=null)
                         {
+                            CONSTANT.Lang = langtype;
                             UserLogin(username, password, langtype,issavepassword,rememberme);
                             MaxPluginAutoUpdate();
                             MayaPluginAutoUpdate();
@@ -732,7 +733,7 @@ namespace CaldeRia.Content
 
         private void Window_Loaded_1(object sender, RoutedEventArgs e)
         {
-            cboLang.SelectedIndex = 0;
+            if (cboLang.SelectedIndex < 0) cboLang.SelectedIndex = 0;
         }
     }
 }

@@ -964,16 +964,21 @@ namespace CaldeRia.Content
 
         private void lbFiles_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            dgServerFile_SelectionChanged(sender, e);
         }
 
+        /// <summary>
+        /// A pick in the file list or grid clears the tree's selection, so that rename and delete
+        /// act on the picked items; a click in the tree selects the folder again.
+        /// </summary>
         private void dgServerFile_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (dgServerFile.SelectedItem != null)
+            if (((System.Windows.Controls.Primitives.Selector)sender).SelectedItem != null)
             {
                 ExplorerInfo ei = this.tvProperties.SelectedItem as ExplorerInfo;
                 if (ei != null)
                 {
-                    ei.IsSelectedItem = true;
+                    ei.IsSelectedItem = false;
                     parentExplorer = null;
                 }
 
@@ -1479,9 +1484,9 @@ namespace CaldeRia.Content
                         ExplorerInfo ei = (ExplorerInfo)item;
                         var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = ei.Location };
                         string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.IS_MEDIA_EXIST, Helper.ToJson(usernamepath));
-                        // Only a response of exactly "False" holds an item back for the overwrite
-                        // prompt. Any other response adds it at once.
-                        if (result == "False")
+                        // Only a response of exactly "True" (already in the library) holds an item
+                        // back for the overwrite prompt. Any other response adds it at once.
+                        if (result == "True")
                         {
                             reList.Add(ei);
                         }
@@ -1500,7 +1505,7 @@ namespace CaldeRia.Content
 
                         var usernamepath = new { userSID = CustomerInfo.UserInfo.AccountSID, serverPath = ei.Location };
                         string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.IS_MEDIA_EXIST, Helper.ToJson(usernamepath));
-                        if (result == "False")
+                        if (result == "True")
                         {
                             reList.Add(ei);
                         }
@@ -1627,10 +1632,10 @@ namespace CaldeRia.Content
                 foreach (var item in customerExplorer.FolderChildren)
                 {
                     // A clash with an existing folder name or task name asks the user, and
-                    // anything but OK cancels.
+                    // anything but Yes cancels.
                     if (item.ShowName == newei.ShowName || CustomerInfo.ClientTasks.Exists(o => { return o.TaskName == newei.ShowName; }))
                     {
-                        if (MessageBoxResult.OK != CustomMessageBox.Show("服务器已存在名为\"" + newei.ShowName + "\"的文件夹。", "提示", MessageBoxButton.YesNoCancel))
+                        if (MessageBoxResult.Yes != CustomMessageBox.Show("服务器已存在名为\"" + newei.ShowName + "\"的文件夹。", "提示", MessageBoxButton.YesNoCancel))
                         {
                             return;
                         }
@@ -1713,7 +1718,7 @@ namespace CaldeRia.Content
                 {
                     if (customerExplorer.FileChildren.FirstOrDefault(o => { return o.Name == name; }) != null||CustomerInfo.ClientTasks.Exists(o=>{return o.TaskName==name;}))
                     {
-                        if (MessageBoxResult.OK != CustomMessageBox.Show("服务器已存在名为\"" + name + "\"的文件。", "提示", MessageBoxButton.YesNoCancel))
+                        if (MessageBoxResult.Yes != CustomMessageBox.Show("服务器已存在名为\"" + name + "\"的文件。", "提示", MessageBoxButton.YesNoCancel))
                         {
                             return;
                         }
@@ -1941,6 +1946,7 @@ namespace CaldeRia.Content
             // Assumes the control is hosted in MainWindow; the cast throws otherwise.
             var mw = (MainWindow)System.Windows.Window.GetWindow(this);
             mw.operationGuide.OperationGuidePageName = "ucManualTask";
+            mw.operationGuide.PageName = CONSTANT.OPERATIONGUIDEPAGENAME;
             mw.operationGuide.Visibility = Visibility.Visible;
         }
 

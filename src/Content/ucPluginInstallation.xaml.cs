@@ -206,6 +206,7 @@ namespace CaldeRia.Content
 
                         //更新存储列表
                         if (i != null) CustomerInfo.InstalledPluginInfos.Remove(i);
+                        LocalInfo<List<InstalledPluginInfo>>.Save(CustomerInfo.InstalledPluginInfos, CONSTANT.INSTALLEDPLUGININFO_GLOBALFILENAME);
 
                         CustomMessageBox.Show("已删除该插件！");
 
@@ -220,6 +221,7 @@ namespace CaldeRia.Content
         {
             var mw = (MainWindow)Window.GetWindow(this);
             mw.operationGuide.OperationGuidePageName = "ucPluginInstallation";
+            mw.operationGuide.PageName = CONSTANT.OPERATIONGUIDEPAGENAME;
             mw.operationGuide.Visibility = Visibility.Visible;
         }
 
