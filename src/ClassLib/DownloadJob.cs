@@ -322,6 +322,11 @@ namespace CaldeRia.ClassLib
                                 break;
                             }
                         }
+                        // A finished or failed request with no file list has nothing to fetch.
+                        else if (TaskStatus == "1" || TaskStatus == "-1")
+                        {
+                            break;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -368,24 +373,25 @@ namespace CaldeRia.ClassLib
         /// <returns></returns>
         public bool Download(string serverPath, string localPath)
         {
-            lock (new Object())
+            lock (this)
             {
                 try
                 {
                     lastCompletedStreamLength = 0;
                     IsDownload = false;
+                    bool isGot = false;
                     if (ftp.ftpconn())
                     {
-                        ftp.ftpGetBrokenFile(localPath, "ftp://" + ftpServer + "/" + serverPath, 0);
+                        isGot = ftp.ftpGetBrokenFile(localPath, "ftp://" + ftpServer + "/" + serverPath, 0);
                     }
                     else
                     {
                         throw new Exception("连接不到服务器！");
                     }
 
-                    // A file whose reported total length is 0 makes GetProgress return 0, so it
-                    // counts as not downloaded.
-                    if (GetProgress() >= 1)
+                    // A file whose reported total length is 0 makes GetProgress return 0, so an
+                    // empty file counts as downloaded once its transfer succeeded.
+                    if (GetProgress() >= 1 || (isGot && ftp.TotalStreamLength == 0))
                     {
                         ErrorMsg = "";
                         return true;

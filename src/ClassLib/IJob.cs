@@ -229,6 +229,8 @@ namespace CaldeRia.ClassLib
                 }
                 System.Threading.Thread.Sleep(100);
             }
+            // EndInvoke passes DoJob's exception or result on to bw_RunWorkerCompleted.
+            e.Result = mi.EndInvoke(call);
         }
 
         /// <summary>
@@ -262,14 +264,19 @@ namespace CaldeRia.ClassLib
         /// <param name="e"></param>
         protected virtual void bw_RunWorkerCompleted(Object sender, RunWorkerCompletedEventArgs e)
         {
-            // A run that was suspended, cancelled or left an ErrorMsg is not marked completed, so
-            // GetProgress and GetInstantMessaging may start it again later.
-            if (!isSuspended && !e.Cancelled && string.IsNullOrEmpty(ErrorMsg))
+            // A run that was suspended, cancelled, failed, returned false or left an ErrorMsg is
+            // not marked completed, so GetProgress and GetInstantMessaging may start it again
+            // later.
+            if (!isSuspended && !e.Cancelled && e.Error == null && (bool)e.Result && string.IsNullOrEmpty(ErrorMsg))
             {
                 IsRunning = false;
                 IsCompleted = true;
                 CompleteTime = DateTime.Now;
                 Progress = 1;
+            }
+            else
+            {
+                IsRunning = false;
             }
         }
 

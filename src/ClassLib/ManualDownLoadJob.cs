@@ -50,8 +50,7 @@ namespace CaldeRia.ClassLib
         /// <returns></returns>
         protected override bool DoJob()
         {
-            // A new object is locked on every call, so this block never excludes another caller.
-            lock (new Object())
+            lock (this)
             {
                 try
                 {

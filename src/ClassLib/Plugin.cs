@@ -12,11 +12,12 @@ namespace CaldeRia.ClassLib
         public static void PluginInstall()
         {
             string maxPath = CaldeRia.Utility.CustomerInfo.PluginInfo.MaxPath;
-            // Directory.Move throws if the target already exists, so the second and third moves to
-            // the same target fail while the first one has run.
-            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX1.0", maxPath + @"\PluginPackage");
-            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX2.0", maxPath + @"\PluginPackage");
-            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\MAYA1.0", maxPath + @"\PluginPackage");
+            // Each package becomes its own folder under PluginPackage, which Directory.Move needs
+            // to exist.
+            Directory.CreateDirectory(maxPath + @"\PluginPackage");
+            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX1.0", maxPath + @"\PluginPackage\3DMAX1.0");
+            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX2.0", maxPath + @"\PluginPackage\3DMAX2.0");
+            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\MAYA1.0", maxPath + @"\PluginPackage\MAYA1.0");
         }
 
         public static void PluginUpdate()
@@ -33,9 +34,9 @@ namespace CaldeRia.ClassLib
             dir3Max2.Delete(true);
             dirMaya.Delete(true);
 
-            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX1.0", maxPath + @"\PluginPackage");
-            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX2.0", maxPath + @"\PluginPackage");
-            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\MAYA1.0", maxPath + @"\PluginPackage");
+            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX1.0", maxPath + @"\PluginPackage\3DMAX1.0");
+            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\3DMAX2.0", maxPath + @"\PluginPackage\3DMAX2.0");
+            Directory.Move(AppDomain.CurrentDomain.BaseDirectory + @"\PluginUploadPackages\MAYA1.0", maxPath + @"\PluginPackage\MAYA1.0");
         }
     }
 }

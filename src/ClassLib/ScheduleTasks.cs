@@ -49,10 +49,9 @@ namespace CaldeRia.ClassLib
                                     // folder is kept for a later pass.
                                     if (taskDesc.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) != null)
                                     {
-                                        // Each pass locks a new object, so no other thread ever
-                                        // contends for this lock; it does not serialise access to
-                                        // MayaAbundants or ClientTasks.
-                                        lock (new object())
+                                        // The task list is the lock that DoTask holds for its
+                                        // pass, so no task is added in the middle of one.
+                                        lock (CustomerInfo.ClientTasks)
                                         {
                                             if (!CustomerInfo.MayaAbundants.ContainsKey(taskDesc.ID))
                                                 CustomerInfo.MayaAbundants.Add(taskDesc.ID, taskDesc);
@@ -84,7 +83,7 @@ namespace CaldeRia.ClassLib
                                 // other than the intranet one.
                                 if (taskDesc.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) != null)
                                 {
-                                    lock (new object())
+                                    lock (CustomerInfo.ClientTasks)
                                     {
                                         if (!CustomerInfo.MayaAbundants.ContainsKey(taskDesc.ID))
                                             CustomerInfo.MayaAbundants.Add(taskDesc.ID, taskDesc);
@@ -152,7 +151,7 @@ namespace CaldeRia.ClassLib
                                     taskDesc.ExtendInfo.UserSID = CustomerInfo.UserInfo.AccountSID;
                                     taskDesc.ExtendInfo.UserName = CustomerInfo.UserInfo.AccountName;
                                     taskDesc.ExtendInfo.IsSpaceNotEnough = false;
-                                    lock (new object())
+                                    lock (CustomerInfo.ClientTasks)
                                     {
                                         //taskDesc.Name是从xml里面读取出来的
                                         ClientTask newTaskClient = new ClientTask()
@@ -215,7 +214,7 @@ namespace CaldeRia.ClassLib
                 try
                 {
                     //遍历任务列表进行任务提交
-                    lock (new object())
+                    lock (CustomerInfo.ClientTasks)
                     { 
                         for (int i = 0; i < CustomerInfo.ClientTasks.Count; i++)
                         {
@@ -615,7 +614,7 @@ namespace CaldeRia.ClassLib
                                         // download job reports a file name.
                                         if (task.TaskDesc.WhenTaskComplete.AutoDownload)
                                         {
-                                            lock (new object())
+                                            lock (CustomerInfo.ClientTasks)
                                             {
                                                 ClientTask existTaskClient = new ClientTask()
                                                 {
@@ -1080,7 +1079,7 @@ namespace CaldeRia.ClassLib
         public static void ResetDownLoad(string taskCode)
         {
             // taskCode is the scene's upload code; the download task carries it as OldTaskCode.
-            lock (new object())
+            lock (CustomerInfo.ClientTasks)
             {
                 ClientTask task = CustomerInfo.ClientTasks.Find(e => e.OldTaskCode == taskCode);
                 if (task != null)
@@ -1119,9 +1118,9 @@ namespace CaldeRia.ClassLib
                         LogHelper.WriteLog(string.Format("开始执行maya预处理任务,原始XML：{0}", Helper.ToJson(taskOri)));
                         if (taskOri.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) == null)
                             CustomerInfo.MayaAbundants.Remove(taskid);
-                        // The loop exits only once every flagged asset has been zipped. If a zip
-                        // returns false without throwing, the same asset is tried again at once,
-                        // with no pause.
+                        // The loop exits only once every flagged asset has been zipped. A zip
+                        // that returns false is a failure, reported and retried like an
+                        // exception.
                         while (taskOri.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) != null)
                         {
                             LogHelper.WriteLog("MayaAbundantPreprocess while");
@@ -1141,6 +1140,8 @@ namespace CaldeRia.ClassLib
                                     asset.ExProperty = CONSTANT.NEEDUNZIPPACKAGE;
                                 }
                             }
+                            else
+                                throw new Exception(outMsg);
                         }
                         string xmlPath = String.Format(@"{0}\PluginTasks\{1}\TaskDesc.xml", CONSTANT.ROOTPATH, taskid);
                         LogHelper.WriteLog("xmlPath" + xmlPath);

@@ -16,8 +16,7 @@ namespace CaldeRia.ClassLib
 
         FTPHelper ftp = new FTPHelper("ftp://" + ftpServer, userName, password);
         /// <summary>
-        /// Counts retries for this instance and is never reset, so later downloads on the same
-        /// object get fewer retries.
+        /// Counts the retries of the current download; it is cleared when that download ends.
         /// </summary>
         int i = 0;
 
@@ -32,7 +31,7 @@ namespace CaldeRia.ClassLib
         /// <returns></returns>
         public bool Download(string serverPath, string localPath)
         {
-            lock (new Object())
+            lock (this)
             {
                 try
                 {
@@ -52,6 +51,7 @@ namespace CaldeRia.ClassLib
                     System.Threading.Thread.Sleep(10000);
                     if (i > 2)
                     {
+                        i = 0;
                         throw ex;
                     }
                     i++;
@@ -59,6 +59,7 @@ namespace CaldeRia.ClassLib
                     // after a successful retry the outer call also returns true.
                     Download(serverPath, localPath);
                 }
+                i = 0;
                 return true;
             }
         }

@@ -111,8 +111,7 @@ namespace CaldeRia.ClassLib
         /// </summary>
         private static void GetCanDownLoad(List<string> codes)
         {
-            // Keeps flags already cached; new codes are only added, so a cached value is never
-            // refreshed by a later query.
+            // Each query refreshes the cached flags of the codes it answers.
             Dictionary<string, bool> ProjectCanDownLoad = new Dictionary<string, bool>();
             if (CustomerInfo.ProjectCanDownLoad == null)
             {
@@ -141,10 +140,7 @@ namespace CaldeRia.ClassLib
             }
             foreach (KeyValuePair<string, bool> item in ProjectCanDownLoad)
             {
-                if (!CustomerInfo.ProjectCanDownLoad.ContainsKey(item.Key))
-                {
-                    CustomerInfo.ProjectCanDownLoad.Add(item.Key, item.Value);
-                }
+                CustomerInfo.ProjectCanDownLoad[item.Key] = item.Value;
             }
         }
 
@@ -190,9 +186,8 @@ namespace CaldeRia.ClassLib
         {
 
             string url = CONSTANT.PLATFORMURL + CONSTANT.FTP_MOVE_FILES;
-            // Paths are form-encoded without URL escaping, so an ampersand or equals sign in a
-            // path changes the fields sent.
-            string postData = "originalPath=" + originalPath + "&targetPath=" + targetPath;
+            // Paths are URL-escaped, so an ampersand or equals sign in a path stays in its field.
+            string postData = "originalPath=" + Uri.EscapeDataString(originalPath) + "&targetPath=" + Uri.EscapeDataString(targetPath);
             string returnStr = RestfulHelper.PostData(url, postData, 0, 0);//调用平台API
             if ("True" == returnStr)
             {
@@ -211,7 +206,7 @@ namespace CaldeRia.ClassLib
         {
 
             string url = CONSTANT.PLATFORMURL + CONSTANT.FTP_COPY_FILES;
-            string postData = "originalPath=" + originalPath + "&targetPath=" + targetPath;
+            string postData = "originalPath=" + Uri.EscapeDataString(originalPath) + "&targetPath=" + Uri.EscapeDataString(targetPath);
             string returnStr = RestfulHelper.PostData(url, postData, 0, 0);//调用平台API
             if ("True" == returnStr)
             {

@@ -83,7 +83,7 @@ namespace CaldeRia.ClassLib
 
             if (File.Exists(fileName))
             {
-                lock (new Object())
+                lock (this)
                 {
                     try
                     {

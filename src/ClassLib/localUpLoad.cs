@@ -43,7 +43,7 @@ namespace CaldeRia.ClassLib
             {
                 long fileLength;
                 //线程锁，保证数据传输完整性
-                lock (new object())
+                lock (this)
                 {
                     //连接ftp客户端
                     try
@@ -70,6 +70,7 @@ namespace CaldeRia.ClassLib
                         //连接不到文件服务器最多重试3次
                         if (i > 2)
                         {
+                            i = 0;
                             throw e;
                         }
                         //重试此方法
@@ -79,6 +80,7 @@ namespace CaldeRia.ClassLib
                         Upload(serverPath, localPath);
                     }
                     // Reached after a first success, or after a retry that did not throw.
+                    i = 0;
                     return true;
                 }
             }

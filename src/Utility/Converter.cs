@@ -105,10 +105,10 @@ namespace CaldeRia.Utility
                             decimal percent = 0m;
                             // InstantMessaging is a comma-separated record. Field 1 divided by
                             // field 2 gives the completed fraction, field 5 and field 3 fill the
-                            // format placeholders, and at least four fields are required before
+                            // format placeholders, and all six fields are required before
                             // any is read.
                             if (task.DownloadJob.InstantMessaging != null && task.DownloadJob.InstantMessaging.Split(',') != null && 
-                                task.DownloadJob.InstantMessaging.Split(',').Length > 3)
+                                task.DownloadJob.InstantMessaging.Split(',').Length > 5)
                             {
                                 // Both fields must be non-zero before dividing, which avoids a
                                 // DivideByZeroException. When either is zero, percent stays 0 and

@@ -40,28 +40,27 @@ namespace CaldeRia.Utility
             DataTable dt = new DataTable();
             if (dispalyName == null)
             {
-                // A nullable property type makes DataColumn.Add throw NotSupportedException,
-                // because DataTable columns cannot take Nullable<T>.
-                Array.ForEach<PropertyInfo>(type.GetProperties(), p => { pList.Add(p); dt.Columns.Add(p.Name, p.PropertyType); });
+                // DataTable columns cannot take Nullable<T>, so a nullable property gets a column
+                // of its underlying type.
+                Array.ForEach<PropertyInfo>(type.GetProperties(), p => { pList.Add(p); dt.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType); });
             }
             else
             {
                 // Two properties mapped to the same display name make Columns.Add throw
                 // DuplicateNameException.
-                Array.ForEach<PropertyInfo>(type.GetProperties(), p => { if (dispalyName.ContainsKey(p.Name)) { pList.Add(p); dt.Columns.Add(dispalyName[p.Name], p.PropertyType); } });
+                Array.ForEach<PropertyInfo>(type.GetProperties(), p => { if (dispalyName.ContainsKey(p.Name)) { pList.Add(p); dt.Columns.Add(dispalyName[p.Name], Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType); } });
             }
             foreach (TResult item in value)
             {
                 DataRow row = dt.NewRow();
                 if (dispalyName == null)
                 {
-                    // A null property value assigned to a DataRow cell throws; DataTable expects
-                    // DBNull.Value instead.
-                    pList.ForEach(p => { row[p.Name] = p.GetValue(item, null); });
+                    // A DataRow cell takes DBNull.Value, not null, for a missing value.
+                    pList.ForEach(p => { row[p.Name] = p.GetValue(item, null) ?? DBNull.Value; });
                 }
                 else
                 {
-                    pList.ForEach(p => { row[dispalyName[p.Name]] = p.GetValue(item, null); });
+                    pList.ForEach(p => { row[dispalyName[p.Name]] = p.GetValue(item, null) ?? DBNull.Value; });
                 }
                 dt.Rows.Add(row);
             }

@@ -142,6 +142,8 @@ namespace CaldeRia.Utility
                     reqFTP = getFTPwbRequest(ftpFile, WebRequestMethods.Ftp.DownloadFile);
 
                     FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse();
+                    TotalStreamLength = response.ContentLength;
+                    CompletedStreamLength = 0;
 
                     Stream ftpStream = response.GetResponseStream();
 
@@ -187,6 +189,7 @@ namespace CaldeRia.Utility
 
                     // The copy loop stops when CompletedStreamLength reaches this byte count.
                     TotalStreamLength = response.ContentLength;
+                    CompletedStreamLength = 0;
 
                     Stream ftpStream = response.GetResponseStream();
                     if (outputStream(localFile, ftpStream))
@@ -316,8 +319,8 @@ namespace CaldeRia.Utility
 
             try
             {
-                fileSystemStream = reqFTP.GetRequestStream();
                 reqFTP.ContentLength = fileInf.Length;
+                fileSystemStream = reqFTP.GetRequestStream();
                 TotalStreamLength = fileInf.Length;
                 CompletedStreamLength = Breakpoint;
                 if (inputStream(localFile, fileSystemStream, Breakpoint))
@@ -542,6 +545,9 @@ namespace CaldeRia.Utility
                             bufferSize = (int)(TotalStreamLength - CompletedStreamLength);
                         
                         contentLength = ftpStream.Read(buffer, 0, bufferSize);
+                        // A closed data connection reads 0 before the whole length has arrived.
+                        if (contentLength == 0)
+                            throw new EndOfStreamException();
                         // Read may return fewer bytes than asked, so only contentLength bytes are
                         // written and counted.
                         outputStream.Write(buffer, 0, contentLength);                        

@@ -228,8 +228,8 @@ namespace CaldeRia.Utility
                 DependencyObject obj = VisualTreeHelper.GetParent(item);
                 TreeViewItem itemParent = obj as TreeViewItem;
                 // Climbs past intermediate visuals that are not TreeViewItems to reach the
-                // enclosing item.
-                while (itemParent == null)
+                // enclosing item, or null past the root.
+                while (itemParent == null && obj != null)
                 {
                     obj = VisualTreeHelper.GetParent(obj);
                     itemParent = obj as TreeViewItem;
@@ -263,7 +263,7 @@ namespace CaldeRia.Utility
                             return childOfChild;
                     }
                     else
-                        return null;
+                        continue;
                 }
             }
             return null;
@@ -274,11 +274,11 @@ namespace CaldeRia.Utility
         {
             try
             {
-                Byte[] ZkByte = System.Text.Encoding.Default.GetBytes(str);
+                Byte[] ZkByte = System.Text.Encoding.UTF8.GetBytes(str);
                 System.Text.UTF8Encoding utfWithBom = new System.Text.UTF8Encoding(true);
                 System.Text.UTF8Encoding utfWithOutBom = new System.Text.UTF8Encoding(false);
-                ZkByte = System.Text.Encoding.Convert(utfWithOutBom, utfWithBom, ZkByte);
-                return System.Text.Encoding.Default.GetString(ZkByte);
+                ZkByte = utfWithBom.GetPreamble().Concat(ZkByte).ToArray();
+                return utfWithBom.GetString(ZkByte);
             }
             catch (Exception ex) {
                 return str;
@@ -289,11 +289,12 @@ namespace CaldeRia.Utility
         {
             try
             {
-                Byte[] ZkByte = System.Text.Encoding.Default.GetBytes(str);
+                Byte[] ZkByte = System.Text.Encoding.UTF8.GetBytes(str);
                 System.Text.UTF8Encoding utfWithBom = new System.Text.UTF8Encoding(true);
                 System.Text.UTF8Encoding utfWithOutBom = new System.Text.UTF8Encoding(false);
-                ZkByte = System.Text.Encoding.Convert(utfWithBom, utfWithOutBom, ZkByte);
-                return System.Text.Encoding.Default.GetString(ZkByte);
+                if (ZkByte.Take(3).SequenceEqual(utfWithBom.GetPreamble()))
+                    ZkByte = ZkByte.Skip(3).ToArray();
+                return utfWithOutBom.GetString(ZkByte);
             }
             catch (Exception ex)
             {

@@ -164,6 +164,7 @@ namespace CaldeRia.Utility
                                 str += read.Trim();
                             }
                         }
+                        response.Close();
                         LogHelper.WriteLog(ex, "服务器堆栈："+str);
                     }
                     new Action(LogHelper.UploadLog).BeginInvoke(null, null);
@@ -242,6 +243,7 @@ namespace CaldeRia.Utility
                                 str += read.Trim();
                             }
                         }
+                        response.Close();
                         LogHelper.WriteLog(ex, "服务器堆栈：" + str);
                     }
                     new Action(LogHelper.UploadLog).BeginInvoke(null, null);
@@ -263,7 +265,7 @@ namespace CaldeRia.Utility
                 if (CustomerInfo.UserInfo != null && tryCount == 0)
                     url += "?token=" + CustomerInfo.UserInfo.Token;
                 if (data != "")
-                    url += "?" + data;
+                    url += (url.Contains("?") ? "&" : "?") + data;
                 HttpWebRequest httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
                 httpWebRequest.Method = "POST";
                 httpWebRequest.Timeout = 60000;
@@ -315,6 +317,7 @@ namespace CaldeRia.Utility
                                 str += read.Trim();
                             }
                         }
+                        response.Close();
                         LogHelper.WriteLog(ex, "服务器堆栈：" + str);
                     }
                     new Action(LogHelper.UploadLog).BeginInvoke(null, null);

@@ -123,7 +123,7 @@ namespace CaldeRia.Utility
                     {
                         description = (string)temp.GetValue(null);
                         Microsoft.Win32.RegistryKey icon = temp.OpenSubKey("DefaultIcon");
-                        if (icon != null)
+                        if (icon != null && icon.GetValue(null) != null)
                         {
                             string iconStr = (string)icon.GetValue(null);
                             // The index defaults to 0 when absent or unparsable.

@@ -27,6 +27,8 @@ namespace CaldeRia.Utility
             p.StartInfo.CreateNoWindow = true;
 
             p.Start();
+            // Standard error is drained in the background so that a full pipe cannot block cmd.
+            p.BeginErrorReadLine();
             // "&exit" makes cmd quit after the command. That closes standard output, so ReadToEnd
             // below can return; without it cmd keeps waiting for input.
             p.StandardInput.WriteLine(str+ "&exit");

@@ -113,9 +113,9 @@ namespace CaldeRia.Utility
                         catch (Exception ex)
                         {
                             // Any failure on one file aborts the whole archive here, unlike the
-                            // manual-upload methods that skip the file and go on. The
-                            // ZipOutputStream is not closed on this path, so the archive file
-                            // handle stays open.
+                            // manual-upload methods that skip the file and go on. The archive
+                            // file is closed before the failure is passed on.
+                            zipOutputStream.Close();
                             throw ex;
                         }
                         // Counts files handled so far against TotalZipFileCount for progress
@@ -170,9 +170,9 @@ namespace CaldeRia.Utility
                         // Folder may use "/" or "\"; it is normalised to "\" and trimmed of
                         // leading and trailing "\" so exactly one separator joins it to the file
                         // name. For Folder "/a/b/" and file "x.txt" the entry is
-                        // TOPPROJECTINPUTFOLDERNAME + "\a\b\x.txt". A null Folder throws on
-                        // Replace.
-                        var strFoldersWithOutZipFileName = fileFolders[i].Folder.Replace('/', '\\');
+                        // TOPPROJECTINPUTFOLDERNAME + "\a\b\x.txt". A null Folder puts the file
+                        // directly under it.
+                        var strFoldersWithOutZipFileName = fileFolders[i].Folder?.Replace('/', '\\');
                         try
                         {
                             //业务特点，压缩时支持同时选择多个文件或者多个文件夹进行压缩
@@ -200,6 +200,7 @@ namespace CaldeRia.Utility
                         }
                         catch (Exception ex)
                         {
+                            zipOutputStream.Close();
                             throw ex;
                         }
                         CompletedZipFileCount += 1;
@@ -288,12 +289,10 @@ namespace CaldeRia.Utility
                     if (WithRootPath)
                     {
                         // TrimEnd lets a trailing "\" be given or not; for "C:\proj\" the index
-                        // points at the "\" after "C:" and the name taken is "proj". Substring
-                        // still uses the untrimmed path, so a trailing "\" would stay in that
-                        // name.
+                        // points at the "\" after "C:" and the name taken is "proj".
                         var index = strZipTopDirectoryPath.TrimEnd('\\').LastIndexOf("\\");
-                        var rootPath = strZipTopDirectoryPath.Substring(index + 1) + @"\";
-                        strRootPathWithFile = @"\" + strZipTopDirectoryPath.Substring(index + 1);
+                        var rootPath = strZipTopDirectoryPath.TrimEnd('\\').Substring(index + 1) + @"\";
+                        strRootPathWithFile = @"\" + strZipTopDirectoryPath.TrimEnd('\\').Substring(index + 1);
                         strRootPath = rootPath;
                     }
                     for (int i = 0; i < filesAndDirectories.Count; i++)
@@ -429,7 +428,7 @@ namespace CaldeRia.Utility
                             }
                             else
                             {
-                                string option1 = zipFile.Replace(strZipTopDirectoryPath, "");
+                                string option1 = strZipTopDirectoryPath.Length > 0 ? zipFile.Replace(strZipTopDirectoryPath, "") : Path.GetFileName(zipFile);
                                 if (option1.StartsWith(@"/"))
                                 {
                                     // Substring(0) returns the same string, so a leading "/" is
@@ -557,8 +556,8 @@ namespace CaldeRia.Utility
                                 }
                                 // For paths still holding a drive, such as "C:\data\x.txt" when
                                 // the top path did not match, group 1 keeps what follows the drive
-                                // root up to the first ".", so "C:\data\x.txt" becomes "data\x".
-                                Regex re = new Regex(@"\w\:\\([^.]*)");
+                                // root, so "C:\data\x.txt" becomes "data\x.txt".
+                                Regex re = new Regex(@"\w\:\\(.*)");
                                 if (re.IsMatch(option1))
                                     option1 = re.Match(option1).Groups[1].Value;
                                 ZipEntry entry1 = new ZipEntry(GetString(option1));
@@ -573,7 +572,7 @@ namespace CaldeRia.Utility
                                 {
                                     option1 = option1.Substring(0);
                                 }
-                                Regex re = new Regex(@"\w\:\\([^.]*)");
+                                Regex re = new Regex(@"\w\:\\(.*)");
                                 if (re.IsMatch(option1))
                                     option1 = re.Match(option1).Groups[1].Value;
                                 ZipEntry entry1 = new ZipEntry(GetString(option1));
@@ -639,13 +638,11 @@ namespace CaldeRia.Utility
                 GetDirectoryFiles(sonDirectories[i], AllFilesPath);
             }
 
-            // A folder with neither files nor subfolders is added by its own path so it still gets
-            // an entry. Such a path usually has no trailing "/", so the zip methods treat it as a
-            // file; opening it then throws, which ZipRenderFiles rethrows while the other methods
-            // skip it.
+            // A folder with neither files nor subfolders is added by its own path and a trailing
+            // "/", which the zip methods take as a folder entry.
             if (files.Length == 0 && sonDirectories.Length == 0)
             {
-                AllFilesPath.Add(strParentDirectoryPath);
+                AllFilesPath.Add(strParentDirectoryPath + "/");
             }
         }
 

@@ -47,6 +47,26 @@ namespace CaldeRia.Tests
             File.Delete(file);
         }
 
+        private class ExportRow
+        {
+            public string jobNo { get; set; }
+            public int? frame { get; set; }
+        }
+
+        [Fact]
+        public void ListToTableTakesNullValues()
+        {
+            var list = new System.Collections.Generic.List<ExportRow> { new ExportRow { jobNo = null, frame = null }, new ExportRow { jobNo = "J-2", frame = 5 } };
+
+            DataTable all = ExcelHelper.ToDataTable(list);
+            DataTable named = ExcelHelper.ToDataTable(list, new System.Collections.Generic.Dictionary<string, string> { { "jobNo", "作业号" }, { "frame", "帧号" } });
+
+            Assert.Equal(typeof(int), all.Columns["frame"].DataType);
+            Assert.Equal(DBNull.Value, all.Rows[0]["jobNo"]);
+            Assert.Equal(DBNull.Value, named.Rows[0]["帧号"]);
+            Assert.Equal(5, named.Rows[1]["帧号"]);
+        }
+
         [Fact]
         public void JobCostExportWritesJobHeaders()
         {

@@ -79,5 +79,23 @@ namespace CaldeRia.Tests
             Assert.Equal(File.ReadAllBytes(server), File.ReadAllBytes(resumed));
             Assert.Equal(File.ReadAllBytes(server), File.ReadAllBytes(restarted));
         }
+
+        [Fact]
+        public void EachDownloadOnOneHelperGetsTheWholeFile()
+        {
+            string first = LocalFile(9000);
+            File.Copy(first, ServerFile("download/first.bin"));
+            string second = LocalFile(4000);
+            File.Copy(second, ServerFile("download/second.bin"));
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string fresh = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bin");
+
+            Assert.True(ftp.ftpGetFile(folder, platform.FtpRoot + "/download", "first.bin"));
+            Assert.True(ftp.ftpGetBrokenFile(fresh, platform.FtpRoot + "/download/second.bin"));
+
+            // The program joins the folder and the file name with a backslash.
+            Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(folder + "\\first.bin"));
+            Assert.Equal(File.ReadAllBytes(second), File.ReadAllBytes(fresh));
+        }
     }
 }
