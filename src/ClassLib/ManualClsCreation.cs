@@ -24,7 +24,7 @@ namespace CaldeRia.ClassLib
             // Trailing backslashes are ignored when looking for the last separator. "C:\a\proj"
             // gives "proj".
             int index = folderPath.TrimEnd('\\').LastIndexOf("\\");
-            string folderName = folderPath.Substring(index + 1);
+            string folderName = folderPath.TrimEnd('\\').Substring(index + 1);
             // The name gets a suffix in the format "@yyyy-MM-dd HH:mm", down to the minute, so two
             // uploads in the same minute share a name.
             if (addTimestamp) folderName += DateTime.Now.ToString("@yyyy-MM-dd HH:mm");
@@ -116,9 +116,9 @@ namespace CaldeRia.ClassLib
                     mdTask.DownloadFolderList = downLoadFolderList;
                     // With root "a/b", "a/b/d" becomes "d/". The trailing slash marks a folder.
                     mdTask.DownloadFolderList.ForEach(f => { f.Path = f.Path.Replace(pRootPath, "").Trim('/') + "/"; });
-                    // Only backslashes are trimmed from the local target, so "D:\out\" becomes
-                    // "D:\out".
-                    mdTask.TargetRootPath = targetRootPath.Trim('\\');
+                    // Only trailing backslashes are trimmed from the local target, so "D:\out\"
+                    // becomes "D:\out" and a share path keeps its leading "\\".
+                    mdTask.TargetRootPath = targetRootPath.TrimEnd('\\');
                     mdTask.ZipRootPath = pRootPath.Trim('/') + "/";
                     mdTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, UserSID = CaldeRia.Utility.CustomerInfo.UserInfo.AccountSID };
                     return mdTask;

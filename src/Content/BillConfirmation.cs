@@ -236,8 +236,9 @@ namespace CaldeRia.Content
     /// <param name="e"></param>
     private void btnDetails_Click(object sender, RoutedEventArgs e)
     {
-      // SelectedItem can be null if no row is selected; it is passed on unchecked.
+      // Without a selected row there is no task to show.
       Task task = dg1.SelectedItem as Task;
+      if (task == null) return;
       BillJobDetailWindow w = new BillJobDetailWindow();
       w.Datainit(task, request);
       w.ShowDialog();

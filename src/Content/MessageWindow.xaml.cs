@@ -74,6 +74,7 @@ namespace CaldeRia.Content
             // Clears every ContentClick subscriber whenever a new notification is shown.
             MessageWindow.ContentClick = null;          
             MessageWindow mw = new MessageWindow(title, message);    
+            Storyboard hide = MessageWindow.HideAnimation;
             mw.Show();
             MessageWindow.ShowAnimation.Begin();
             DispatcherTimer timer1 = new DispatcherTimer();
@@ -83,9 +84,9 @@ namespace CaldeRia.Content
             timer1.Tick += (s1, e1) =>
             {
                 timer1.Stop();                
-                // Runs whichever hide storyboard is stored at tick time, which may belong to a
-                // later window.
-                HideAnimation.Begin();
+                // Runs this window's own hide storyboard, even when a later window has replaced
+                // the shared one.
+                hide.Begin();
             };
             timer1.Start();
         }

@@ -50,9 +50,8 @@ namespace CaldeRia.Content
 
         private void RenderTask_Click(object sender, RoutedEventArgs e)
         {
-            // Throws if nothing subscribed to onMouseDoubleClick; the handler receives the
-            // RenderTask as sender.
-            onMouseDoubleClick(this.rendertask, e);
+            // A subscribed handler receives the RenderTask as sender.
+            onMouseDoubleClick?.Invoke(this.rendertask, e);
             this.DialogResult = false;
         }
     }

@@ -656,7 +656,7 @@ namespace CaldeRia.Content
                             }));
                         }
                     }
-                    catch (System.Net.WebException)
+                    catch (Exception)
                     {
                         this.Dispatcher.Invoke(new Action(() =>
                         {

@@ -645,9 +645,11 @@ namespace CaldeRia.Content
                             }
                             if (item.TransferType == TransferStatus.Download)
                             {
-                                if (item.ManualUploadTask != null)
+                                if (item.ManualDownloadTask != null)
                                 {
-                                    if (item.ManualUploadTask.TargetRootPath.Contains(item2.Location))
+                                    // Download paths are relative to ZipRootPath, the folder they were picked in.
+                                    string root = "/" + item.ManualDownloadTask.ZipRootPath;
+                                    if (item.ManualDownloadTask.DownloadFileList.Exists(f => root + f.Path == item2.Location) || item.ManualDownloadTask.DownloadFolderList.Exists(f => root + f.Path == item2.Location))
                                     {
                                         item2.TransmissionType = TransmissionType.Downloading;
                                     }
@@ -670,9 +672,11 @@ namespace CaldeRia.Content
                             }
                             if (item.TransferType == TransferStatus.Download)
                             {
-                                if (item.ManualUploadTask != null)
+                                if (item.ManualDownloadTask != null)
                                 {
-                                    if (item.ManualUploadTask.TargetRootPath.Contains(item2.Location))
+                                    // Download paths are relative to ZipRootPath, the folder they were picked in.
+                                    string root = "/" + item.ManualDownloadTask.ZipRootPath;
+                                    if (item.ManualDownloadTask.DownloadFileList.Exists(f => root + f.Path == item2.Location) || item.ManualDownloadTask.DownloadFolderList.Exists(f => root + f.Path == item2.Location))
                                     {
                                         item2.TransmissionType = TransmissionType.Downloading;
                                     }
@@ -832,7 +836,7 @@ namespace CaldeRia.Content
                     {
                         ceList.RemoveRange(index + 1, (ceList.Count - 1) - index);
                     }
-                    if (!(ceList[ceList.Count - 1] == customerExplorer))
+                    if (ceList.Count == 0 || !(ceList[ceList.Count - 1] == customerExplorer))
                     {
                         // The same folder is not pushed twice in a row. Once the history holds
                         // more than 100 entries the oldest is dropped before adding, so it stays
@@ -979,8 +983,9 @@ namespace CaldeRia.Content
                 if (ei != null)
                 {
                     ei.IsSelectedItem = false;
-                    parentExplorer = null;
                 }
+                // A pick in the list or grid lies in the current folder, which has no parent here.
+                parentExplorer = null;
 
             }
         }
@@ -1287,7 +1292,7 @@ namespace CaldeRia.Content
                                         {
                                             if (parentExplorer != null)
                                             {
-                                                newLocation = parentExplorer.Location + inputWindow.InputString + "/";
+                                                newLocation = parentExplorer.Location + inputWindow.InputString;
                                             }
                                             else
                                             {
@@ -1783,11 +1788,12 @@ namespace CaldeRia.Content
             foreach (var item in txtFilePath.Text.Split(';'))
             {
                 ExplorerInfo newei = new ExplorerInfo();
-                newei.Name = item;
-                newei.ShowName = item;
+                // Each entry is named after the local file and placed in the current folder.
+                newei.Name = Path.GetFileName(item);
+                newei.ShowName = newei.Name;
                 newei.FolderType = customerExplorer.FolderType;
                 newei.Icon = "/CaldeRia;component/Images/mfile.png";
-                newei.Location = customerExplorer.Location + "/" + item;
+                newei.Location = customerExplorer.Location + newei.Name;
                 newei.Type = EiType.File;
                 newei.ModificationTime = System.DateTime.Now.ToString();
                 newei.TransmissionType = TransmissionType.Uploading;

@@ -244,6 +244,11 @@ namespace CaldeRia.Content
                 catch (Exception e)
                 {
                     LogHelper.WriteLog(e, CONSTANT.PLATFORMURL + CONSTANT.GET_USER_MESSAGE + "出错，参数：" + provider);
+                    this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
+                    {
+                        CustomerInfo.StatusInfo.StatusMessage = string.Empty;
+                        loading.Stop();
+                    }));
                     return;
                 }
                  this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
@@ -341,16 +346,15 @@ namespace CaldeRia.Content
             }
         }
         /// <summary>
-        /// Marks the clicked row's message as read with a one-item list. The row is found through
-        /// SelectedItem, so the row must be selected when its button is clicked. Otherwise
-        /// messageInfo is null and the readFlag access throws.
+        /// Marks the clicked row's message as read with a one-item list. The row is the button's
+        /// own data item, whether or not it is selected.
         /// </summary>
         private void btnMarkRead_Click(object sender, RoutedEventArgs e)
         {
             List<AllMarkReadMessage> AllMarkReadMessageList = new List<AllMarkReadMessage>();
             AllMarkReadMessage AllMarkReadMessageInfo = new AllMarkReadMessage(); 
             MessageInfo messageInfo = new MessageInfo();
-            messageInfo = (MessageInfo)this.dg1.SelectedItem;
+            messageInfo = (MessageInfo)((FrameworkElement)sender).DataContext;
             // Either branch yields "01", so the request always sends read state "01".
             if (messageInfo.readFlag != "01")
             {
@@ -371,7 +375,7 @@ namespace CaldeRia.Content
         }
         private void btnLook_Click(object sender, RoutedEventArgs e)
         {
-            MessageInfo messageInfo = (MessageInfo)this.dg1.SelectedItem;
+            MessageInfo messageInfo = (MessageInfo)((FrameworkElement)sender).DataContext;
             ucMessageLook messageLook = new ucMessageLook();
             messageLook.DataInit(messageInfo);
             messageLook.ShowDialog();
@@ -379,7 +383,7 @@ namespace CaldeRia.Content
         }
         private void btnReply_Click(object sender, RoutedEventArgs e)
         {
-            MessageInfo messageInfo = (MessageInfo)this.dg1.SelectedItem;
+            MessageInfo messageInfo = (MessageInfo)((FrameworkElement)sender).DataContext;
             ucMessageReply messageLook = new ucMessageReply();
             messageLook.DataInit(messageInfo);
             messageLook.ShowDialog();

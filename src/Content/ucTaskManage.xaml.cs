@@ -159,6 +159,8 @@ namespace CaldeRia.Content
                             ClientTask task_localtask = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == guid);
                             if (task_localtask != null)
                             {
+                                // Its jobs stop before the task and its packages go.
+                                task_localtask.Suspend();
                                 CustomerInfo.ClientTasks.Remove(task_localtask);
                                 task_localtask = null;
                             }
