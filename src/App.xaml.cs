@@ -156,7 +156,7 @@ namespace CaldeRia
             {
                 if (runningProcess.Id != currentProcess.Id)
                 {
-                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == currentProcess.MainModule.FileName)
+                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == runningProcess.MainModule.FileName)
                     {
                         // An instance with a visible main window is brought to the front.
                         // Otherwise the user only gets a notice.
@@ -168,7 +168,10 @@ namespace CaldeRia
                         {
                             Controls.CustomMessageBox.Show("应用程序正在运行中...");
                         }
+                        // This instance leaves the running one's login cache and files alone.
+                        this.Exit -= Application_Exit;
                         System.Windows.Application.Current.Shutdown();
+                        return;
                     }
                 }
             }
@@ -184,8 +187,12 @@ namespace CaldeRia
                 RemoveTrayIcon();
                 AddTrayIcon();
             }
-            catch
+            catch (Exception ex)
             {
+                // Without its main window on screen the program cannot go on.
+                LogHelper.WriteLog(ex);
+                if (this.MainWindow == null || !this.MainWindow.IsVisible)
+                    System.Windows.Application.Current.Shutdown();
             }
 
 

@@ -106,13 +106,12 @@ namespace CaldeRia
                 menu.TopMenuItemSelected += (s, e) =>
                 {
                     var selectedItem = (e as TopMenuItemSelectedEventArgs).SelectedItem;
-                    // This indexer runs before the ContainsKey check below, so an unknown menu
-                    // code throws here.
-                    CustomerInfo.StatusInfo.StatusMessage = LangHelper.GetLiteral("Content.MainWindow.L6") + "\"" + CONSTANT.MENUPAGE[selectedItem.Code] + "\"......";
                     this.spcContent.Visibility = Visibility.Visible;
                     spcContent.Children.Clear();
+                    // An unknown menu code opens no page.
                     if (CONSTANT.MENUPAGE.ContainsKey(selectedItem.Code))
                     {
+                        CustomerInfo.StatusInfo.StatusMessage = LangHelper.GetLiteral("Content.MainWindow.L6") + "\"" + CONSTANT.MENUPAGE[selectedItem.Code] + "\"......";
                         // ItemUrl must be an assembly-qualified or same-assembly type name.
                         // Type.GetType returns null for anything else, and CreateInstance then
                         // throws.

@@ -39,6 +39,7 @@ namespace CaldeRia.Content
         string sortName = string.Empty;                 //排序字段
         string sortType = string.Empty;                 //排序顺序
         string requestid = string.Empty;                //场景id
+        bool isRequestFailed = false;                   //删除或强制完成请求是否失败
         string TotalRow = string.Empty;                 //总记录数
         bool IsLoadData = false;                        //数据加载标识
         bool isExport = false;                          //Excel导出标识
@@ -611,6 +612,8 @@ namespace CaldeRia.Content
 
                     try
                     {
+                        // Cleared first, so only a file written by this export reports success.
+                        this.isExportfile = string.Empty;
                         SaveFileDialog savefiledialog = new SaveFileDialog();
                         savefiledialog.Filter = "excel file|*.xls";
                         savefiledialog.DefaultExt = ".xls";
@@ -805,7 +808,7 @@ namespace CaldeRia.Content
                     {
                         this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            CustomerInfo.StatusInfo.StatusMessage = "删除成功.";
+                            CustomerInfo.StatusInfo.StatusMessage = isRequestFailed ? "删除失败！" : "删除成功.";
                             this.loading.Stop();
                             LoadDataGridAsync();
                         }));
@@ -832,9 +835,12 @@ namespace CaldeRia.Content
                     // The id is placed unquoted into the JSON body, so it goes out as a bare
                     // value.
                     string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_DELETEREQUEST, "{\"requestSid\":" + requestid + "}");
+                    // An empty reply is how RestfulHelper reports a server error.
+                    isRequestFailed = string.IsNullOrEmpty(josnResult);
                 }
                 catch (Exception ex)
                 {
+                    isRequestFailed = true;
                     LogHelper.WriteLog(ex, "访问接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_DELETEREQUEST + "出错，参数：requestSid=" + requestid);
                 }
             }
@@ -859,7 +865,7 @@ namespace CaldeRia.Content
                     {
                         this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            CustomerInfo.StatusInfo.StatusMessage = "强制完成成功.";
+                            CustomerInfo.StatusInfo.StatusMessage = isRequestFailed ? "强制完成失败！" : "强制完成成功.";
                             this.loading.Stop();
                             LoadDataGridAsync();
                         }));
@@ -884,9 +890,11 @@ namespace CaldeRia.Content
                 try
                 {
                     string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_Post_forceCompleteRequest, "{\"requestSid\":" + requestid + "}");
+                    isRequestFailed = string.IsNullOrEmpty(josnResult);
                 }
                 catch (Exception ex)
                 {
+                    isRequestFailed = true;
                     LogHelper.WriteLog(ex, "访问接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_Post_forceCompleteRequest + "出错，参数：requestSid=" + requestid);
                 }
                 // This reloads once more on its own, in addition to the caller's reload in the
@@ -1098,7 +1106,7 @@ namespace CaldeRia.Content
                         {
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
-                                CustomerInfo.StatusInfo.StatusMessage = "强制完成成功.";
+                                CustomerInfo.StatusInfo.StatusMessage = isRequestFailed ? "强制完成失败！" : "强制完成成功.";
                                 this.loading.Stop();
                                 LoadDataGridAsync();
                             }));
@@ -1129,7 +1137,7 @@ namespace CaldeRia.Content
                         {
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
-                                CustomerInfo.StatusInfo.StatusMessage = "删除成功.";
+                                CustomerInfo.StatusInfo.StatusMessage = isRequestFailed ? "删除失败！" : "删除成功.";
                                 this.loading.Stop();
                                 LoadDataGridAsync();
                             }));

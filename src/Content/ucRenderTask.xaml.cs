@@ -338,8 +338,9 @@ namespace CaldeRia.Content
             // stopped.
             new Action(DataGridBinding).BeginInvoke(ir =>
             {
-                // After every load the operation panel is rebuilt for the selected row through the
-                // double-click handler. With no selection that handler does nothing.
+                // After every load the operation panel of the selected row is reloaded, or built
+                // for a newly selected row, through the double-click handler. With no selection
+                // that handler does nothing.
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
                     /**
@@ -433,10 +434,12 @@ namespace CaldeRia.Content
                 //60秒以后重新触发事件 加载完成后重置
                 if (!string.IsNullOrEmpty(guidCode))
                 {
+                    // The code is taken now, as another row may be picked during the wait.
+                    string code = guidCode;
                     Thread thread = new Thread(() =>
                     {
                         Thread.Sleep(60000);
-                        ScheduleTasks.ResetDownLoad(guidCode);
+                        ScheduleTasks.ResetDownLoad(code);
                     });
                     thread.Start();
                 }
@@ -636,12 +639,20 @@ namespace CaldeRia.Content
             // arguments.
             if (dg1.SelectedItem != null)
             {
-                // A fresh operation panel is created and added to dgJob on each call. The index is
-                // kept so the next reload reselects this row.
-                ro = new ucRenderOperation();
+                // The index is kept so the next reload reselects this row. The panel already
+                // showing this task is only reloaded, keeping its filters and timer; another task
+                // replaces it with a fresh panel, and the old one stops.
                 selectedIndex = dg1.SelectedIndex;
                 dgJob.Visibility = Visibility.Visible;
                 RenderTask task = dg1.SelectedItem as RenderTask;
+                if (dgJob.Children.Contains(ro) && ro.taskSid == task.taskSid)
+                {
+                    ro.LoadDataGridAsync();
+                    return;
+                }
+                ro.dTimer.Stop();
+                dgJob.Children.Remove(ro);
+                ro = new ucRenderOperation();
                 ro.taskSid = task.taskSid;
                 ro.onEyesImage += new EventHandler(ro_onEyesImage);
                 ro.onTabItemSelected += new EventHandler(ro_onTabItemSelected);
@@ -720,13 +731,15 @@ namespace CaldeRia.Content
         /// <summary>
         /// Sets each menu item from the status code of the row under the cursor: pause for "3",
         /// start for "5", cancel for "3" or "5", retry for "4" or "7". Disabled items get the
-        /// greyed icon. Right-clicking outside a row leaves the previous states.
+        /// greyed icon, and the row is selected so that the menu acts on it. Right-clicking outside
+        /// a row leaves the previous states.
         /// </summary>
         private void dg1_PreviewMouseRightButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             object item = GetElementFromPoint((ItemsControl)sender, e.GetPosition((ItemsControl)sender));
             if (item != null)
             {
+                dg1.SelectedItem = item;
                 RenderTask task = (RenderTask)item;
                 string pauseimage;
                 if (task.taskStatus == "3")

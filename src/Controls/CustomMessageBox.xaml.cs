@@ -57,8 +57,8 @@ namespace CaldeRia.Controls
         } 
 
         /// <summary>
-        /// Static, so every dialog shares one value. Only the button handlers write it, and the
-        /// three-argument Show reads it after the dialog closes.
+        /// Static, so every dialog shares one value. The three-argument Show clears it to Cancel,
+        /// the button handlers write it, and Show reads it after the dialog closes.
         /// </summary>
         public static MessageBoxResult messageBoxResult { get; set; }
 
@@ -108,7 +108,9 @@ namespace CaldeRia.Controls
         public static MessageBoxResult Show(string msg, string title, MessageBoxButton type)
         {
             // Message comes first here, the reverse of Show(title, msg). ShowDialog blocks until
-            // the window closes, so the static value read next holds the button that closed it.
+            // the window closes, so the static value read next holds the button that closed it,
+            // or Cancel when no button did.
+            messageBoxResult = MessageBoxResult.Cancel;
             new CustomMessageBox(type) { Title = title, Message = msg }.ShowDialog();
             return messageBoxResult;
         } 

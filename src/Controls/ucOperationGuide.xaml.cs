@@ -169,8 +169,8 @@ namespace CaldeRia.Controls
                     this.MenuIndex--;
                     this.OperationGuidePageName = this.PageName[this.MenuIndex];
                     // Going back from a page's first step lands on the previous page's last step,
-                    // its highest PageIndex.
-                    CustomerIndex = this.OperationGuideList.FindAll(o => o.PageName == this.OperationGuidePageName).Max(o => o.PageIndex);
+                    // its highest PageIndex, or step 0 when that page has none.
+                    CustomerIndex = this.OperationGuideList.FindAll(o => o.PageName == this.OperationGuidePageName).Select(o => o.PageIndex).DefaultIfEmpty(0).Max();
                 }
                 else
                 {

@@ -66,7 +66,8 @@ namespace CaldeRia.Controls
                 var  durl = (KeyValuePair<string, string>)oi;
                 sr = durl.Value;
                 //判断图片是否存在，如果存在则加载图片到当前浏览区
-                if (sr != "" && ImageExists(sr))
+                // An address that is not a whole URL shows the no-image text.
+                if (sr != "" && Uri.IsWellFormedUriString(sr, UriKind.Absolute) && ImageExists(sr))
                 {
                     var tmps = new System.Uri(sr);
 

@@ -20,7 +20,7 @@ namespace CaldeRia.Controls
         /// TopMenuItemSelectedEventArgs carrying the chosen item.
         /// </summary>
         public static readonly RoutedEvent TopMenuItemSelectedRoutedEvent
-            = EventManager.RegisterRoutedEvent("TopMenuItemSelectedRoutedEvent", RoutingStrategy.Bubble, typeof(EventHandler<TopMenuItemSelectedEventArgs>), typeof(ucLeftMenu));
+            = EventManager.RegisterRoutedEvent("TopMenuItemSelectedRoutedEvent", RoutingStrategy.Bubble, typeof(EventHandler<TopMenuItemSelectedEventArgs>), typeof(ucTopMenu));
 
         public event RoutedEventHandler TopMenuItemSelected
         {
