@@ -84,13 +84,13 @@ namespace CaldeRia.Tests
             File.WriteAllText(Path.Combine(folder, "scene.max"), "scene data");
             MonoLog.Ready();
 
-            // The last change a finished run makes is Progress; a failed run only clears IsRunning.
+            // The last change a finished run makes is Progress; a failed run only clears IsRunning,
+            // which lets polling start it again.
             ZipJob written = RunToEnd(new ZipJob(new List<string> { Path.Combine(folder, "scene.max") }, Guid.NewGuid().ToString("N"), true, folder), "Progress");
             ZipJob failed = RunToEnd(new ZipJob(new List<string> { Path.Combine(folder, "missing.max") }, Guid.NewGuid().ToString("N"), true, folder), "IsRunning");
 
             Assert.True(written.IsCompleted);
             Assert.False(failed.IsCompleted);
-            Assert.False(failed.IsRunning);
         }
     }
 }
