@@ -276,7 +276,6 @@ namespace CaldeRia.Utility
             {
                 Byte[] ZkByte = System.Text.Encoding.UTF8.GetBytes(str);
                 System.Text.UTF8Encoding utfWithBom = new System.Text.UTF8Encoding(true);
-                System.Text.UTF8Encoding utfWithOutBom = new System.Text.UTF8Encoding(false);
                 ZkByte = utfWithBom.GetPreamble().Concat(ZkByte).ToArray();
                 return utfWithBom.GetString(ZkByte);
             }
