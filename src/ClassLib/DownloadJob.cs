@@ -220,19 +220,19 @@ namespace CaldeRia.ClassLib
                             LogHelper.WriteLog("{\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}");
                             string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender03, "{\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}", 0, 0);
                             LogHelper.WriteLog(result);
-                            JObject job = JsonConvert.DeserializeObject<JObject>(result);
-                            string temp = job["data"].ToString();
+                            JObject reply = JsonConvert.DeserializeObject<JObject>(result);
+                            string data = reply["data"].ToString();
                             // The "data" field holds JSON as an escaped string, so surrounding
                             // quotes and \" escapes are removed before it is parsed a second time.
-                            temp = temp.Trim('"').Replace("\\\"", "\"");
-                            var job2 = JsonConvert.DeserializeObject<JObject>(temp);
-                            string requestStatus = job2["requestStatus"].ToString().Trim('"');
+                            data = data.Trim('"').Replace("\\\"", "\"");
+                            var dataObject = JsonConvert.DeserializeObject<JObject>(data);
+                            string requestStatus = dataObject["requestStatus"].ToString().Trim('"');
                             // Convert.ToBoolean accepts only "True" or "False" in any case; other
                             // text throws and falls into the outer catch.
-                            isCompleted = Convert.ToBoolean(job2["isCompleted"].ToString().Trim('"'));
-                            if (job2["cls"] != null)
+                            isCompleted = Convert.ToBoolean(dataObject["isCompleted"].ToString().Trim('"'));
+                            if (dataObject["cls"] != null)
                             {
-                                cls = job2["cls"].ToString().Trim('"');
+                                cls = dataObject["cls"].ToString().Trim('"');
                             }
                             if (requestStatus == "-1")
                             {
@@ -250,13 +250,11 @@ namespace CaldeRia.ClassLib
                         // one poll does not clear a list received earlier.
                         if (!string.IsNullOrEmpty(cls))
                         {
-                            List<DownLoadFileInfo> json = new List<DownLoadFileInfo>();
-                            List<DownLoadFileInfo> filelist = new List<DownLoadFileInfo>();
-                            json = JsonConvert.DeserializeObject<List<DownLoadFileInfo>>(cls);
+                            List<DownLoadFileInfo> json = JsonConvert.DeserializeObject<List<DownLoadFileInfo>>(cls);
                             // Files are handled in jobId_sequenceNum order, and only those flagged
                             // canDownload are counted toward completion.
                             json = json.OrderBy(o => o.jobId_sequenceNum).ToList();
-                            filelist = json.Where(o => o.canDownload).ToList();
+                            List<DownLoadFileInfo> filelist = json.Where(o => o.canDownload).ToList();
                             foreach (var canFile in filelist)
                             {
                                 // Single throws unless exactly one sub-task has this ID; the outer
@@ -267,11 +265,11 @@ namespace CaldeRia.ClassLib
                                 // backslash, leaving the part below two leading path segments.
                                 // When there is no backslash, IndexOf returns -1, so the cut
                                 // starts at index 1.
-                                int temp_i = canFile.fileFullPath.IndexOf("\\") + 2;
-                                string path2 = canFile.fileFullPath.Substring(temp_i);
-                                int temp_i2 = path2.IndexOf("\\") + 2;
-                                string path3 = path2.Substring(temp_i2);
-                                string localDir = task.OutputLocalDir + "\\" + path3;
+                                int firstCut = canFile.fileFullPath.IndexOf("\\") + 2;
+                                string belowFirst = canFile.fileFullPath.Substring(firstCut);
+                                int secondCut = belowFirst.IndexOf("\\") + 2;
+                                string relativePath = belowFirst.Substring(secondCut);
+                                string localDir = task.OutputLocalDir + "\\" + relativePath;
                                 // completFile is keyed by local path, so a file already saved is
                                 // skipped on later polls and downloads are not repeated.
                                 if (!completFile.Contains(localDir))
@@ -424,7 +422,7 @@ namespace CaldeRia.ClassLib
             long completedLength = ftp.CompletedStreamLength;
             if (totalLength != 0)
             {
-                return (decimal)completedLength / (decimal)totalLength;
+                return (decimal)completedLength / totalLength;
             }
             return 0;
         }
@@ -443,12 +441,12 @@ namespace CaldeRia.ClassLib
             {
                 lastCompletedStreamLength = completedLength;
             }
-            string s = lastCompletedStreamLength + "," + completedLength + "," + totalLength + "," + FileName + "," + TaskStatus + "," + completFile.Count;
+            string message = lastCompletedStreamLength + "," + completedLength + "," + totalLength + "," + FileName + "," + TaskStatus + "," + completFile.Count;
             if (lastCompletedStreamLength != completedLength)
             {
                 lastCompletedStreamLength = completedLength;
             }
-            return s;
+            return message;
         }
 
 

@@ -147,9 +147,8 @@ namespace CaldeRia.ClassLib
             }
             catch { }
 
-            List<SetupFileInfo> setupFileInfos = new List<SetupFileInfo>();
             var setupFileNames = this.GetSetupFileNames();
-            setupFileInfos = new List<SetupFileInfo>();
+            List<SetupFileInfo> setupFileInfos = new List<SetupFileInfo>();
             // Maya paths are detected by the substring "Maya" (case-sensitive) and receive files
             // under the bin folder.
             if (productSetupPath.Contains("Maya"))
@@ -347,7 +346,6 @@ namespace CaldeRia.ClassLib
             // Unlike GetSetupFileInfos this only builds paths and writes nothing to the source
             // package.
             var billingSuitePath = this.GetBillingSuiteFileName();
-            List<SetupFileInfo> setupFileInfos = new List<SetupFileInfo>();
             if (productSetupPath.Contains("Maya"))
             {
                 return new SetupFileInfo()
@@ -452,8 +450,7 @@ namespace CaldeRia.ClassLib
                     }
                     #endregion
                 }
-                if (result) return true;
-                return false;
+                return result;
             }
             catch (Exception ex)
             {

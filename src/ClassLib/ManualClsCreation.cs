@@ -38,7 +38,7 @@ namespace CaldeRia.ClassLib
             GetDirectoryFiles(folderPath, allFilesPath);
             muTask.AssetFileList = new List<Asset>();
             allFilesPath.ForEach(f => { muTask.AssetFileList.Add(new Asset() { Path = f, IsExist = false }); });
-            muTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, UserSID = CaldeRia.Utility.CustomerInfo.UserInfo.AccountSID };
+            muTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CustomerInfo.UserInfo.AccountName, UserSID = CustomerInfo.UserInfo.AccountSID };
             return muTask;
         }
 
@@ -60,7 +60,7 @@ namespace CaldeRia.ClassLib
             // Strips the account's working prefix. "/working/<account>/x/" becomes "x/", and the
             // account root becomes "/". The flag value passes through unchanged.
             if (targetRootPath != CONSTANT.UPLOADTOASSETFOLDERFLAG)
-                muTask.TargetRootPath = targetRootPath.Trim('/').Replace("working/" + CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, "").Trim('/') + "/";
+                muTask.TargetRootPath = targetRootPath.Trim('/').Replace("working/" + CustomerInfo.UserInfo.AccountName, "").Trim('/') + "/";
             else
                 muTask.TargetRootPath = targetRootPath;
 
@@ -68,7 +68,7 @@ namespace CaldeRia.ClassLib
             GetDirectoryFiles(folderPath, allFilesPath);
             muTask.AssetFileList = new List<Asset>();
             allFilesPath.ForEach(f => { muTask.AssetFileList.Add(new Asset() { Path = f, IsExist = false }); });
-            muTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, UserSID = CaldeRia.Utility.CustomerInfo.UserInfo.AccountSID };
+            muTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CustomerInfo.UserInfo.AccountName, UserSID = CustomerInfo.UserInfo.AccountSID };
             return muTask;
         }
 
@@ -88,14 +88,14 @@ namespace CaldeRia.ClassLib
             };
 
             if (targetRootPath != CONSTANT.UPLOADTOASSETFOLDERFLAG)
-                muTask.TargetRootPath = targetRootPath.Trim('/').Replace("working/" + CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, "").Trim('/') + "/";
+                muTask.TargetRootPath = targetRootPath.Trim('/').Replace("working/" + CustomerInfo.UserInfo.AccountName, "").Trim('/') + "/";
             else
                 muTask.TargetRootPath = targetRootPath;
 
             muTask.AssetFileList = new List<Asset>();
             // Paths are taken as given. Missing files are only detected later by MD5Job.
             filePaths.ToList().ForEach(f => { muTask.AssetFileList.Add(new Asset() { Path = f, IsExist = false }); });
-            muTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, UserSID = CaldeRia.Utility.CustomerInfo.UserInfo.AccountSID };
+            muTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CustomerInfo.UserInfo.AccountName, UserSID = CustomerInfo.UserInfo.AccountSID };
             return muTask;
         }
 
@@ -120,7 +120,7 @@ namespace CaldeRia.ClassLib
                     // becomes "D:\out" and a share path keeps its leading "\\".
                     mdTask.TargetRootPath = targetRootPath.TrimEnd('\\');
                     mdTask.ZipRootPath = pRootPath.Trim('/') + "/";
-                    mdTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CaldeRia.Utility.CustomerInfo.UserInfo.AccountName, UserSID = CaldeRia.Utility.CustomerInfo.UserInfo.AccountSID };
+                    mdTask.ExtendInfo = new ExtendInfo() { IsSpaceNotEnough = false, SceneNo = string.Empty, UserName = CustomerInfo.UserInfo.AccountName, UserSID = CustomerInfo.UserInfo.AccountSID };
                     return mdTask;
                 });
             return datafunc.Invoke(rootPath);

@@ -112,7 +112,7 @@ namespace CaldeRia.ClassLib
             if (total == 0)
                 return 0;
             // Example: 52,428,800 of 104,857,600 bytes gives 0.5.
-            return (((decimal)completedTotal) / (decimal)total);
+            return (decimal)completedTotal / total;
         }
 
         public override string GetInstantMessaging()
@@ -127,12 +127,12 @@ namespace CaldeRia.ClassLib
             }
             // Fields are previous bytes, current bytes, total bytes, file name and a trailing 0;
             // the receiver splits on commas, so a comma in FileName shifts the fields.
-            string im = lastCompletedStreamLength + "," + completedTotal + "," + total + ","+FileName+",0";
+            string message = lastCompletedStreamLength + "," + completedTotal + "," + total + ","+FileName+",0";
             if (lastCompletedStreamLength != completedTotal)
             {
                 lastCompletedStreamLength = completedTotal;
             }
-            return im;
+            return message;
 
         }
     }

@@ -244,7 +244,7 @@ namespace CaldeRia.ClassLib
                                             LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_ISCANSUBMIT + "结束，返回：" + Ret);
                                         }
                                         JObject jd = (JObject)JsonConvert.DeserializeObject(Ret);
-                                        string status = ((Object)jd["status"]).ToString().Trim('"');
+                                        string status = jd["status"].ToString().Trim('"');
                                         // On a blocked submission the user is told once and the
                                         // task is taken off the list. Because IsManualSuspend is
                                         // set, a task that is still in the list never shows the
@@ -298,7 +298,7 @@ namespace CaldeRia.ClassLib
                                                     LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "结束，返回：" + GARet);
                                                 }
                                                 jd = (JObject)JsonConvert.DeserializeObject(GARet);
-                                                string spaceSize = ((Object)jd["result"]).ToString().Trim('"');
+                                                string spaceSize = jd["result"].ToString().Trim('"');
                                                 // A minus sign in the result means the space is
                                                 // short by that many MB. For example, "-12.5" is
                                                 // shown as "12.50MB" still needed, and the task is
@@ -346,7 +346,7 @@ namespace CaldeRia.ClassLib
                                                 LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "结束，返回：" + GARet);
                                             }
                                             jd = (JObject)JsonConvert.DeserializeObject(GARet);
-                                            string spaceSize = ((Object)jd["result"]).ToString().Trim('"');
+                                            string spaceSize = jd["result"].ToString().Trim('"');
                                             if (spaceSize.IndexOf('-') != -1)
                                             {
                                                 if (!task.IsManualSuspend)
@@ -616,7 +616,7 @@ namespace CaldeRia.ClassLib
                                         {
                                             lock (CustomerInfo.ClientTasks)
                                             {
-                                                ClientTask existTaskClient = new ClientTask()
+                                                ClientTask downloadTask = new ClientTask()
                                                 {
                                                     TaskName = task.TaskDesc.Name,
                                                     TaskCode = Guid.NewGuid().ToString(),
@@ -633,16 +633,14 @@ namespace CaldeRia.ClassLib
                                                     TransferType = TransferStatus.Download,
                                                     IsVisible = false
                                                 };
-                                                LogHelper.WriteLog(string.Format("处理了一条新回传任务,TaskName:{0},TaskCode:{1}", existTaskClient.TaskName, existTaskClient.TaskCode));
+                                                LogHelper.WriteLog(string.Format("处理了一条新回传任务,TaskName:{0},TaskCode:{1}", downloadTask.TaskName, downloadTask.TaskCode));
 
-                                                string serverPath = string.Empty;
-
-                                                serverPath = "working/" + CustomerInfo.UserInfo.AccountName;
-                                                existTaskClient.DownloadJob = new DownloadJob(task.TaskCode, serverPath, existTaskClient.TaskDesc.SubTaskList);
+                                                string serverPath = "working/" + CustomerInfo.UserInfo.AccountName;
+                                                downloadTask.DownloadJob = new DownloadJob(task.TaskCode, serverPath, downloadTask.TaskDesc.SubTaskList);
                                                 //开始下载
-                                                existTaskClient.DownloadJob.DoJobAsync();
+                                                downloadTask.DownloadJob.DoJobAsync();
 
-                                                CustomerInfo.ClientTasks.Add(existTaskClient);
+                                                CustomerInfo.ClientTasks.Add(downloadTask);
                                             }
                                         }
                                     }
@@ -771,7 +769,7 @@ namespace CaldeRia.ClassLib
                                             Dictionary<string, string> GARequestDic = new Dictionary<string, string>() { { "AccountName", CustomerInfo.UserInfo.AccountName }, { "size", sizeMB.ToString() } };
                                             string GARet = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(GARequestDic));
                                             JObject jd = (JObject)JsonConvert.DeserializeObject(GARet);
-                                            string spaceSize = ((Object)jd["result"]).ToString().Trim('"');
+                                            string spaceSize = jd["result"].ToString().Trim('"');
                                             if (spaceSize.IndexOf('-') != -1)
                                             {
                                                 if (!task.IsSuspend)
@@ -827,7 +825,7 @@ namespace CaldeRia.ClassLib
                                                     }
                                                 }
                                                 LogHelper.WriteLog("开始打包" + DateTime.Now.ToString());
-                                                task.ZipJob = new ZipJob(fileFolders.ToList(), task.TaskCode, true, task.ManualUploadTask.ZipRootPath.Path, task.ManualUploadTask.IsUploadFolder, task.ManualUploadTask.Name.Length > 0);
+                                                task.ZipJob = new ZipJob(fileFolders, task.TaskCode, true, task.ManualUploadTask.ZipRootPath.Path, task.ManualUploadTask.IsUploadFolder, task.ManualUploadTask.Name.Length > 0);
                                                 task.ZipJob.DoJobAsync();
                                                 task.CurrStatus = enumTaskStatus.Zipping;
                                             }
@@ -1088,8 +1086,7 @@ namespace CaldeRia.ClassLib
 
                     //更改任务状态,跳转至下一步
                     task.CurrStatus = enumTaskStatus.DownloadInit;
-                    string serverPath = string.Empty;
-                    serverPath = "working/" + CustomerInfo.UserInfo.AccountName;
+                    string serverPath = "working/" + CustomerInfo.UserInfo.AccountName;
                     // The download is rebuilt from OldTaskCode, the code of the upload task the
                     // results belong to, not this task's own GUID.
                     task.DownloadJob = new DownloadJob(task.OldTaskCode, serverPath, task.TaskDesc.SubTaskList);

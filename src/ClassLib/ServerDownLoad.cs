@@ -4,7 +4,7 @@ using CaldeRia.Utility;
 namespace CaldeRia.ClassLib
 {
     /// <summary>
-    /// Synchronous FTP download with a retry limited by the counter i.
+    /// Synchronous FTP download with a retry limited by the counter retryCount.
     /// </summary>
     public class ServerDownLoad
     {
@@ -18,7 +18,7 @@ namespace CaldeRia.ClassLib
         /// <summary>
         /// Counts the retries of the current download; it is cleared when that download ends.
         /// </summary>
-        int i = 0;
+        int retryCount = 0;
 
         public ServerDownLoad()
         { }
@@ -49,17 +49,17 @@ namespace CaldeRia.ClassLib
                     // Waits 10 s before each retry; after 3 failed retries the error is thrown, so
                     // up to 4 attempts take at least 40 s.
                     System.Threading.Thread.Sleep(10000);
-                    if (i > 2)
+                    if (retryCount > 2)
                     {
-                        i = 0;
+                        retryCount = 0;
                         throw ex;
                     }
-                    i++;
+                    retryCount++;
                     // The retry's result and any exception it throws propagate through this call;
                     // after a successful retry the outer call also returns true.
                     Download(serverPath, localPath);
                 }
-                i = 0;
+                retryCount = 0;
                 return true;
             }
         }
@@ -74,7 +74,7 @@ namespace CaldeRia.ClassLib
             long completedTotal = ftp.CompletedStreamLength;          
             //下载本次文件的的进度
             if (total != 0)
-                return ((decimal)completedTotal/(decimal)total);
+                return (decimal)completedTotal / total;
             return 0;
         }
     }

@@ -27,27 +27,27 @@ namespace CaldeRia.ClassLib
                 Newtonsoft.Json.Linq.JObject jobjInfo = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(returnStr);
                 // files and folders arrive as JSON text nested inside the reply, so each is
                 // deserialized a second time.
-                string dtInfo = jobjInfo["files"].ToString().Trim('"');
-                string jarrInfo = jobjInfo["folders"].ToString().Trim('"');
-                System.Data.DataTable dtFileInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataTable>(dtInfo);
-                List<string> jarrFolerInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(jarrInfo);
+                string filesJson = jobjInfo["files"].ToString().Trim('"');
+                string foldersJson = jobjInfo["folders"].ToString().Trim('"');
+                System.Data.DataTable dtFileInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataTable>(filesJson);
+                List<string> folderNames = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(foldersJson);
 
                 //当前平台账号的working路径，根据文件夹的查询进度条 guidnames。文件管理窗口第一次加载时查询
                 if ("working/" + CustomerInfo.UserInfo.AccountName == path.Trim('/'))
                 {
                     CustomerInfo.pcnList = new Dictionary<string, string>();
-                    CustomerInfo.pcnList = GetProjectNamesbyCodes("\"" + string.Join("\",\"", jarrFolerInfo.ToArray()) + "\"");
+                    CustomerInfo.pcnList = GetProjectNamesbyCodes("\"" + string.Join("\",\"", folderNames.ToArray()) + "\"");
                 }
 
                 //页面显示中文名称，和guidname相对应。服务器中存储的是guidname
                 if (path.Trim('/').Split('/').Length == 4 && path.Trim('/').Split('/')[3] == "Output")
                 {
-                    if (jarrFolerInfo != null && jarrFolerInfo.Count > 0)
+                    if (folderNames != null && folderNames.Count > 0)
                     {
-                        GetCanDownLoad(jarrFolerInfo);
+                        GetCanDownLoad(folderNames);
                     }
                 }
-                foreach (string file in jarrFolerInfo)
+                foreach (string file in folderNames)
                 {
                     ExplorerInfo ei = new ExplorerInfo();
                     ei.Location = path + file + "/";
@@ -240,15 +240,15 @@ namespace CaldeRia.ClassLib
         /// <summary>
         /// 通过guidname队列获取ProjectName 
         /// </summary>
-        public static Dictionary<string, string> GetProjectNamesbyCodes(string josnCodes)
+        public static Dictionary<string, string> GetProjectNamesbyCodes(string jsonCodes)
         {
             Dictionary<string, string> projectNames = new Dictionary<string, string>();
             try
             {
                 string url = CONSTANT.PLATFORMURL + CONSTANT.GET_PROJECT_NAME_CODES;
-                // josnCodes must already be quoted, comma-separated JSON strings because it is
+                // jsonCodes must already be quoted, comma-separated JSON strings because it is
                 // inserted into the array unchanged.
-                string postData = "{\"userSID\":\"" + CustomerInfo.UserInfo.AccountSID + "\",\"projectCodes\":[" + josnCodes + "]}";
+                string postData = "{\"userSID\":\"" + CustomerInfo.UserInfo.AccountSID + "\",\"projectCodes\":[" + jsonCodes + "]}";
                 string returnStr = RestfulHelper.PostJsonData(url, postData, 0, 0);//调用平台API
                 projectNames = Newtonsoft.Json.JsonConvert.DeserializeObject < Dictionary<string, string>>(returnStr);
             }
@@ -260,11 +260,11 @@ namespace CaldeRia.ClassLib
         /// <summary>
         /// 通过ProjectName队列获取guidname 
         /// </summary>
-        public static Dictionary<string, string> GetProjectCodesbyNames(string josnNames)
+        public static Dictionary<string, string> GetProjectCodesbyNames(string jsonNames)
         {
             // Same contract as GetProjectNamesbyCodes, but keyed by project name.
             string url = CONSTANT.PLATFORMURL + CONSTANT.GET_PROJECT_CODE_NAMES;
-            string postData = "{\"userSID\":\"" + CustomerInfo.UserInfo.AccountSID + "\",\"projectNames\":[" + josnNames + "]}";
+            string postData = "{\"userSID\":\"" + CustomerInfo.UserInfo.AccountSID + "\",\"projectNames\":[" + jsonNames + "]}";
             Dictionary<string, string> projectCodes = new Dictionary<string, string>();
             try
             {

@@ -20,13 +20,13 @@ namespace CaldeRia.ClassLib
             // Passes this job's suspended state to the FTP helper each time progress is polled.
             ftp.IsSuspended = this.IsSuspended;
 
-            long totalLenth = ftp.TotalStreamLength;
-            long completedLenth = ftp.CompletedStreamLength;
+            long totalLength = ftp.TotalStreamLength;
+            long completedLength = ftp.CompletedStreamLength;
             // A total of zero means no transfer has started yet, so 0 is returned instead of
             // dividing.
-            if (totalLenth != 0)
+            if (totalLength != 0)
             {
-                return (Decimal)completedLenth / (Decimal)totalLenth;
+                return (Decimal)completedLength / totalLength;
             }
             else
             {
@@ -168,21 +168,21 @@ namespace CaldeRia.ClassLib
         /// </summary>
         public override string GetInstantMessaging()
         {
-            long totalLenth = ftp.TotalStreamLength;
-            long completedLenth = ftp.CompletedStreamLength;
+            long totalLength = ftp.TotalStreamLength;
+            long completedLength = ftp.CompletedStreamLength;
 
             // On the first call the previous count is zero, so it is set to the current count.
             // This way the first report shows no jump.
             if (lastCompletedStreamLength == 0)
             {
-                lastCompletedStreamLength = completedLenth;
+                lastCompletedStreamLength = completedLength;
             }
 
-            var msg = string.Format("{0},{1},{2}", lastCompletedStreamLength, completedLenth, totalLenth);
+            var msg = string.Format("{0},{1},{2}", lastCompletedStreamLength, completedLength, totalLength);
             //当前已经完成的字节大小
-            if (lastCompletedStreamLength != completedLenth)
+            if (lastCompletedStreamLength != completedLength)
             {
-                lastCompletedStreamLength = completedLenth;
+                lastCompletedStreamLength = completedLength;
             }
             return msg;
         }

@@ -27,7 +27,7 @@ namespace CaldeRia.ClassLib
         /// <summary>
         /// 上传计数器
         /// </summary>
-        private int i = 0;
+        private int retryCount = 0;
 
         /// <summary>
         /// 上传文件
@@ -68,19 +68,19 @@ namespace CaldeRia.ClassLib
                         //等待10秒
                         Thread.Sleep(10000);
                         //连接不到文件服务器最多重试3次
-                        if (i > 2)
+                        if (retryCount > 2)
                         {
-                            i = 0;
+                            retryCount = 0;
                             throw e;
                         }
                         //重试此方法
-                        i++;
+                        retryCount++;
                         // The nested call's result is ignored; if it completes, this call goes on
                         // to return true.
                         Upload(serverPath, localPath);
                     }
                     // Reached after a first success, or after a retry that did not throw.
-                    i = 0;
+                    retryCount = 0;
                     return true;
                 }
             }
@@ -99,7 +99,7 @@ namespace CaldeRia.ClassLib
             // The zero guard avoids dividing by zero before any length is known. The result is a
             // fraction, not a percent: 512 of 2048 gives 0.25.
             if (totalLength != 0)
-                return ((decimal)completedLength / totalLength);
+                return completedLength / totalLength;
             else
                 return 0;
         }
