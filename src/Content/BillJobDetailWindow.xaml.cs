@@ -104,8 +104,8 @@ namespace CaldeRia.Content
                     double cpu = Convert.ToDouble(j.cpuUsage);
                     // request must have been set by Datainit first. An unparsable cpuUsage or
                     // uprice throws and is reported as an export failure.
-                    double cuore = Convert.ToDouble(request.uprice);
-                    jt.money = string.Format("{0}", cpu * cuore);
+                    double unitPrice = Convert.ToDouble(request.uprice);
+                    jt.money = string.Format("{0}", cpu * unitPrice);
                     sd.FileName = "JobInfo" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xls";
                     list.Add(jt);
                 }
@@ -143,13 +143,13 @@ namespace CaldeRia.Content
                 string url = "pagenum=" + pageIndex + "&pagesize=" + pageSize + "&recordstartindex=" + recordstartindex + "&recordendindex=" + recordendindex + "&jobNo=" + taskNameLike + "&jobStatus=" + currStatus + "&startTime=" + startTimeFrom + "&endTime=" + startTimeTo + "&taskSid=" + taskSid + "&frameStart=" + framenum + "";
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FindJobByCriteria, url, 0, 0);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FindJobByCriteria, url, 0, 0);
                     this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(
                         delegate
                         {
-                            JObject jo = JsonConvert.DeserializeObject<JObject>(josnResult);
+                            JObject jo = JsonConvert.DeserializeObject<JObject>(jsonResult);
 
-                            string itotle = jo["TotalRows"].ToString().Trim('"');
+                            string totalRows = jo["TotalRows"].ToString().Trim('"');
                             //总数
                             string hListJSON = jo["Rows"].ToString().Trim('"');
                             //集合
@@ -196,7 +196,7 @@ namespace CaldeRia.Content
                             list = list.Where(p => p.jobStatusName == "完成").ToList();
                             this.dg1.ItemsSource = null;
                             this.dg1.ItemsSource = list;
-                            this.dataPager1.TotalCount = int.Parse(itotle);
+                            this.dataPager1.TotalCount = int.Parse(totalRows);
                         }));
 
 

@@ -54,12 +54,12 @@ namespace CaldeRia.Content
                 this.txtPassword.Password = last.Password;
                 txtUserName.LostFocus += (s, e) =>
                 {
-                    var finded = CustomerInfo.LoginUserNames.FirstOrDefault(u1 => u1.UserName == txtUserName.Text);
-                    if (finded != null)
+                    var found = CustomerInfo.LoginUserNames.FirstOrDefault(u1 => u1.UserName == txtUserName.Text);
+                    if (found != null)
                     {
-                        ckbRememberMe.IsChecked = finded.IsSavePassword;
-                        if (txtPassword.Password.Length == 0) txtPassword.Password = finded.Password;
-                        ddl.SelectedValue = finded.LangType;
+                        ckbRememberMe.IsChecked = found.IsSavePassword;
+                        if (txtPassword.Password.Length == 0) txtPassword.Password = found.Password;
+                        ddl.SelectedValue = found.LangType;
                     }
                 };
             }
@@ -341,8 +341,8 @@ namespace CaldeRia.Content
                         if (newplgversion != oldplgversion)
                         {
                             string processName1 = CONSTANT.PROCESSNAMES[installedPluginInfo.Name];
-                            Process[] pss = Process.GetProcessesByName(processName1);
-                            if (pss.Length > 0)
+                            Process[] hostProcesses = Process.GetProcessesByName(processName1);
+                            if (hostProcesses.Length > 0)
                             {
                                 bool isupdate = false;
                                 this.Dispatcher.Invoke(new Action(() =>
@@ -356,7 +356,7 @@ namespace CaldeRia.Content
                                 }));
                                 if (isupdate)
                                 {
-                                    foreach (var process in pss)
+                                    foreach (var process in hostProcesses)
                                     {
                                         process.Kill();
                                         process.WaitForExit();
@@ -523,7 +523,7 @@ namespace CaldeRia.Content
                 userName = username,
                 password = p
             };
-            string baseSeraviceUrl = string.Empty;
+            string baseServiceUrl = string.Empty;
             bool isInternet = false;
             this.Dispatcher.Invoke(new Action(() =>
             {
@@ -531,19 +531,19 @@ namespace CaldeRia.Content
             }));
             if (isInternet == false)
             {
-                baseSeraviceUrl = CONSTANT.INTERNETSERVERLOGINHOST;
+                baseServiceUrl = CONSTANT.INTERNETSERVERLOGINHOST;
             }
             else
             {
-                baseSeraviceUrl = CONSTANT.INTRANETSERVERLOGINHOST;
+                baseServiceUrl = CONSTANT.INTRANETSERVERLOGINHOST;
             }
-            var jobject = RestfulHelper.PostJsonData(baseSeraviceUrl + CONSTANT.RA_USERVERIFY, Helper.ToJson(obj));
-            var error = JsonConvert.DeserializeAnonymousType(jobject, new { status = "", message = "" });
+            var verifyResult = RestfulHelper.PostJsonData(baseServiceUrl + CONSTANT.RA_USERVERIFY, Helper.ToJson(obj));
+            var error = JsonConvert.DeserializeAnonymousType(verifyResult, new { status = "", message = "" });
             if (error != null && error.status != null && error.status.ToLower() == "failure")
             {
                 return null;
             }
-            var userobj = JsonConvert.DeserializeObject<ResponseUserJson>(jobject);
+            var userobj = JsonConvert.DeserializeObject<ResponseUserJson>(verifyResult);
             if (userobj != null && userobj.user != null && userobj.account != null)
             {
                 var u = new UserInfo()

@@ -547,29 +547,29 @@ namespace CaldeRia.Content
             btnDelete.Visibility = Visibility.Collapsed;
             btnSaveResource.Visibility = Visibility.Visible;
             //右键菜单权限设置
-            ContextMenu ccm = new ContextMenu();
+            ContextMenu contextMenu = new ContextMenu();
             // Items tagged "noselect" in CommandParameter are the ones that make sense with no row
             // picked. The right-click handlers collapse every item without that tag when nothing
             // is selected.
-            MenuItem mitem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L2"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/upload.png", UriKind.RelativeOrAbsolute)) }, CommandParameter = "noselect", Visibility = Visibility.Collapsed };
-            mitem.Click += new RoutedEventHandler(this.btnUpload_Click);
-            ccm.Items.Add(mitem);
-            MenuItem mitem2 = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L3"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/down.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Collapsed };
-            mitem2.Click += new RoutedEventHandler(this.btnDownload_Click);
-            ccm.Items.Add(mitem2);
-            MenuItem mitem3 = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L4"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/rename.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Collapsed };
-            mitem3.Click += new RoutedEventHandler(this.btnRename_Click);
-            ccm.Items.Add(mitem3);
+            MenuItem uploadItem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L2"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/upload.png", UriKind.RelativeOrAbsolute)) }, CommandParameter = "noselect", Visibility = Visibility.Collapsed };
+            uploadItem.Click += new RoutedEventHandler(this.btnUpload_Click);
+            contextMenu.Items.Add(uploadItem);
+            MenuItem downloadItem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L3"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/down.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Collapsed };
+            downloadItem.Click += new RoutedEventHandler(this.btnDownload_Click);
+            contextMenu.Items.Add(downloadItem);
+            MenuItem renameItem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L4"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/rename.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Collapsed };
+            renameItem.Click += new RoutedEventHandler(this.btnRename_Click);
+            contextMenu.Items.Add(renameItem);
             //保存媒资
-            MenuItem mitemsaveResource = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L24"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/SaveResource.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Visible };
-            mitemsaveResource.Click += new RoutedEventHandler(MoveResource_Click);
-            ccm.Items.Add(mitemsaveResource);
-            MenuItem mitem4 = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L5"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/delete.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Collapsed };
-            mitem4.Click += new RoutedEventHandler(this.btnDelete_Click);
-            ccm.Items.Add(mitem4);
-            MenuItem mitem5 = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L6"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/refresh.png", UriKind.RelativeOrAbsolute)) }, CommandParameter = "noselect", Visibility = Visibility.Collapsed };
-            mitem5.Click += new RoutedEventHandler(this.btnRefresh_Click);
-            ccm.Items.Add(mitem5);
+            MenuItem saveResourceItem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L24"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/SaveResource.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Visible };
+            saveResourceItem.Click += new RoutedEventHandler(MoveResource_Click);
+            contextMenu.Items.Add(saveResourceItem);
+            MenuItem deleteItem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L5"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/delete.png", UriKind.RelativeOrAbsolute)) }, Visibility = Visibility.Collapsed };
+            deleteItem.Click += new RoutedEventHandler(this.btnDelete_Click);
+            contextMenu.Items.Add(deleteItem);
+            MenuItem refreshItem = new MenuItem() { Header = LangHelper.GetLiteral("Content.ucManualTask.L6"), Icon = new Image() { Width = 12, Source = new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component/Images/refresh.png", UriKind.RelativeOrAbsolute)) }, CommandParameter = "noselect", Visibility = Visibility.Collapsed };
+            refreshItem.Click += new RoutedEventHandler(this.btnRefresh_Click);
+            contextMenu.Items.Add(refreshItem);
             // Which actions each folder type allows. Root allows upload, rename and refresh.
             // Output allows download and refresh. Assets allows upload, download, delete and
             // refresh, but not copying to the media library. Project and Other allow download and
@@ -579,15 +579,15 @@ namespace CaldeRia.Content
             {
                 btnUpload.Visibility = Visibility.Visible;
                 btnRename.Visibility = Visibility.Visible;
-                mitem.Visibility = Visibility.Visible;
-                mitem3.Visibility = Visibility.Visible;
-                mitem5.Visibility = Visibility.Visible;
+                uploadItem.Visibility = Visibility.Visible;
+                renameItem.Visibility = Visibility.Visible;
+                refreshItem.Visibility = Visibility.Visible;
             }
             else if (customerExplorer.FolderType == FolderType.Output)
             {
                 btnDownload.Visibility = Visibility.Visible;
-                mitem2.Visibility = Visibility.Visible;
-                mitem5.Visibility = Visibility.Visible;
+                downloadItem.Visibility = Visibility.Visible;
+                refreshItem.Visibility = Visibility.Visible;
             }
             else if (customerExplorer.FolderType == FolderType.Assets)
             {
@@ -595,24 +595,24 @@ namespace CaldeRia.Content
                 btnDownload.Visibility = Visibility.Visible;
                 btnDelete.Visibility = Visibility.Visible;
                 btnSaveResource.Visibility = Visibility.Collapsed;
-                mitem.Visibility = Visibility.Visible;
-                mitem2.Visibility = Visibility.Visible;
-                mitem4.Visibility = Visibility.Visible;
-                mitemsaveResource.Visibility = Visibility.Collapsed;
-                mitem5.Visibility = Visibility.Visible;
+                uploadItem.Visibility = Visibility.Visible;
+                downloadItem.Visibility = Visibility.Visible;
+                deleteItem.Visibility = Visibility.Visible;
+                saveResourceItem.Visibility = Visibility.Collapsed;
+                refreshItem.Visibility = Visibility.Visible;
             }
             else
             {
                 btnDownload.Visibility = Visibility.Visible;
                 btnSaveResource.Visibility = Visibility.Collapsed;
-                mitem2.Visibility = Visibility.Visible;
-                mitemsaveResource.Visibility = Visibility.Collapsed;
-                mitem5.Visibility = Visibility.Visible;
+                downloadItem.Visibility = Visibility.Visible;
+                saveResourceItem.Visibility = Visibility.Collapsed;
+                refreshItem.Visibility = Visibility.Visible;
             }
             // A new context menu is built on every call, so visibility changes made by a
             // right-click handler last only until the next call.
-            lbFiles.ContextMenu = ccm;
-            dgServerFile.ContextMenu = ccm;
+            lbFiles.ContextMenu = contextMenu;
+            dgServerFile.ContextMenu = contextMenu;
         }
 
         /// <summary>
@@ -1987,7 +1987,7 @@ namespace CaldeRia.Content
             // handlers ignore sender and args, so null is passed.
             Array data = (Array)e.Data.GetData(DataFormats.FileDrop);
             List<string> dirList = new List<string>();
-            List<string> filList = new List<string>();
+            List<string> fileList = new List<string>();
             foreach (var item in data)
             {
                 if (Directory.Exists(item.ToString()))
@@ -1996,7 +1996,7 @@ namespace CaldeRia.Content
                 }
                 if (File.Exists(item.ToString()))
                 {
-                    filList.Add(item.ToString());
+                    fileList.Add(item.ToString());
                 }
             }
             if (dirList.Count > 0)
@@ -2004,9 +2004,9 @@ namespace CaldeRia.Content
                 txtFolderPath.Text = dirList[0];
                 Button_Click_2(null, null);
             }
-            if (filList.Count > 0)
+            if (fileList.Count > 0)
             {
-                txtFilePath.Text = string.Join(";", filList.ToArray());
+                txtFilePath.Text = string.Join(";", fileList.ToArray());
                 Button_Click_4(null, null); ;
             }
         }

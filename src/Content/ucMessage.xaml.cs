@@ -353,8 +353,7 @@ namespace CaldeRia.Content
         {
             List<AllMarkReadMessage> AllMarkReadMessageList = new List<AllMarkReadMessage>();
             AllMarkReadMessage AllMarkReadMessageInfo = new AllMarkReadMessage(); 
-            MessageInfo messageInfo = new MessageInfo();
-            messageInfo = (MessageInfo)((FrameworkElement)sender).DataContext;
+            MessageInfo messageInfo = (MessageInfo)((FrameworkElement)sender).DataContext;
             // Either branch yields "01", so the request always sends read state "01".
             if (messageInfo.readFlag != "01")
             {
@@ -472,8 +471,7 @@ namespace CaldeRia.Content
                 for (int i = 0; i < num; i++)
                 {
                     DeleteMessage DelMessageInfo = new DeleteMessage();
-                    MessageInfo messageInfo = new MessageInfo();
-                    messageInfo = (MessageInfo)this.dg1.SelectedItems[i];
+                    MessageInfo messageInfo = (MessageInfo)this.dg1.SelectedItems[i];
                     DelMessageInfo.inboxInUse = "0";
                     DelMessageInfo.msgSid = messageInfo.MsgSid;
                     AllDelMessageList.Add(DelMessageInfo);
@@ -569,8 +567,7 @@ namespace CaldeRia.Content
             }
             List<AllMarkReadMessage> AllMarkReadMessageList = new List<AllMarkReadMessage>();
             AllMarkReadMessage AllMarkReadMessageInfo = new AllMarkReadMessage(); 
-            MessageInfo messageInfo = new MessageInfo();
-            messageInfo = (MessageInfo)this.dg1.SelectedItem;
+            MessageInfo messageInfo = (MessageInfo)this.dg1.SelectedItem;
             if (messageInfo.readFlag != "01")
             {
                 AllMarkReadMessageInfo.readFlag = "01";

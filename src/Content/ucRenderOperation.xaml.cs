@@ -102,7 +102,7 @@ namespace CaldeRia.Content
                 #region 页面数据
                 try
                 {
-                    var josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FindJobByCriteria, arg, 0, 0);
+                    var jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FindJobByCriteria, arg, 0, 0);
                     // This method runs on a worker thread, so the grid must be touched through the
                     // dispatcher. Invoke blocks until the page is bound, which means IsLoadData is
                     // already cleared when this method returns.
@@ -110,7 +110,7 @@ namespace CaldeRia.Content
                        new Action(
                            delegate()
                            {
-                               JObject jo = JsonConvert.DeserializeObject<JObject>(josnResult);
+                               JObject jo = JsonConvert.DeserializeObject<JObject>(jsonResult);
                                if (jo != null)
                                {
                                    if (jo["TotalRows"] != null && jo["Rows"] != null)

@@ -186,12 +186,12 @@ namespace CaldeRia.Content
 
         public void CurrStatusLableBinding()
         {
-            string josnResult = string.Empty;
+            string jsonResult = string.Empty;
             List<task_status> taskstatuslist = new List<task_status>();
             try
             {
-                josnResult = RestfulHelper.GetData(CONSTANT.PLATFORMURL + CONSTANT.RA_GETTKSTATUS);
-                taskstatuslist = JsonConvert.DeserializeObject<List<task_status>>(josnResult);
+                jsonResult = RestfulHelper.GetData(CONSTANT.PLATFORMURL + CONSTANT.RA_GETTKSTATUS);
+                taskstatuslist = JsonConvert.DeserializeObject<List<task_status>>(jsonResult);
                 // Only these five status codes are offered in the filter and used as labels.
                 taskstatuslist = taskstatuslist.Where(p => (p.codeValue.Equals("11") || p.codeValue.Equals("-1") || p.codeValue.Equals("81") || p.codeValue.Equals("91") || p.codeValue.Equals("92"))).ToList();
                 foreach (var item in taskstatuslist)
@@ -275,17 +275,17 @@ namespace CaldeRia.Content
                 string param = "pagenum=" + this.pageIndex + "&pagesize=" + this.pageSize + "&recordstartindex=" + this.recordstartindex + "&recordendindex=" + this.recordendindex + "&taskNameLike=" + this.taskNameLike + "&startTimeFrom=" + this.startTimeFrom + "&startTimeTo=" + this.startTimeTo + "&currStatus=" + this.currStatus;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FINDREQUEST, param);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FINDREQUEST, param);
                     // Parsing runs on the UI thread. The result reaches the grid only through the
                     // local store saved below and loaded again in the caller's callback.
                     this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        JObject obj = JsonConvert.DeserializeObject<JObject>(josnResult);
+                        JObject obj = JsonConvert.DeserializeObject<JObject>(jsonResult);
                         if (obj != null)
                         {
                             //取出两个参数
-                            string totalrow = ((object)obj["TotalRows"]).ToString().Trim('"');
-                            string rows = ((object)obj["Rows"]).ToString().Trim('"');
+                            string totalrow = obj["TotalRows"].ToString().Trim('"');
+                            string rows = obj["Rows"].ToString().Trim('"');
                             if (obj["TotalRows"] != null && obj["Rows"] != null)
                             {
                                 List<CaldeRia.ClassLib.Request> objList = JsonConvert.DeserializeObject<List<CaldeRia.ClassLib.Request>>(rows);
@@ -348,35 +348,35 @@ namespace CaldeRia.Content
                                         }
 
                                     }
-                                    int tlength = 0;
-                                    int jlength = 0;
-                                    int jfate = 0;
+                                    int completedJobs = 0;
+                                    int uncompletedJobs = 0;
+                                    int failedJobs = 0;
                                     if (item.completedJobNum != null)
                                     {
-                                        tlength = int.Parse(item.completedJobNum);
+                                        completedJobs = int.Parse(item.completedJobNum);
                                     }
                                     if (item.uncompletedJobNum != null)
                                     {
-                                        jlength = int.Parse(item.uncompletedJobNum);
+                                        uncompletedJobs = int.Parse(item.uncompletedJobNum);
 
                                     }
                                     if (item.failedJobNum != null)
                                     {
-                                        jfate = int.Parse(item.failedJobNum);
+                                        failedJobs = int.Parse(item.failedJobNum);
 
                                     }
                                     // Failed jobs count in the total but not as done. Completed 3,
                                     // uncompleted 5 and failed 2 give 30%, a priorityproportion of
                                     // 15 and "(3/10)".
-                                    int sumLength = tlength + jlength + jfate;
+                                    int sumLength = completedJobs + uncompletedJobs + failedJobs;
                                     // A zero total would divide by zero, so it falls back to 0%
                                     // and (0/0).
                                     if (sumLength != 0)
                                     {
-                                        double gl = Convert.ToDouble(tlength) / Convert.ToDouble(sumLength);
+                                        double gl = Convert.ToDouble(completedJobs) / Convert.ToDouble(sumLength);
                                         item.Progress = Convert.ToString((int)(gl * 100)) + "%";
                                         item.priorityproportion = Convert.ToString((int)(gl * 50));
-                                        item.RenderProgress = "(" + tlength + "/" + sumLength + ")";
+                                        item.RenderProgress = "(" + completedJobs + "/" + sumLength + ")";
                                     }
                                     else
                                     {
@@ -465,14 +465,14 @@ namespace CaldeRia.Content
                 List<Requesttemp> templist = new List<Requesttemp>();
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FINDREQUEST, param);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FINDREQUEST, param);
                     // Keeps only the text between the first colon and the last comma of the
                     // response. This relies on the row list being the first value and another
                     // field following it. For example, {"Rows":[...],"TotalRows":"5"} becomes
                     // [...].
-                    josnResult = josnResult.Substring(josnResult.IndexOf(':') + 1).Substring(0, josnResult.Substring(josnResult.IndexOf(':') + 1).LastIndexOf(','));
+                    jsonResult = jsonResult.Substring(jsonResult.IndexOf(':') + 1).Substring(0, jsonResult.Substring(jsonResult.IndexOf(':') + 1).LastIndexOf(','));
 
-                    List<CaldeRia.ClassLib.Request> objList = JsonConvert.DeserializeObject<List<CaldeRia.ClassLib.Request>>(josnResult);
+                    List<CaldeRia.ClassLib.Request> objList = JsonConvert.DeserializeObject<List<CaldeRia.ClassLib.Request>>(jsonResult);
                     temp.Clear();
                     foreach (Request item in objList)
                     {
@@ -524,27 +524,27 @@ namespace CaldeRia.Content
                             }
 
                         }
-                        int tlength = 0;
-                        int jlength = 0;
-                        int jfate = 0;
+                        int completedJobs = 0;
+                        int uncompletedJobs = 0;
+                        int failedJobs = 0;
                         if (item.completedJobNum != null)
                         {
-                            tlength = int.Parse(item.completedJobNum);
+                            completedJobs = int.Parse(item.completedJobNum);
                         }
                         if (item.uncompletedJobNum != null)
                         {
-                            jlength = int.Parse(item.uncompletedJobNum);
+                            uncompletedJobs = int.Parse(item.uncompletedJobNum);
 
                         }
                         if (item.failedJobNum != null)
                         {
-                            jfate = int.Parse(item.failedJobNum);
+                            failedJobs = int.Parse(item.failedJobNum);
 
                         }
-                        int sumLength = tlength + jlength + jfate;
+                        int sumLength = completedJobs + uncompletedJobs + failedJobs;
                         if (sumLength != 0)
                         {
-                            item.RenderProgress = "(" + tlength + "/" + sumLength + ")";
+                            item.RenderProgress = "(" + completedJobs + "/" + sumLength + ")";
                         }
                         else
                         {
@@ -834,9 +834,9 @@ namespace CaldeRia.Content
                 {
                     // The id is placed unquoted into the JSON body, so it goes out as a bare
                     // value.
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_DELETEREQUEST, "{\"requestSid\":" + requestid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_DELETEREQUEST, "{\"requestSid\":" + requestid + "}");
                     // An empty reply is how RestfulHelper reports a server error.
-                    isRequestFailed = string.IsNullOrEmpty(josnResult);
+                    isRequestFailed = string.IsNullOrEmpty(jsonResult);
                 }
                 catch (Exception ex)
                 {
@@ -889,8 +889,8 @@ namespace CaldeRia.Content
             {
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_Post_forceCompleteRequest, "{\"requestSid\":" + requestid + "}");
-                    isRequestFailed = string.IsNullOrEmpty(josnResult);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_Post_forceCompleteRequest, "{\"requestSid\":" + requestid + "}");
+                    isRequestFailed = string.IsNullOrEmpty(jsonResult);
                 }
                 catch (Exception ex)
                 {

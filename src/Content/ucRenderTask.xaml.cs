@@ -210,13 +210,13 @@ namespace CaldeRia.Content
                 string postUrl = "pagenum=" + pageIndex + "&pagesize=" + pageSize + "&recordstartindex=" + recordstartindex + "&recordendindex=" + recordendindex + "&taskTypeAuto=" + taskTypeAuto + "&taskNameLike=" + taskNameLike + "&startTimeFrom=" + startTimeFrom + "&startTimeTo=" + startTimeTo + "&taskStatus=" + currStatus + "&requestSid=" + requestSid;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FindByCriteria, postUrl);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FindByCriteria, postUrl);
                     // This runs on a worker thread, so the request stays off the UI thread and
                     // only parsing and grid updates are marshalled back. Invoke blocks until they
                     // finish, so IsLoadData is reset before this method returns.
                     this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                     {
-                        JObject jo = JsonConvert.DeserializeObject<JObject>(josnResult);
+                        JObject jo = JsonConvert.DeserializeObject<JObject>(jsonResult);
                         if (jo != null)
                         {
                             if (jo["TotalRows"] != null && jo["Rows"] != null)
@@ -366,11 +366,11 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"confirmRender\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"confirmRender\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
                     // The grid reloads only when the request did not throw. The pause, resume,
                     // cancel and retry variants reload after the catch, whatever the outcome.
                     DataGridBinding();
-                    Console.WriteLine(josnResult);
+                    Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
                 {
@@ -495,8 +495,8 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"pauseTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
-                    Console.WriteLine(josnResult);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"pauseTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
                 {
@@ -531,8 +531,8 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"resumeTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
-                    Console.WriteLine(josnResult);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"resumeTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
                 {
@@ -563,8 +563,8 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"cancelTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
-                    Console.WriteLine(josnResult);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"cancelTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
                 {
@@ -595,8 +595,8 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string josnResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"restartTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
-                    Console.WriteLine(josnResult);
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"restartTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
                 {

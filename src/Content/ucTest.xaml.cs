@@ -21,10 +21,9 @@ namespace CaldeRia.Content
         { 
         
             // The new instance is replaced by the deserialized one on the next line.
-            TaskDesc desc = new TaskDesc();
             // Reads pluginpush.xml relative to the current working directory; the result is not
             // used.
-            desc = Helper.XmlFileToObject<TaskDesc>("pluginpush.xml");
+            TaskDesc desc = Helper.XmlFileToObject<TaskDesc>("pluginpush.xml");
 
         }
         private void test() { 
