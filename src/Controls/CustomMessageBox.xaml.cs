@@ -71,16 +71,13 @@ namespace CaldeRia.Controls
         {
             try
             {
-                bool? result = null;
-                result = new CustomMessageBox {  Title=title, Message = msg }.ShowDialog();
-                return result;
+                return new CustomMessageBox {  Title=title, Message = msg }.ShowDialog();
             }
             catch 
             {
                 // Null comes only from a failure to show. A dialog that closes returns true or
                 // false, because WPF turns an unset DialogResult into false.
-                bool? result = null;
-                return result;
+                return null;
             }      
         }
 
@@ -91,11 +88,9 @@ namespace CaldeRia.Controls
         /// <param name="msg">消息内容</param>
         public static bool? Show(string msg)
         {
-            bool? result = null; 
             // There is no catch here, unlike Show(title, msg), so a failure to show propagates to
             // the caller.
-            result = new CustomMessageBox { Title = CaldeRia.Utility.LangHelper.GetLiteral("Content.CustomMessageBox.L1"), Message = msg }.ShowDialog();
-            return result;
+            return new CustomMessageBox { Title = CaldeRia.Utility.LangHelper.GetLiteral("Content.CustomMessageBox.L1"), Message = msg }.ShowDialog();
         }
 
 

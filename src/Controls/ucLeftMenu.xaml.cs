@@ -96,59 +96,20 @@ namespace CaldeRia.Controls
     /// </summary>
     public class LeftMenu : INotifyPropertyChanged
     {
-        private PropertyChangedEventHandler _handle;
-
         private String title;
         private String code;
         private bool isExpanded;
         private ObservableCollection<LeftMenuItem> menuItems;
-        /// <summary>
-        /// Lock-free subscribe. If another thread replaced _handle between the read and the swap,
-        /// CompareExchange returns the newer value and the loop retries on it, so no subscription
-        /// is lost.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                PropertyChangedEventHandler pHandler;
-                PropertyChangedEventHandler tempHandler = _handle;
-
-                do
-                {
-                    pHandler = tempHandler;
-                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Combine(pHandler, value);
-                    tempHandler = System.Threading.Interlocked.CompareExchange
-                        (ref _handle, newHandler, pHandler);
-                }
-                while (tempHandler != pHandler);
-            }
-            // Same retry loop as add, using Delegate.Remove.
-            remove
-            {
-
-                PropertyChangedEventHandler pHandler;
-                PropertyChangedEventHandler tempHandler = _handle;
-
-                do
-                {
-                    pHandler = tempHandler;
-                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Remove(pHandler, value);
-                    tempHandler = System.Threading.Interlocked.CompareExchange
-                        (ref _handle, newHandler, pHandler);
-                }
-                while (tempHandler != pHandler);
-            }
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
         /// Raises only when someone is subscribed. propertyName must match the property name
         /// exactly, or WPF bindings will not refresh.
         /// </summary>
         public void NotifyPropertyChanged(String propertyName)
         {
-            if (_handle != null)
+            if (PropertyChanged != null)
             {
-                _handle(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
@@ -198,53 +159,17 @@ namespace CaldeRia.Controls
     /// </summary>
     public class LeftMenuItem : INotifyPropertyChanged
     {
-        private PropertyChangedEventHandler _handle;
-
         private String itemTitle;
         private String itemCode;
         private Boolean isSelected;
         private String icoPath;
         private String itemUrl;
-        /// <summary>
-        /// Same compare-and-swap subscription scheme as LeftMenu.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                PropertyChangedEventHandler pHandler;
-                PropertyChangedEventHandler tempHandler = _handle;
-
-                do
-                {
-                    pHandler = tempHandler;
-                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Combine(pHandler, value);
-                    tempHandler = System.Threading.Interlocked.CompareExchange
-                        (ref _handle, newHandler, pHandler);
-                }
-                while (tempHandler != pHandler);
-            }
-            remove
-            {
-
-                PropertyChangedEventHandler pHandler;
-                PropertyChangedEventHandler tempHandler = _handle;
-
-                do
-                {
-                    pHandler = tempHandler;
-                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Remove(pHandler, value);
-                    tempHandler = System.Threading.Interlocked.CompareExchange
-                        (ref _handle, newHandler, pHandler);
-                }
-                while (tempHandler != pHandler);
-            }
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
         public void NotifyPropertyChanged(String propertyName)
         {
-            if (_handle != null)
+            if (PropertyChanged != null)
             {
-                _handle(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 

@@ -100,15 +100,15 @@ namespace CaldeRia.Controls
                 // A page's steps are the entries sharing its PageName, keyed by PageIndex from 0.
                 // No entry at the current step means the page is finished or has none, so the else
                 // branch moves to step 0 of the next page.
-                var x = this.OperationGuideList.Find(o => o.PageIndex == this.CustomerIndex && o.PageName == this.OperationGuidePageName);  
-                if (x!=null )
+                var guideStep = this.OperationGuideList.Find(o => o.PageIndex == this.CustomerIndex && o.PageName == this.OperationGuidePageName);  
+                if (guideStep!=null )
                 {
-                    this.gdOperationGuide.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component" + x.ImagePath)));
+                    this.gdOperationGuide.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/CaldeRia;component" + guideStep.ImagePath)));
                     // gd1 and btnClose are top-left aligned, so these margins act as absolute
                     // offsets over the image.
-                    this.gd1.Margin = new Thickness(x.OperableLeft, x.OperableTop, 0, 0);
+                    this.gd1.Margin = new Thickness(guideStep.OperableLeft, guideStep.OperableTop, 0, 0);
        
-                    this.btnClose.Margin = new Thickness(x.CloseLeft,x.CloseTop,0,0);
+                    this.btnClose.Margin = new Thickness(guideStep.CloseLeft,guideStep.CloseTop,0,0);
                 }
                 else
                 {

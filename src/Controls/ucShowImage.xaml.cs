@@ -55,31 +55,31 @@ namespace CaldeRia.Controls
         /// </summary>
         public void Show()
         {
-            string sr = string.Empty;
-            object oi = null;
-            // Invoke is synchronous, so oi is already set when it is tested below.
-            Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => { oi=lbThumbImage.SelectedItem; }));
-            if (oi!=null)
+            string url = string.Empty;
+            object selectedItem = null;
+            // Invoke is synchronous, so selectedItem is already set when it is tested below.
+            Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => { selectedItem=lbThumbImage.SelectedItem; }));
+            if (selectedItem!=null)
             {
                 // Items are the dictionary's entries. The key is the caption shown in the list and
                 // under the picture; the value is the address.
-                var  durl = (KeyValuePair<string, string>)oi;
-                sr = durl.Value;
+                var  entry = (KeyValuePair<string, string>)selectedItem;
+                url = entry.Value;
                 //判断图片是否存在，如果存在则加载图片到当前浏览区
                 // An address that is not a whole URL shows the no-image text.
-                if (sr != "" && Uri.IsWellFormedUriString(sr, UriKind.Absolute) && ImageExists(sr))
+                if (url != "" && Uri.IsWellFormedUriString(url, UriKind.Absolute) && ImageExists(url))
                 {
-                    var tmps = new System.Uri(sr);
+                    var imageUri = new System.Uri(url);
 
                     Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                     {
                         // The bitmap is created inside the dispatcher call so it belongs to the
                         // same thread as imgShow.
-                        this.imgShow.Source = new System.Windows.Media.Imaging.BitmapImage(tmps);
+                        this.imgShow.Source = new System.Windows.Media.Imaging.BitmapImage(imageUri);
                         this.imgShow.Visibility = System.Windows.Visibility.Visible;
                         this.tbNoImage.Visibility = System.Windows.Visibility.Hidden;
                         this.tbFileName.Visibility = System.Windows.Visibility.Visible;
-                        this.tbFileName.Text = durl.Key;
+                        this.tbFileName.Text = entry.Key;
                     }));
                 }
                 else
@@ -104,31 +104,31 @@ namespace CaldeRia.Controls
             // Any response counts as present, while an error status makes GetResponse throw and
             // gives false. The Uri is built outside the try, so a malformed or relative address
             // throws to the caller instead of returning false.
-            WebRequest wr = WebRequest.Create(new Uri(URL));
-            wr.Timeout = 60000;
-            WebResponse ws = null;
+            WebRequest request = WebRequest.Create(new Uri(URL));
+            request.Timeout = 60000;
+            WebResponse response = null;
             try
             {
-                ws = wr.GetResponse();
-                ws.Close();
+                response = request.GetResponse();
+                response.Close();
                 return true;
             }
-            catch(Exception ec)
+            catch(Exception ex)
             {
                 // Only an exception whose message is exactly this text counts as an existing
                 // image, so the match depends on how the system words the timeout.
-                if (ec.Message == "操作超时")
+                if (ex.Message == "操作超时")
                 { return true; }
                 return false;
             }
             finally
             {
-                wr = null;
+                request = null;
                 // The finally block runs after both returns. On success the response was already
                 // closed above and is closed again here.
-                if (ws != null)
+                if (response != null)
                 {
-                    ws.Close();
+                    response.Close();
                 }
             }
         }
