@@ -218,7 +218,7 @@ namespace CaldeRia.ClassLib
 
                             LogHelper.WriteLog("getOutputFileList Start");
                             LogHelper.WriteLog("{\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}");
-                            string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender03, "{\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}", 0, 0);
+                            string result = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSPGET, "{\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}", 0, 0);
                             LogHelper.WriteLog(result);
                             JObject reply = JsonConvert.DeserializeObject<JObject>(result);
                             string data = reply["data"].ToString();
@@ -329,7 +329,7 @@ namespace CaldeRia.ClassLib
                     catch (Exception ex)
                     {
                         LogHelper.WriteLog(ex.Message);
-                        LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender03 + "出错，参数： {\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}");
+                        LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_MSPGET + "出错，参数： {\"module\":\"renderingService\",\"action\":\"getOutputFileList\",\"requestCode\":\"" + TaskCode + "\",\"userId\":\"" + CustomerInfo.UserInfo.AccountSID + "\"}");
                         // After any polling or parsing error, waits an extra 20 s on top of the
                         // normal 5 s before retrying.
                         Thread.Sleep(20000);

@@ -118,7 +118,7 @@ namespace CaldeRia.ClassLib
                 CustomerInfo.ProjectCanDownLoad = new Dictionary<string, bool>();
             }
 
-            string url = CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender03;
+            string url = CONSTANT.PLATFORMURL + CONSTANT.RA_MSPGET;
             // The code list is spliced into raw JSON with no escaping, so a quote in a code breaks
             // the request.
             string postData = @"{""module"":""renderingService"",""action"":""getRequestDetail"",""sceneNo"":[""" + string.Join("\",\"", codes.ToArray()).TrimEnd('"').TrimEnd(',') + @"""],""condition"":""canDownload""}";

@@ -366,7 +366,7 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"confirmRender\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"confirmRender\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
                     // The grid reloads only when the request did not throw. The pause, resume,
                     // cancel and retry variants reload after the catch, whatever the outcome.
                     DataGridBinding();
@@ -374,7 +374,7 @@ namespace CaldeRia.Content
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.WriteLog(ex, CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02);
+                    LogHelper.WriteLog(ex, CONSTANT.PLATFORMURL + CONSTANT.RA_MSP);
                 }
             }
         }
@@ -495,7 +495,7 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"pauseTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"pauseTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
                     Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
@@ -531,7 +531,7 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"resumeTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"resumeTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
                     Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
@@ -563,7 +563,7 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"cancelTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"cancelTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
                     Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)
@@ -595,7 +595,7 @@ namespace CaldeRia.Content
                 string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
-                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_FULLRender02, "{\"module\":\"renderingService\",\"action\":\"restartTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
+                    string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"restartTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
                     Console.WriteLine(jsonResult);
                 }
                 catch (Exception ex)

@@ -186,13 +186,13 @@ namespace CaldeRia.Utility
         public static readonly string MSG_TYPE = "/dalvemex-ws/rest/system/MSG_TYPE";
 
         /// <summary>
-        /// Fetches the server-configured render REST prefix, which the RA_FULLRender01 path is then
-        /// appended to.
+        /// Fetches the server-configured render REST prefix, which the RA_CONFIRMRENDER path is
+        /// then appended to.
         /// </summary>
-        public static readonly string RA_FULLRender = "/dalvemex-ws/rest/system/getSystemConfig/render.rest.url.prefix";
-        public static readonly string RA_FULLRender01 = "/rest/renderingService/confirmRender";
-        public static readonly string RA_FULLRender02 = "/dalvemex-ws/rest/msp";
-        public static readonly string RA_FULLRender03 = "/dalvemex-ws/rest/msp/get";
+        public static readonly string RA_RENDERURLPREFIX = "/dalvemex-ws/rest/system/getSystemConfig/render.rest.url.prefix";
+        public static readonly string RA_CONFIRMRENDER = "/rest/renderingService/confirmRender";
+        public static readonly string RA_MSP = "/dalvemex-ws/rest/msp";
+        public static readonly string RA_MSPGET = "/dalvemex-ws/rest/msp/get";
         public static readonly string RA_FindLevenDiscount = "/dalvemex-ws/rest/level/findLevenDiscount";
         public static readonly string RA_REQUESTJOB = "/dalvemex-ws/rest/job/findByCriteria";        
         public static readonly string RA_REQUESTTASK = "/dalvemex-ws/rest/task/findByCriteria";

@@ -22,12 +22,12 @@ namespace CaldeRia.Utility
         /// <param name="value"></param>
         public void JSCmd(string name, string value)
         {
-            EventParam pa = new EventParam();
-            pa.Name = name;
-            pa.Value = value;
+            EventParam param = new EventParam();
+            param.Name = name;
+            param.Value = value;
             // Raised synchronously. The EventParam is passed as the sender with null event args,
             // so handlers read the name and value from the sender.
-            JsEvent(pa, null);
+            JsEvent(param, null);
         }
     }
 

@@ -64,9 +64,9 @@ namespace CaldeRia.Utility
                         {
                             // Substring(2, 8) takes exactly characters 2 to 9, so the length check
                             // above must stay in step with these offsets.
-                            string len = System.Convert.ToInt32(para.Substring(2, 8)).ToString();
-                            string spe = System.Convert.ToInt32(para.Substring(10)).ToString();
-                            retval = string.Format(LangHelper.GetLiteral("Utility.Converter.L4"), len, spe);
+                            string completedCount = System.Convert.ToInt32(para.Substring(2, 8)).ToString();
+                            string totalCount = System.Convert.ToInt32(para.Substring(10)).ToString();
+                            retval = string.Format(LangHelper.GetLiteral("Utility.Converter.L4"), completedCount, totalCount);
                         }
                         else
                         {

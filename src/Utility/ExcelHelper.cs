@@ -11,22 +11,22 @@ namespace CaldeRia.Utility
     {
         public static List<TResult> ToList<TResult>(this DataTable dt) where TResult : class, new()
         {
-            List<PropertyInfo> prlist = new List<PropertyInfo>();
+            List<PropertyInfo> properties = new List<PropertyInfo>();
             Type t = typeof(TResult);
             // Only properties whose names match a column exactly are mapped; other properties keep
             // their defaults and unmatched columns are ignored.
-            Array.ForEach<PropertyInfo>(t.GetProperties(), p => { if (dt.Columns.IndexOf(p.Name) != -1) prlist.Add(p); });
-            List<TResult> oblist = new List<TResult>();
+            Array.ForEach<PropertyInfo>(t.GetProperties(), p => { if (dt.Columns.IndexOf(p.Name) != -1) properties.Add(p); });
+            List<TResult> instances = new List<TResult>();
 
             foreach (DataRow row in dt.Rows)
             {
-                TResult ob = new TResult();
+                TResult instance = new TResult();
                 // SetValue throws if a column's runtime type cannot be assigned to the property
                 // type, for example an Int64 cell into an int property.
-                prlist.ForEach(p => { if (row[p.Name] != DBNull.Value) p.SetValue(ob, row[p.Name], null); });
-                oblist.Add(ob);
+                properties.ForEach(p => { if (row[p.Name] != DBNull.Value) p.SetValue(instance, row[p.Name], null); });
+                instances.Add(instance);
             }
-            return oblist;
+            return instances;
         }
 
         /// <summary>
@@ -91,65 +91,65 @@ namespace CaldeRia.Utility
                     case "taskType":
                         // MyXls cell indexes start at 1, so the header goes in row 1 and column
                         // Ordinal + 1.
-                        Cell cellcloumn0 = cell.Add(1, column.Ordinal + 1, "文件类型");
-                        cellcloumn0.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn0.Font.Bold = true;
+                        Cell taskTypeHeader = cell.Add(1, column.Ordinal + 1, "文件类型");
+                        taskTypeHeader.Font.FontFamily = FontFamilies.Roman;
+                        taskTypeHeader.Font.Bold = true;
                         break;
                     case "taskName":
-                        Cell cellcloumn1 = cell.Add(1, column.Ordinal + 1, "文件名称");
-                        cellcloumn1.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn1.Font.Bold = true;
+                        Cell taskNameHeader = cell.Add(1, column.Ordinal + 1, "文件名称");
+                        taskNameHeader.Font.FontFamily = FontFamilies.Roman;
+                        taskNameHeader.Font.Bold = true;
                         break;
                     case "currStatusLable":
-                        Cell cellcloumn2 = cell.Add(1, column.Ordinal + 1, "文件状态");
-                        cellcloumn2.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn2.Font.Bold = true;
+                        Cell currStatusLableHeader = cell.Add(1, column.Ordinal + 1, "文件状态");
+                        currStatusLableHeader.Font.FontFamily = FontFamilies.Roman;
+                        currStatusLableHeader.Font.Bold = true;
                         break;
                     case "RenderProgress":
                         // The leading space in this header text and the next one is written into
                         // the file as it stands.
-                        Cell cellcloumn3 = cell.Add(1, column.Ordinal + 1, " 渲染进度");
-                        cellcloumn3.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn3.Font.Bold = true;
+                        Cell renderProgressHeader = cell.Add(1, column.Ordinal + 1, " 渲染进度");
+                        renderProgressHeader.Font.FontFamily = FontFamilies.Roman;
+                        renderProgressHeader.Font.Bold = true;
                         break;
                     case "taskTimeLeftSum":
-                        Cell cellcloumn4 = cell.Add(1, column.Ordinal + 1, " 剩余时间(余时)");
-                        cellcloumn4.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn4.Font.Bold = true;
+                        Cell taskTimeLeftSumHeader = cell.Add(1, column.Ordinal + 1, " 剩余时间(余时)");
+                        taskTimeLeftSumHeader.Font.FontFamily = FontFamilies.Roman;
+                        taskTimeLeftSumHeader.Font.Bold = true;
                         break;
 
                     case "failedJobNum":
-                        Cell cellcloumn5 = cell.Add(1, column.Ordinal + 1, "错帧");
-                        cellcloumn5.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn5.Font.Bold = true;
+                        Cell failedJobNumHeader = cell.Add(1, column.Ordinal + 1, "错帧");
+                        failedJobNumHeader.Font.FontFamily = FontFamilies.Roman;
+                        failedJobNumHeader.Font.Bold = true;
                         break;
 
                     case "cpuUsage":
-                        Cell cellcloumn6 = cell.Add(1, column.Ordinal + 1, "CPU用量（核时）");
-                        cellcloumn6.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn6.Font.Bold = true;
+                        Cell cpuUsageHeader = cell.Add(1, column.Ordinal + 1, "CPU用量（核时）");
+                        cpuUsageHeader.Font.FontFamily = FontFamilies.Roman;
+                        cpuUsageHeader.Font.Bold = true;
                         break;
 
                     case "timedifference":
-                        Cell cellcloumn7 = cell.Add(1, column.Ordinal + 1, "耗时");
-                        cellcloumn7.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn7.Font.Bold = true;
+                        Cell timedifferenceHeader = cell.Add(1, column.Ordinal + 1, "耗时");
+                        timedifferenceHeader.Font.FontFamily = FontFamilies.Roman;
+                        timedifferenceHeader.Font.Bold = true;
                         break;
 
                     case "nodeNumber":
-                        Cell cellcloumn8 = cell.Add(1, column.Ordinal + 1, "台数");
-                        cellcloumn8.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn8.Font.Bold = true;
+                        Cell nodeNumberHeader = cell.Add(1, column.Ordinal + 1, "台数");
+                        nodeNumberHeader.Font.FontFamily = FontFamilies.Roman;
+                        nodeNumberHeader.Font.Bold = true;
                         break;
                     case "startTime":
-                        Cell cellcloumn9 = cell.Add(1, column.Ordinal + 1, "开始时间");
-                        cellcloumn9.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn9.Font.Bold = true;
+                        Cell startTimeHeader = cell.Add(1, column.Ordinal + 1, "开始时间");
+                        startTimeHeader.Font.FontFamily = FontFamilies.Roman;
+                        startTimeHeader.Font.Bold = true;
                         break;
                     case "endTime":
-                        Cell cellcloumn10 = cell.Add(1, column.Ordinal + 1, "完成时间");
-                        cellcloumn10.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn10.Font.Bold = true;
+                        Cell endTimeHeader = cell.Add(1, column.Ordinal + 1, "完成时间");
+                        endTimeHeader.Font.FontFamily = FontFamilies.Roman;
+                        endTimeHeader.Font.Bold = true;
                         break;
                 }
             }
@@ -166,22 +166,22 @@ namespace CaldeRia.Utility
                     int colIndex = j + 1;
                     // Every value is turned to text first and then parsed back by its runtime
                     // type, so the parse uses the current culture.
-                    string strColName = dtSource.Rows[i][j].ToString();
+                    string cellText = dtSource.Rows[i][j].ToString();
                     switch (dtSource.Rows[i][j].GetType().ToString())
                     {
                         case "System.String": //字符串类型 
-                            cell.Add(rowIndex, colIndex, strColName);
+                            cell.Add(rowIndex, colIndex, cellText);
                             break;
                         case "System.DateTime": //日期类型
                             DateTime dateV;
                             // If the date text does not round-trip, TryParse leaves
                             // DateTime.MinValue and that value is written.
-                            DateTime.TryParse(strColName, out dateV);
+                            DateTime.TryParse(cellText, out dateV);
                             cell.Add(rowIndex, colIndex, dateV, xf);
                             break;
                         case "System.Boolean": //布尔型
                             bool boolV = false;
-                            Boolean.TryParse(strColName, out boolV);
+                            Boolean.TryParse(cellText, out boolV);
                             cell.Add(rowIndex, colIndex, boolV);
                             break;
                         case "System.Int16": //整型
@@ -191,7 +191,7 @@ namespace CaldeRia.Utility
                             // Int64 and Byte are parsed into int as well; an Int64 above
                             // Int32.MaxValue fails TryParse and is written as 0.
                             int intV = 0;
-                            int.TryParse(strColName, out intV);
+                            int.TryParse(cellText, out intV);
                             cell.Add(rowIndex, colIndex, intV);
                             break;
                         // A Decimal goes through double, so digits beyond double precision are
@@ -199,7 +199,7 @@ namespace CaldeRia.Utility
                         case "System.Decimal": //浮点型
                         case "System.Double":
                             double doubV = 0;
-                            double.TryParse(strColName, out doubV);
+                            double.TryParse(cellText, out doubV);
                             cell.Add(rowIndex, colIndex, doubV);
                             break;
                         // DBNull and any type not listed, such as TimeSpan or Guid, give an empty
@@ -246,36 +246,36 @@ namespace CaldeRia.Utility
                     // Column headers here are keyed by job property names; columns that are not
                     // matched get no header text.
                     case "jobNo":
-                        Cell cellcloumn0 = cell.Add(1, column.Ordinal + 1, "作业号");
-                        cellcloumn0.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn0.Font.Bold = true;
+                        Cell jobNoHeader = cell.Add(1, column.Ordinal + 1, "作业号");
+                        jobNoHeader.Font.FontFamily = FontFamilies.Roman;
+                        jobNoHeader.Font.Bold = true;
                         break;
                     case "jobStatusName":
-                        Cell cellcloumn1 = cell.Add(1, column.Ordinal + 1, "作业状态");
-                        cellcloumn1.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn1.Font.Bold = true;
+                        Cell jobStatusNameHeader = cell.Add(1, column.Ordinal + 1, "作业状态");
+                        jobStatusNameHeader.Font.FontFamily = FontFamilies.Roman;
+                        jobStatusNameHeader.Font.Bold = true;
                         break;
                     case "frameStart":
-                        Cell cellcloumn2 = cell.Add(1, column.Ordinal + 1, "帧号");
-                        cellcloumn2.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn2.Font.Bold = true;
+                        Cell frameStartHeader = cell.Add(1, column.Ordinal + 1, "帧号");
+                        frameStartHeader.Font.FontFamily = FontFamilies.Roman;
+                        frameStartHeader.Font.Bold = true;
                         break;
                     case "cpuUsage":
-                        Cell cellcloumn3 = cell.Add(1, column.Ordinal + 1, "CPU用量(核时)");
-                        cellcloumn3.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn3.Font.Bold = true;
+                        Cell cpuUsageHeader = cell.Add(1, column.Ordinal + 1, "CPU用量(核时)");
+                        cpuUsageHeader.Font.FontFamily = FontFamilies.Roman;
+                        cpuUsageHeader.Font.Bold = true;
                         break;
 
                     case "timedifference":
-                        Cell cellcloumn6 = cell.Add(1, column.Ordinal + 1, "耗时");
-                        cellcloumn6.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn6.Font.Bold = true;
+                        Cell timedifferenceHeader = cell.Add(1, column.Ordinal + 1, "耗时");
+                        timedifferenceHeader.Font.FontFamily = FontFamilies.Roman;
+                        timedifferenceHeader.Font.Bold = true;
                         break;
 
                     case "money":
-                        Cell cellcloumn8 = cell.Add(1, column.Ordinal + 1, "花费");
-                        cellcloumn8.Font.FontFamily = FontFamilies.Roman;
-                        cellcloumn8.Font.Bold = true;
+                        Cell moneyHeader = cell.Add(1, column.Ordinal + 1, "花费");
+                        moneyHeader.Font.FontFamily = FontFamilies.Roman;
+                        moneyHeader.Font.Bold = true;
                         break;                
                 }
             }
@@ -288,22 +288,22 @@ namespace CaldeRia.Utility
                     // Same row layout: header in row 1, table row i in spreadsheet row i + 2.
                     int rowIndex = i + 2;
                     int colIndex = j + 1;
-                    string strColName = dtSource.Rows[i][j].ToString();
+                    string cellText = dtSource.Rows[i][j].ToString();
                     // Switching on the runtime type of each cell, not the column's DataType, means
                     // a DBNull in any column always becomes an empty cell.
                     switch (dtSource.Rows[i][j].GetType().ToString())
                     {
                         case "System.String": //字符串类型 
-                            cell.Add(rowIndex, colIndex, strColName);
+                            cell.Add(rowIndex, colIndex, cellText);
                             break;
                         case "System.DateTime": //日期类型
                             DateTime dateV;
-                            DateTime.TryParse(strColName, out dateV);
+                            DateTime.TryParse(cellText, out dateV);
                             cell.Add(rowIndex, colIndex, dateV, xf);
                             break;
                         case "System.Boolean": //布尔型
                             bool boolV = false;
-                            Boolean.TryParse(strColName, out boolV);
+                            Boolean.TryParse(cellText, out boolV);
                             cell.Add(rowIndex, colIndex, boolV);
                             break;
                         case "System.Int16": //整型
@@ -313,13 +313,13 @@ namespace CaldeRia.Utility
                             // Same narrowing as the task export: an Int64 value outside the int
                             // range is written as 0.
                             int intV = 0;
-                            int.TryParse(strColName, out intV);
+                            int.TryParse(cellText, out intV);
                             cell.Add(rowIndex, colIndex, intV);
                             break;
                         case "System.Decimal": //浮点型
                         case "System.Double":
                             double doubV = 0;
-                            double.TryParse(strColName, out doubV);
+                            double.TryParse(cellText, out doubV);
                             cell.Add(rowIndex, colIndex, doubV);
                             break;
                         case "System.DBNull": //空值处理

@@ -10,9 +10,9 @@ namespace CaldeRia.Utility
         public object Convert(object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
             string path = "pack://application:,,,/CaldeRia;component/Images/11b.png";
-            bool isYonFan = false;
+            bool hasThumbnail = false;
             if (value == null)
-                isYonFan = false;
+                hasThumbnail = false;
             else
             {
                 // Any non-null value that is not a Job throws InvalidCastException here; only null
@@ -22,10 +22,10 @@ namespace CaldeRia.Utility
                 // still selects the 11a icon.
                 if (job.thumbnail != null && job.thumbnail != "")
                 {
-                    isYonFan = true;
+                    hasThumbnail = true;
                 }
             }
-            if (isYonFan)
+            if (hasThumbnail)
                 path = "pack://application:,,,/CaldeRia;component/Images/11a.png";
             // A new BitmapImage is built on every call, so each binding update loads the image
             // again.

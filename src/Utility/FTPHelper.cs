@@ -13,20 +13,14 @@ namespace CaldeRia.Utility
     /// </summary>
     public class FTPHelper
     {
-        public delegate void delegt(string s);
+        public delegate void ProgressHandler(string s);
         #region 事件定义
-        private static delegt onpro;
-
         /// <summary>
         /// FTP操作事件
         /// </summary>
-        public static event delegt onprogressBar
-        {
-            // The backing delegate is static, so handlers belong to the class rather than to an
-            // instance and stay attached until removed.
-            add { onpro = (delegt)Delegate.Combine(onpro, value); }
-            remove { onpro = (delegt)Delegate.Remove(onpro, value); }
-        }
+        // The event is static, so handlers belong to the class rather than to an instance and
+        // stay attached until removed.
+        public static event ProgressHandler onprogressBar;
         #endregion
         #region 参数定义
         /// <summary>
@@ -368,7 +362,7 @@ namespace CaldeRia.Utility
         /// </summary>
         /// <param name="ftpFile"></param>
         /// <returns></returns>
-        public bool MaikDir(string ftpFile)
+        public bool MakeDir(string ftpFile)
         {
             // This local variable hides the field of the same name, so the response closed below
             // is always this request's own.

@@ -274,10 +274,10 @@ namespace CaldeRia.Utility
         {
             try
             {
-                Byte[] ZkByte = System.Text.Encoding.UTF8.GetBytes(str);
+                Byte[] bytes = System.Text.Encoding.UTF8.GetBytes(str);
                 System.Text.UTF8Encoding utfWithBom = new System.Text.UTF8Encoding(true);
-                ZkByte = utfWithBom.GetPreamble().Concat(ZkByte).ToArray();
-                return utfWithBom.GetString(ZkByte);
+                bytes = utfWithBom.GetPreamble().Concat(bytes).ToArray();
+                return utfWithBom.GetString(bytes);
             }
             catch (Exception ex) {
                 return str;
@@ -288,12 +288,12 @@ namespace CaldeRia.Utility
         {
             try
             {
-                Byte[] ZkByte = System.Text.Encoding.UTF8.GetBytes(str);
+                Byte[] bytes = System.Text.Encoding.UTF8.GetBytes(str);
                 System.Text.UTF8Encoding utfWithBom = new System.Text.UTF8Encoding(true);
                 System.Text.UTF8Encoding utfWithOutBom = new System.Text.UTF8Encoding(false);
-                if (ZkByte.Take(3).SequenceEqual(utfWithBom.GetPreamble()))
-                    ZkByte = ZkByte.Skip(3).ToArray();
-                return utfWithOutBom.GetString(ZkByte);
+                if (bytes.Take(3).SequenceEqual(utfWithBom.GetPreamble()))
+                    bytes = bytes.Skip(3).ToArray();
+                return utfWithOutBom.GetString(bytes);
             }
             catch (Exception ex)
             {

@@ -95,8 +95,8 @@ namespace CaldeRia.Utility
                     string remotePath = string.Format("ftp://{0}/{1}/{2}", FTPHost, "clientErrorLog", CustomerInfo.UserInfo.AccountName + "/" + DateTime.Now.ToString("yyyyMMdd") + ".txt");
                     string checkpath = string.Format("ftp://{0}/{1}/{2}", FTPHost, "clientErrorLog", CustomerInfo.UserInfo.AccountName + "/");
                     LogHelper.WriteLog("Ftp上传路径:" + remotePath);
-                    // The upload is attempted whichever value MaikDir returns.
-                    if (ftpClient.MaikDir(checkpath))
+                    // The upload is attempted whichever value MakeDir returns.
+                    if (ftpClient.MakeDir(checkpath))
                     {
                         ftpClient.ftpUpload(path, remotePath, 0);
                     }

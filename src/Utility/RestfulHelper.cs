@@ -147,13 +147,13 @@ namespace CaldeRia.Utility
                     string str = string.Empty;
                     // Reads the server's error body line by line, trims each line and joins them
                     // with no separator. "  at A" and "  at B" become "at Aat B".
-                    HttpWebResponse respon = ex.Response as HttpWebResponse;
+                    HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
                     // Comparing the enum name means only an HTTP 500 response has its body read.
                     // Any other status whose message contains "500" goes straight to the upload.
-                    if (respon.StatusCode.ToString().Equals("InternalServerError"))
+                    if (errorResponse.StatusCode.ToString().Equals("InternalServerError"))
                     {
-                        Stream responStream = respon.GetResponseStream();
-                        StreamReader response = new StreamReader(responStream);
+                        Stream errorStream = errorResponse.GetResponseStream();
+                        StreamReader response = new StreamReader(errorStream);
 
                         string read = "";
                         while (read!=null)
@@ -228,11 +228,11 @@ namespace CaldeRia.Utility
                 {
                     LogHelper.WriteLog(ex, "调用接口：" + HideToken(url) + "出错，参数：" + json);
                     string str = string.Empty;
-                    HttpWebResponse respon = ex.Response as HttpWebResponse;
-                    if (respon.StatusCode.ToString().Equals("InternalServerError"))
+                    HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
+                    if (errorResponse.StatusCode.ToString().Equals("InternalServerError"))
                     {
-                        Stream responStream = respon.GetResponseStream();
-                        StreamReader response = new StreamReader(responStream);
+                        Stream errorStream = errorResponse.GetResponseStream();
+                        StreamReader response = new StreamReader(errorStream);
 
                         string read = "";
                         while (read != null)
@@ -302,11 +302,11 @@ namespace CaldeRia.Utility
                 {
                     LogHelper.WriteLog(ex, "调用接口：" + HideToken(url) + "出错，参数：" + data);
                     string str = string.Empty;
-                    HttpWebResponse respon = ex.Response as HttpWebResponse;
-                    if (respon.StatusCode.ToString().Equals("InternalServerError"))
+                    HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
+                    if (errorResponse.StatusCode.ToString().Equals("InternalServerError"))
                     {
-                        Stream responStream = respon.GetResponseStream();
-                        StreamReader response = new StreamReader(responStream);
+                        Stream errorStream = errorResponse.GetResponseStream();
+                        StreamReader response = new StreamReader(errorStream);
 
                         string read = "";
                         while (read != null)

@@ -16,30 +16,30 @@ namespace CaldeRia.Utility
             {
                 // Stays empty for a SubmitType outside Plugin and Manual, so only "(direction)"
                 // may show.
-                string SUBMITTYPE = string.Empty;
+                string submitTypeText = string.Empty;
 
                 if (value is ClientTask)
                 {
                     ClientTask task = (ClientTask)value;
-                    SubmitType SubmitTypes = task.SubmitType;
-                    switch (SubmitTypes)
+                    SubmitType submitType = task.SubmitType;
+                    switch (submitType)
                     {
-                        case SubmitType.Plugin: SUBMITTYPE = LangHelper.GetLiteral("Utility.Converter.L1"); break;
-                        case SubmitType.Manual: SUBMITTYPE = LangHelper.GetLiteral("Utility.Converter.L2"); break;
+                        case SubmitType.Plugin: submitTypeText = LangHelper.GetLiteral("Utility.Converter.L1"); break;
+                        case SubmitType.Manual: submitTypeText = LangHelper.GetLiteral("Utility.Converter.L2"); break;
                     }
                     // Upload and Download each add their own suffix. Any other transfer status
                     // leaves the label bare.
                     if (task.TransferType == TransferStatus.Upload)
                     {
-                        SUBMITTYPE = SUBMITTYPE + "(" + LangHelper.GetLiteral("Utility.Converter.L29") + ")";
+                        submitTypeText = submitTypeText + "(" + LangHelper.GetLiteral("Utility.Converter.L29") + ")";
                     }
                     if (task.TransferType == TransferStatus.Download)
                     {
-                        SUBMITTYPE = SUBMITTYPE + "(" + LangHelper.GetLiteral("Utility.Converter.L28") + ")";
+                        submitTypeText = submitTypeText + "(" + LangHelper.GetLiteral("Utility.Converter.L28") + ")";
                     }
                 }
 
-                return SUBMITTYPE;
+                return submitTypeText;
             }
             catch (Exception)
             {

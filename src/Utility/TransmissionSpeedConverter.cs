@@ -18,8 +18,8 @@ namespace CaldeRia.Utility
                 try
                 {
                     ClientTask task = value as ClientTask;
-                    string[] spaces;
-                    long num;
+                    string[] fields;
+                    long speed;
                     // Suspended tasks show no speed.
                     if (task.IsSuspend) return string.Empty;
                     if (task.CurrStatus == enumTaskStatus.Uploading || task.CurrStatus == enumTaskStatus.Uploaded)
@@ -28,13 +28,13 @@ namespace CaldeRia.Utility
                         // length test guards the indexing.
                         if (task.UploadJob != null && task.UploadJob.InstantMessaging.Split(',') != null && task.UploadJob.InstantMessaging.Split(',').Length > 1)
                         {         
-                            spaces = task.UploadJob.InstantMessaging.Split(',');
+                            fields = task.UploadJob.InstantMessaging.Split(',');
                             // A difference of zero or less, for example a counter reset, shows as
                             // "0KB/s" instead of a negative speed.
-                            num = long.Parse(spaces[1]) - long.Parse(spaces[0]);
-                            if (num > 0)
+                            speed = long.Parse(fields[1]) - long.Parse(fields[0]);
+                            if (speed > 0)
                             {
-                                return Helper.ToGBMBKB(num) + "/s";
+                                return Helper.ToGBMBKB(speed) + "/s";
                             }
                             else
                             {
@@ -48,11 +48,11 @@ namespace CaldeRia.Utility
                     {
                         if (task.DownloadJob != null && task.DownloadJob.InstantMessaging.Split(',') != null && task.DownloadJob.InstantMessaging.Split(',').Length > 1)
                         {
-                            spaces = task.DownloadJob.InstantMessaging.Split(',');
-                            num = long.Parse(spaces[1]) - long.Parse(spaces[0]);
-                            if (num > 0)
+                            fields = task.DownloadJob.InstantMessaging.Split(',');
+                            speed = long.Parse(fields[1]) - long.Parse(fields[0]);
+                            if (speed > 0)
                             {
-                                return Helper.ToGBMBKB(num) + "/s";
+                                return Helper.ToGBMBKB(speed) + "/s";
                             }
                             else
                             {

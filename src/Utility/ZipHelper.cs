@@ -89,10 +89,10 @@ namespace CaldeRia.Utility
                                 // Every file goes flat under the input folder by file name alone,
                                 // so folder structure is dropped; two files with the same name in
                                 // different folders produce duplicate entry names.
-                                ZipEntry entry1 = new ZipEntry(GetString(entry));
-                                entry1.IsUnicodeText = true;
-                                entry1.DateTime = DateTime.Now;
-                                zipOutputStream.PutNextEntry(entry1);
+                                ZipEntry zipEntry = new ZipEntry(GetString(entry));
+                                zipEntry.IsUnicodeText = true;
+                                zipEntry.DateTime = DateTime.Now;
+                                zipOutputStream.PutNextEntry(zipEntry);
 
                                 byte[] data = new byte[4096]; //缓存区
                                 using (FileStream fsr = File.OpenRead(zipFile))
@@ -180,10 +180,10 @@ namespace CaldeRia.Utility
                             if (!string.IsNullOrEmpty(strFoldersWithOutZipFileName))
                                 strFoldersWithOutZipFileName = strFoldersWithOutZipFileName.Trim(new char[] { '\\' }) + "\\";
                             string entry = CONSTANT.TOPPROJECTINPUTFOLDERNAME + @"\" + strFoldersWithOutZipFileName + Path.GetFileName(zipFile);//entry表示压缩文件夹下的相对路径或者文件名
-                            ZipEntry entry1 = new ZipEntry(GetString(entry));
-                            entry1.IsUnicodeText = true;
-                            entry1.DateTime = DateTime.Now;
-                            zipOutputStream.PutNextEntry(entry1);
+                            ZipEntry zipEntry = new ZipEntry(GetString(entry));
+                            zipEntry.IsUnicodeText = true;
+                            zipEntry.DateTime = DateTime.Now;
+                            zipOutputStream.PutNextEntry(zipEntry);
 
                             var buffer = new byte[4096]; //缓存区
                             using (var fsr = File.OpenRead(zipFile))
@@ -302,13 +302,13 @@ namespace CaldeRia.Utility
                         {
                             if (zipFile.Substring(zipFile.Length - 1) == @"/")
                             {
-                                string option1 = zipFile.Replace(strZipTopDirectoryPath, "");
-                                if (option1.StartsWith(@"/"))
+                                string entryName = zipFile.Replace(strZipTopDirectoryPath, "");
+                                if (entryName.StartsWith(@"/"))
                                 {
-                                    option1 = option1.Substring(1);
+                                    entryName = entryName.Substring(1);
                                 }
-                                option1 = strRootPath + option1;
-                                ZipEntry entry = new ZipEntry(GetString(option1));
+                                entryName = strRootPath + entryName;
+                                ZipEntry entry = new ZipEntry(GetString(entryName));
                                 entry.IsUnicodeText = true;
                                 entry.DateTime = DateTime.Now;
                                 zipOutputStream.PutNextEntry(entry);
@@ -323,10 +323,10 @@ namespace CaldeRia.Utility
                                 // without the root folder.
                                 if (WithRootPath && entry.StartsWith(@"\"))
                                     entry = strRootPathWithFile + entry;
-                                ZipEntry entry1 = new ZipEntry(GetString(entry));
-                                entry1.IsUnicodeText = true;
-                                entry1.DateTime = DateTime.Now;
-                                zipOutputStream.PutNextEntry(entry1);
+                                ZipEntry zipEntry = new ZipEntry(GetString(entry));
+                                zipEntry.IsUnicodeText = true;
+                                zipEntry.DateTime = DateTime.Now;
+                                zipOutputStream.PutNextEntry(zipEntry);
 
                                 byte[] data = new byte[4096]; //缓存区
                                 using (FileStream fsr = File.OpenRead(zipFile))
@@ -415,31 +415,31 @@ namespace CaldeRia.Utility
                         {
                             if (zipFile.Substring(zipFile.Length - 1) == @"/")
                             {
-                                string option1 = zipFile.Replace(strZipTopDirectoryPath, "");
-                                if (option1.StartsWith(@"/"))
+                                string entryName = zipFile.Replace(strZipTopDirectoryPath, "");
+                                if (entryName.StartsWith(@"/"))
                                 {
-                                    option1 = option1.Substring(1);
+                                    entryName = entryName.Substring(1);
                                 }
-                                option1 = INFolder + option1;
-                                ZipEntry entry1 = new ZipEntry(GetString(option1));
-                                entry1.IsUnicodeText = true;
-                                entry1.DateTime = DateTime.Now;
-                                zipOutputStream.PutNextEntry(entry1);
+                                entryName = INFolder + entryName;
+                                ZipEntry zipEntry = new ZipEntry(GetString(entryName));
+                                zipEntry.IsUnicodeText = true;
+                                zipEntry.DateTime = DateTime.Now;
+                                zipOutputStream.PutNextEntry(zipEntry);
                             }
                             else
                             {
-                                string option1 = strZipTopDirectoryPath.Length > 0 ? zipFile.Replace(strZipTopDirectoryPath, "") : Path.GetFileName(zipFile);
-                                if (option1.StartsWith(@"/"))
+                                string entryName = strZipTopDirectoryPath.Length > 0 ? zipFile.Replace(strZipTopDirectoryPath, "") : Path.GetFileName(zipFile);
+                                if (entryName.StartsWith(@"/"))
                                 {
                                     // Substring(0) returns the same string, so a leading "/" is
                                     // kept here.
-                                    option1 = option1.Substring(0);
+                                    entryName = entryName.Substring(0);
                                 }
-                                option1 = INFolder + option1;
-                                ZipEntry entry1 = new ZipEntry(GetString(option1));
-                                entry1.IsUnicodeText = true;
-                                entry1.DateTime = DateTime.Now;
-                                zipOutputStream.PutNextEntry(entry1);
+                                entryName = INFolder + entryName;
+                                ZipEntry zipEntry = new ZipEntry(GetString(entryName));
+                                zipEntry.IsUnicodeText = true;
+                                zipEntry.DateTime = DateTime.Now;
+                                zipOutputStream.PutNextEntry(zipEntry);
 
                                 byte[] data = new byte[4096]; //缓存区
                                 using (FileStream fsr = File.OpenRead(zipFile))
@@ -549,36 +549,36 @@ namespace CaldeRia.Utility
                                 //业务需求，压缩文件时填入文件basepath：比如H:/basepath/test/下面包含2个文件，分别是test/source/**.txt test/excute/**.txt,传入以base/test/文件夹目录，待解压缩时，解压后文件夹路径是H:/test/source/下
                                 //如果要压缩文件夹则要根目录为第一级文件，比如压缩文件夹test/source/下面文件夹，则压缩机给路径应该是H:/basepath/test/test/
                                 //这样source文件夹就是第一级文件
-                                string option1 = zipFile.Replace(strZipTopDirectoryPath, "");
-                                if (option1.StartsWith(@"/"))
+                                string entryName = zipFile.Replace(strZipTopDirectoryPath, "");
+                                if (entryName.StartsWith(@"/"))
                                 {
-                                    option1 = option1.Substring(1);
+                                    entryName = entryName.Substring(1);
                                 }
                                 // For paths still holding a drive, such as "C:\data\x.txt" when
                                 // the top path did not match, group 1 keeps what follows the drive
                                 // root, so "C:\data\x.txt" becomes "data\x.txt".
                                 Regex re = new Regex(@"\w\:\\(.*)");
-                                if (re.IsMatch(option1))
-                                    option1 = re.Match(option1).Groups[1].Value;
-                                ZipEntry entry1 = new ZipEntry(GetString(option1));
-                                entry1.IsUnicodeText = true;
-                                entry1.DateTime = DateTime.Now;
-                                zipOutputStream.PutNextEntry(entry1);
+                                if (re.IsMatch(entryName))
+                                    entryName = re.Match(entryName).Groups[1].Value;
+                                ZipEntry zipEntry = new ZipEntry(GetString(entryName));
+                                zipEntry.IsUnicodeText = true;
+                                zipEntry.DateTime = DateTime.Now;
+                                zipOutputStream.PutNextEntry(zipEntry);
                             }
                             else
                             {
-                                string option1 = zipFile.Replace(strZipTopDirectoryPath, "");
-                                if (option1.StartsWith(@"/"))
+                                string entryName = zipFile.Replace(strZipTopDirectoryPath, "");
+                                if (entryName.StartsWith(@"/"))
                                 {
-                                    option1 = option1.Substring(0);
+                                    entryName = entryName.Substring(0);
                                 }
                                 Regex re = new Regex(@"\w\:\\(.*)");
-                                if (re.IsMatch(option1))
-                                    option1 = re.Match(option1).Groups[1].Value;
-                                ZipEntry entry1 = new ZipEntry(GetString(option1));
-                                entry1.IsUnicodeText = true;
-                                entry1.DateTime = DateTime.Now;
-                                zipOutputStream.PutNextEntry(entry1);
+                                if (re.IsMatch(entryName))
+                                    entryName = re.Match(entryName).Groups[1].Value;
+                                ZipEntry zipEntry = new ZipEntry(GetString(entryName));
+                                zipEntry.IsUnicodeText = true;
+                                zipEntry.DateTime = DateTime.Now;
+                                zipOutputStream.PutNextEntry(zipEntry);
 
                                 byte[] data = new byte[4096]; //缓存区
                                 using (FileStream fsr = File.OpenRead(zipFile))

@@ -40,7 +40,7 @@ namespace CaldeRia.Tests
             string folder = platform.FtpRoot + "/clientErrorLog/demo/";
 
             Assert.True(ftp.ftpconn());
-            Assert.True(ftp.MaikDir(folder));
+            Assert.True(ftp.MakeDir(folder));
             Assert.True(ftp.ftpUpload(local, folder + "upload.txt", 0));
 
             Assert.Equal(File.ReadAllBytes(local), File.ReadAllBytes(ServerFile("clientErrorLog/demo/upload.txt")));
