@@ -101,11 +101,11 @@ namespace CaldeRia
         private void CheckAdministrator()
         {
             // 检查当前用户是否有管理员权限
-            System.Security.Principal.WindowsIdentity id = System.Security.Principal.WindowsIdentity.GetCurrent();
-            System.Security.Principal.WindowsPrincipal wp = new System.Security.Principal.WindowsPrincipal(id);
-            bool r = wp.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
+            System.Security.Principal.WindowsIdentity identity = System.Security.Principal.WindowsIdentity.GetCurrent();
+            System.Security.Principal.WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(identity);
+            bool isAdministrator = principal.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
 
-            if (!r)
+            if (!isAdministrator)
             {
               // 以管理员权限重新启动
               ProcessStartInfo startInfo = new ProcessStartInfo(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);

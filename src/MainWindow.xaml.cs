@@ -211,18 +211,18 @@ namespace CaldeRia
         /// <param name="URL"></param>
         public void GetServerXML(string URL)
         {
-            WebRequest myre = WebRequest.Create(URL);
-            WebResponse myrep = null;
-            Stream st = null;
+            WebRequest request = WebRequest.Create(URL);
+            WebResponse response = null;
+            Stream stream = null;
             try
             {
-                myrep = myre.GetResponse();
-                st = myrep.GetResponseStream();
+                response = request.GetResponse();
+                stream = response.GetResponseStream();
                 XmlDocument xdoc = new XmlDocument();
                 // Setting XmlResolver to null stops the loader from fetching external DTDs or
                 // entities referenced by the downloaded document.
                 xdoc.XmlResolver = null;
-                xdoc.Load(st);
+                xdoc.Load(stream);
                 xdoc.Save(temp + "\\AutoUpdater.xml");
             }
             catch (Exception ex)
@@ -236,14 +236,14 @@ namespace CaldeRia
                 //在finally关闭
 
                 //关闭流对象
-                if (st != null)
+                if (stream != null)
                 {
-                    st.Close();
+                    stream.Close();
                 }
                 //关闭webResponse对象
-                if (myrep != null)
+                if (response != null)
                 {
-                    myrep.Close();
+                    response.Close();
                 }
             }
         }
@@ -694,9 +694,7 @@ namespace CaldeRia
         {
             // The title-bar close button only hides the window. It does not raise Closing, so the
             // tray prompt is skipped.
-            Window win = this as Window;
-            if (win != null)
-                win.Hide();
+            this.Hide();
         }
 
         private void windowsMove_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
