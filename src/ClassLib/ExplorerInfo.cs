@@ -36,12 +36,10 @@ namespace CaldeRia.ClassLib
         /// </summary>
         public ExplorerInfo Clone()
         {
-            ExplorerInfo ei = new ExplorerInfo();
             // The copy is a JSON round trip, so it holds only what survives serialization, and the
             // child collections become new objects rather than shared ones.
             string jsonData = Helper.ToJson(this);
-            ei = Helper.JsonToObject<ExplorerInfo>(jsonData);
-            return ei;
+            return Helper.JsonToObject<ExplorerInfo>(jsonData);
         }
 
         #endregion
