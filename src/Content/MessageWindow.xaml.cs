@@ -73,22 +73,22 @@ namespace CaldeRia.Content
         {
             // Clears every ContentClick subscriber whenever a new notification is shown.
             MessageWindow.ContentClick = null;          
-            MessageWindow mw = new MessageWindow(title, message);    
+            MessageWindow window = new MessageWindow(title, message);    
             Storyboard hide = MessageWindow.HideAnimation;
-            mw.Show();
+            window.Show();
             MessageWindow.ShowAnimation.Begin();
-            DispatcherTimer timer1 = new DispatcherTimer();
+            DispatcherTimer hideTimer = new DispatcherTimer();
             // Five seconds after showing, the hide animation starts once; the timer stops itself
             // so it never repeats.
-            timer1.Interval = new TimeSpan(0, 0, 5);//过5秒执行一次
-            timer1.Tick += (s1, e1) =>
+            hideTimer.Interval = new TimeSpan(0, 0, 5);//过5秒执行一次
+            hideTimer.Tick += (s1, e1) =>
             {
-                timer1.Stop();                
+                hideTimer.Stop();                
                 // Runs this window's own hide storyboard, even when a later window has replaced
                 // the shared one.
                 hide.Begin();
             };
-            timer1.Start();
+            hideTimer.Start();
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)

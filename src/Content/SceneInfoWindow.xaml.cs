@@ -9,7 +9,7 @@ namespace CaldeRia.Content
     /// </summary>
     public partial class SceneInfoWindow : Window
     {
-        public event EventHandler onMouseDouble1Click;
+        public event EventHandler onMouseDoubleClick;
         /// <summary>
         /// Replaced by the caller's object in DataInit; the default only exists so request is
         /// non-null before that.
@@ -34,29 +34,29 @@ namespace CaldeRia.Content
 
             // Both ends default to now, so a missing start or end time yields a span measured
             // against the present moment.
-            TimeSpan t1 = new TimeSpan(DateTime.Now.Ticks);
-            TimeSpan t2 = new TimeSpan(DateTime.Now.Ticks);
+            TimeSpan start = new TimeSpan(DateTime.Now.Ticks);
+            TimeSpan end = new TimeSpan(DateTime.Now.Ticks);
 
             if (request.taskStartTime != null)
             {
                 // Assumes the start time string is parseable by DateTime.Parse in the current
                 // culture; otherwise this throws.
-                t1 = new TimeSpan(DateTime.Parse(request.taskStartTime.ToString()).Ticks);
+                start = new TimeSpan(DateTime.Parse(request.taskStartTime.ToString()).Ticks);
             }
             if (request.endTime != null)
             {
-                t2 = new TimeSpan(DateTime.Parse(request.endTime.ToString()).Ticks);
+                end = new TimeSpan(DateTime.Parse(request.endTime.ToString()).Ticks);
             }
-            TimeSpan t3 = t2.Subtract(t1);
+            TimeSpan renderSpan = end.Subtract(start);
 
             // Minutes are dropped: 1 day 3 h 50 min shows as 27 hours, and 50 minutes shows as 0.
-            if (t3.Days == 0)
+            if (renderSpan.Days == 0)
             {
-                RenderTime.Text = t3.Hours + "(小时)";
+                RenderTime.Text = renderSpan.Hours + "(小时)";
             }
             else
             {
-                RenderTime.Text = Convert.ToString((t3.Days * 24) + t3.Hours) + "(小时)";
+                RenderTime.Text = Convert.ToString((renderSpan.Days * 24) + renderSpan.Hours) + "(小时)";
             }
 
             // With neither time known both ends are now, so the span would already be about zero;
@@ -85,9 +85,9 @@ namespace CaldeRia.Content
 
         private void RenderTask_Click(object sender, RoutedEventArgs e)
         {
-            // Throws if no handler subscribed to onMouseDouble1Click; the handler receives the
+            // Throws if no handler subscribed to onMouseDoubleClick; the handler receives the
             // Request as sender.
-            onMouseDouble1Click(this.request, e);
+            onMouseDoubleClick(this.request, e);
             this.DialogResult = false;
         }
     }

@@ -86,7 +86,7 @@ namespace CaldeRia.Content
                         // collections, so they see the changes.
                         if (ei.Type == EiType.RootFolder)
                         {
-                            List<ExplorerInfo> eiList = this.GetServerExploer(ei.Location);
+                            List<ExplorerInfo> eiList = this.GetServerExplorer(ei.Location);
                             this.Dispatcher.Invoke(new Action(delegate()
                             {
                                 this.directoryStructure.Clear();
@@ -171,7 +171,7 @@ namespace CaldeRia.Content
                                     }
                                     // A failed listing for one folder is logged and reported in
                                     // the status bar, and the loop goes on with the next folder.
-                                    List<ExplorerInfo> eiList = this.GetServerExploer(ee.Location);
+                                    List<ExplorerInfo> eiList = this.GetServerExplorer(ee.Location);
                                     // BeginInvoke does not wait, so these additions can be applied
                                     // after the finally block below has stopped the spinner and
                                     // cleared IsAsyncIng.
@@ -255,7 +255,7 @@ namespace CaldeRia.Content
                 {
                     try
                     {
-                        List<ExplorerInfo> eiTempList = this.GetServerExploer(ei.Location);
+                        List<ExplorerInfo> eiTempList = this.GetServerExplorer(ei.Location);
                         this.Dispatcher.Invoke(new Action(delegate()
                         {
                             // Clearing first drops the old children. Every child folder in the new
@@ -330,7 +330,7 @@ namespace CaldeRia.Content
                                     {
                                         ee.FolderType = FolderType.Other;
                                     }
-                                    List<ExplorerInfo> eiList = this.GetServerExploer(ee.Location);
+                                    List<ExplorerInfo> eiList = this.GetServerExplorer(ee.Location);
                                     this.Dispatcher.Invoke(new Action(delegate()
                                     {
                                         eiList.ForEach(p =>
@@ -409,7 +409,7 @@ namespace CaldeRia.Content
         /// Errors are logged here and rethrown, so the caller's catch sets the status message.
         /// Folders and files come back mixed, and callers split them by Type.
         /// </summary>
-        public List<ExplorerInfo> GetServerExploer(string serverPath)
+        public List<ExplorerInfo> GetServerExplorer(string serverPath)
         {
             List<ExplorerInfo> eiList = new List<ExplorerInfo>();
             try
@@ -418,7 +418,7 @@ namespace CaldeRia.Content
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex, "ucManualTask.GetServerExploer");
+                LogHelper.WriteLog(ex, "ucManualTask.GetServerExplorer");
                 throw ex;
             }
             return eiList;
@@ -519,18 +519,15 @@ namespace CaldeRia.Content
             // oldLocation in the path. Example: renaming "/working/acct/P1/x/" to
             // "/working/acct/P1/y/" turns "/working/acct/P1/x/a.mp4" into
             // "/working/acct/P1/y/a.mp4". Children not yet fetched are not touched.
-            ExplorerInfo ei2;
             //更改Location
-            foreach (ExplorerInfo e1 in ei.FolderChildren)
+            foreach (ExplorerInfo folder in ei.FolderChildren)
             {
-                ei2 = e1;
-                ei2.Location = ei2.Location.Replace(oldLocation, newLocation);
-                this.RecursiveUpdate(ei2, newLocation, oldLocation);
+                folder.Location = folder.Location.Replace(oldLocation, newLocation);
+                this.RecursiveUpdate(folder, newLocation, oldLocation);
             }
-            foreach (ExplorerInfo e2 in ei.FileChildren)
+            foreach (ExplorerInfo file in ei.FileChildren)
             {
-                ei2 = e2;
-                ei2.Location = ei2.Location.Replace(oldLocation, newLocation);
+                file.Location = file.Location.Replace(oldLocation, newLocation);
             }
 
         }
@@ -701,7 +698,7 @@ namespace CaldeRia.Content
 
             lock (new object())
             {
-                LocalUpLoad UpLoadFile = new LocalUpLoad();
+                LocalUpLoad localUpLoad = new LocalUpLoad();
 
                 string serverPath = customerExplorer.Location;
                 CustomerInfo.StatusInfo.StatusMessage = (Path.GetFileName(uploadFilePath) + "文件，正在上传...0.00%");
@@ -714,7 +711,7 @@ namespace CaldeRia.Content
                     try
                     {
                         del.EndInvoke(o);
-                        ExplorerInfo ei = new ExplorerInfo() { Icon = "/CaldeRia;component/Images/mfile.png", Location = serverPath + "/" + Path.GetFileName(uploadFilePath), Name = Path.GetFileName(uploadFilePath), ShowName = Path.GetFileName(uploadFilePath), Type = EiType.RootFolder, ModificationTime = System.DateTime.Now.ToString(), FileSize = UpLoadFile.GetFileSize() };
+                        ExplorerInfo ei = new ExplorerInfo() { Icon = "/CaldeRia;component/Images/mfile.png", Location = serverPath + "/" + Path.GetFileName(uploadFilePath), Name = Path.GetFileName(uploadFilePath), ShowName = Path.GetFileName(uploadFilePath), Type = EiType.RootFolder, ModificationTime = System.DateTime.Now.ToString(), FileSize = localUpLoad.GetFileSize() };
                         customerExplorer.FileChildren.Add(ei);
                         CustomerInfo.StatusInfo.StatusMessage = (Path.GetFileName(uploadFilePath) + "文件，上传完毕");
                         this.Dispatcher.Invoke(new Action(delegate()
@@ -732,14 +729,14 @@ namespace CaldeRia.Content
 
                 System.Threading.ThreadPool.QueueUserWorkItem((item) =>
                 {
-                    AsyncUploaddelegate del = new AsyncUploaddelegate(UpLoadFile.Upload);
+                    AsyncUploaddelegate del = new AsyncUploaddelegate(localUpLoad.Upload);
                     del.BeginInvoke(serverPath, uploadFilePath, callback, del);
                     decimal progress = 0;
                     while (true)
                     {
                         if (progress >= 1)
                             break;
-                        progress = UpLoadFile.GetProgress();
+                        progress = localUpLoad.GetProgress();
                         // GetProgress returns a fraction, so 0.4567 is shown as "45.67%". The loop
                         // ends once it reaches 1.
                         CustomerInfo.StatusInfo.StatusMessage = (Path.GetFileName(uploadFilePath) + "文件，正在上传..." + (progress * 100).ToString("0.00") + "%");
@@ -1597,9 +1594,9 @@ namespace CaldeRia.Content
         {
 
             string selectedPath = txtFolderPath.Text;
-            if (Directory.Exists(@selectedPath))
+            if (Directory.Exists(selectedPath))
             {
-                string dirname = Path.GetFileName(@selectedPath);
+                string dirname = Path.GetFileName(selectedPath);
                 ExplorerInfo newei = new ExplorerInfo();
                 ManualUploadTask mt;
                 if (!IsSaveResource)
@@ -1746,16 +1743,15 @@ namespace CaldeRia.Content
                     return;
                 }
             }
-            ManualUploadTask mt;
-            mt = ManualClsCreation.CreateUploadFiles(txtFilePath.Text.Split(';'), IsSaveResource ? CONSTANT.UPLOADTOASSETFOLDERFLAG : customerExplorer.Location);
+            ManualUploadTask mt = ManualClsCreation.CreateUploadFiles(txtFilePath.Text.Split(';'), IsSaveResource ? CONSTANT.UPLOADTOASSETFOLDERFLAG : customerExplorer.Location);
 
             // The server marks which files already exist in the media library, and any such file
             // cancels the upload. This check runs for every file upload, not only media library
             // ones.
             string responseJson = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MTMZCHECKFILENAME, Helper.ToJson(mt));
-            var nmt = Helper.JsonToObject<ManualUploadTask>(responseJson);
+            var checkedTask = Helper.JsonToObject<ManualUploadTask>(responseJson);
             string duplicateNames = string.Empty;
-            nmt.AssetFileList.Where(a => a.IsExist).ToList().ForEach(b =>
+            checkedTask.AssetFileList.Where(a => a.IsExist).ToList().ForEach(b =>
             {
                 // Names are collected with a leading comma that is trimmed afterwards. Example:
                 // a.mp4 and b.mov give ",a.mp4,b.mov", then "a.mp4,b.mov".
@@ -1950,10 +1946,10 @@ namespace CaldeRia.Content
         private void btnOperationGuide_Click(object sender, RoutedEventArgs e)
         {
             // Assumes the control is hosted in MainWindow; the cast throws otherwise.
-            var mw = (MainWindow)System.Windows.Window.GetWindow(this);
-            mw.operationGuide.OperationGuidePageName = "ucManualTask";
-            mw.operationGuide.PageName = CONSTANT.OPERATIONGUIDEPAGENAME;
-            mw.operationGuide.Visibility = Visibility.Visible;
+            var mainWindow = (MainWindow)System.Windows.Window.GetWindow(this);
+            mainWindow.operationGuide.OperationGuidePageName = "ucManualTask";
+            mainWindow.operationGuide.PageName = CONSTANT.OPERATIONGUIDEPAGENAME;
+            mainWindow.operationGuide.Visibility = Visibility.Visible;
         }
 
         private void lbFiles_DragEnter(object sender, DragEventArgs e)
@@ -2007,7 +2003,7 @@ namespace CaldeRia.Content
             if (fileList.Count > 0)
             {
                 txtFilePath.Text = string.Join(";", fileList.ToArray());
-                Button_Click_4(null, null); ;
+                Button_Click_4(null, null);
             }
         }
 
@@ -2016,8 +2012,8 @@ namespace CaldeRia.Content
         /// Both delegates match the (server path, local path) signature of Upload and Download.
         /// BeginInvoke on them runs the call on a pool thread, which .NET Framework supports.
         /// </summary>
-        private delegate bool AsyncDownloaddelegate(string sp, string lp);
+        private delegate bool AsyncDownloaddelegate(string serverPath, string localPath);
 
-        private delegate bool AsyncUploaddelegate(string sp, string lp);
+        private delegate bool AsyncUploaddelegate(string serverPath, string localPath);
     }
 }

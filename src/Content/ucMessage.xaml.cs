@@ -65,18 +65,18 @@ namespace CaldeRia.Content
         {
             try
             {
-                string provider = RestfulHelper.GetData(CONSTANT.PLATFORMURL + CONSTANT.MSG_TYPE, "", 0, 0);
-                List<Message> priceinfo = JsonConvert.DeserializeObject<List<Message>>(provider);
+                string reply = RestfulHelper.GetData(CONSTANT.PLATFORMURL + CONSTANT.MSG_TYPE, "", 0, 0);
+                List<Message> options = JsonConvert.DeserializeObject<List<Message>>(reply);
                 Message listitem = new Message { codeDisplay = LangHelper.GetLiteral("Content.ucMessage.L5"), codeValue = "" };
 
-                if (priceinfo != null)
+                if (options != null)
                 {
                     // The empty codeValue entry at index 0 becomes the default selection.
                     // Selecting it sends msgType= empty, meaning no type filter.
-                    priceinfo.Insert(0, listitem);
+                    options.Insert(0, listitem);
                 }
                 if (CustomerInfo.UserInfo != null)
-                    UserLocalInfo<List<Message>>.Save(priceinfo, CONSTANT.MSG_TYPES);
+                    UserLocalInfo<List<Message>>.Save(options, CONSTANT.MSG_TYPES);
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                 {
                     this.cbType.ItemsSource = UserLocalInfo<List<Message>>.Load(CONSTANT.MSG_TYPES);
@@ -103,16 +103,16 @@ namespace CaldeRia.Content
         {
             try
             {
-                string provider = RestfulHelper.GetData(CONSTANT.PLATFORMURL + CONSTANT.READ_FLAG, "", 0, 0);
-                List<Message> priceinfo = JsonConvert.DeserializeObject<List<Message>>(provider);
+                string reply = RestfulHelper.GetData(CONSTANT.PLATFORMURL + CONSTANT.READ_FLAG, "", 0, 0);
+                List<Message> options = JsonConvert.DeserializeObject<List<Message>>(reply);
                 Message listitem = new Message { codeDisplay = LangHelper.GetLiteral("Content.ucMessage.L5"), codeValue = "" };
 
-                if (priceinfo != null)
+                if (options != null)
                 {
-                    priceinfo.Insert(0, listitem);
+                    options.Insert(0, listitem);
                 }
                 if (CustomerInfo.UserInfo != null)
-                    UserLocalInfo<List<Message>>.Save(priceinfo, CONSTANT.READ_FLAGS);
+                    UserLocalInfo<List<Message>>.Save(options, CONSTANT.READ_FLAGS);
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                 {
                     this.cbIsRead.ItemsSource = UserLocalInfo<List<Message>>.Load(CONSTANT.READ_FLAGS);
@@ -217,10 +217,10 @@ namespace CaldeRia.Content
                 // The query is built from field values at the moment this runs, so a search or
                 // page change made while a load is queued takes effect only on the next load.
                 // Empty filters are sent as empty values, which the request uses as "no filter".
-                string provider = "pagenum=" + pageIndex + "&pagesize=" + pageSize + "&recordstartindex=" + recordstartindex + "&recordendindex=" + recordendindex + "&sendDateStart=" + startTimeFrom + "&sendDateEnd=" + startTimeTo + "&toUser=" + CustomerInfo.UserInfo.AccountName + "&msgType=" + (msgType) + "&filterscount=0&groupscount=0&inboxInUse=1&readFlag=" + (readFlag);
+                string param = "pagenum=" + pageIndex + "&pagesize=" + pageSize + "&recordstartindex=" + recordstartindex + "&recordendindex=" + recordendindex + "&sendDateStart=" + startTimeFrom + "&sendDateEnd=" + startTimeTo + "&toUser=" + CustomerInfo.UserInfo.AccountName + "&msgType=" + (msgType) + "&filterscount=0&groupscount=0&inboxInUse=1&readFlag=" + (readFlag);
                 try
                 {
-                    string data = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.GET_USER_MESSAGE, provider, 0, 0);
+                    string data = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.GET_USER_MESSAGE, param, 0, 0);
                     JObject obj = JsonConvert.DeserializeObject<JObject>(data);
                     if (obj != null)
                     {
@@ -243,7 +243,7 @@ namespace CaldeRia.Content
                 }
                 catch (Exception e)
                 {
-                    LogHelper.WriteLog(e, CONSTANT.PLATFORMURL + CONSTANT.GET_USER_MESSAGE + "出错，参数：" + provider);
+                    LogHelper.WriteLog(e, CONSTANT.PLATFORMURL + CONSTANT.GET_USER_MESSAGE + "出错，参数：" + param);
                     this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                     {
                         CustomerInfo.StatusInfo.StatusMessage = string.Empty;
@@ -383,9 +383,9 @@ namespace CaldeRia.Content
         private void btnReply_Click(object sender, RoutedEventArgs e)
         {
             MessageInfo messageInfo = (MessageInfo)((FrameworkElement)sender).DataContext;
-            ucMessageReply messageLook = new ucMessageReply();
-            messageLook.DataInit(messageInfo);
-            messageLook.ShowDialog();
+            ucMessageReply messageReply = new ucMessageReply();
+            messageReply.DataInit(messageInfo);
+            messageReply.ShowDialog();
         }
         /// <summary>
         /// Sends one object without msgSid to the all-messages endpoint, which applies read flag
@@ -466,9 +466,9 @@ namespace CaldeRia.Content
         {
             if (dg1.SelectedItem != null)
             {
-                int num = this.dg1.SelectedItems.Count;
+                int selectedCount = this.dg1.SelectedItems.Count;
                 List<DeleteMessage> AllDelMessageList = new List<DeleteMessage>();
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < selectedCount; i++)
                 {
                     DeleteMessage DelMessageInfo = new DeleteMessage();
                     MessageInfo messageInfo = (MessageInfo)this.dg1.SelectedItems[i];

@@ -219,10 +219,10 @@ namespace CaldeRia.Content
 
         private void btnOperationGuide_Click(object sender, RoutedEventArgs e)
         {
-            var mw = (MainWindow)Window.GetWindow(this);
-            mw.operationGuide.OperationGuidePageName = "ucPluginInstallation";
-            mw.operationGuide.PageName = CONSTANT.OPERATIONGUIDEPAGENAME;
-            mw.operationGuide.Visibility = Visibility.Visible;
+            var mainWindow = (MainWindow)Window.GetWindow(this);
+            mainWindow.operationGuide.OperationGuidePageName = "ucPluginInstallation";
+            mainWindow.operationGuide.PageName = CONSTANT.OPERATIONGUIDEPAGENAME;
+            mainWindow.operationGuide.Visibility = Visibility.Visible;
         }
 
         private void operationGuide_OperationGuideOnClick(object sender, EventArgs e)

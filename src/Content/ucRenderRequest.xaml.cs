@@ -107,20 +107,19 @@ namespace CaldeRia.Content
         #endregion
 
         #region 自定义事件
-        public void si_onMouseDouble1Click(object sender, EventArgs e)
+        public void si_onMouseDoubleClick(object sender, EventArgs e)
         {
-            Request rc = sender as Request;
+            Request scene = sender as Request;
             // The task tab goes at index 1, right after the scene tab; it is removed from Items
             // when closed, so it is put back here.
             if (!tcContent.Items.Contains(tiTask))
             {
                 tcContent.Items.Insert(1, tiTask);
             }
-            this.sceneNo = rc.sceneNo;
-            string sceneno = rc.sceneNo;
+            this.sceneNo = scene.sceneNo;
+            string sceneno = scene.sceneNo;
             this.tiTask.Visibility = System.Windows.Visibility.Visible;
             string titletext = string.Format("渲染任务号（文件编号：{0}）", sceneno);
-            this.txtTaskTitle.Text = "";
             this.txtTaskTitle.Text = titletext;
             this.rt.btnFullRender.IsEnabled = false;
             this.rt.btnTaskInfo.IsEnabled = false;
@@ -144,7 +143,6 @@ namespace CaldeRia.Content
                 string tasksid = task.taskNo;
                 this.tiJob.Visibility = System.Windows.Visibility.Visible;
                 string titletext = string.Format("渲染作业（任务号：{0}）", tasksid);
-                this.txtJobTitle.Text = ""; 
                 this.txtJobTitle.Text = titletext;
                 ro.taskSid = requestSid;
                 ro.LoadDataGridAsync();
@@ -172,7 +170,6 @@ namespace CaldeRia.Content
             string sceneno = this.sceneNo;
             this.tiTask.Visibility = System.Windows.Visibility.Visible;
             string titletext = string.Format("渲染任务号（文件编号：{0}）", sceneno);
-            this.txtTaskTitle.Text = "";
             this.txtTaskTitle.Text = titletext;
             this.rt.btnFullRender.IsEnabled = false;
             this.rt.btnTaskInfo.IsEnabled = false;
@@ -208,7 +205,7 @@ namespace CaldeRia.Content
 
             // A leading "all" entry with an empty codeValue. Selecting it sends an empty
             // currStatus.
-            var c = new task_status
+            var allStatus = new task_status
             {
                 codeDisplay = LangHelper.GetLiteral("Content.ucMessage.L5"),
                 codeValue = ""
@@ -217,7 +214,7 @@ namespace CaldeRia.Content
             // and no text.
             if (taskstatuslist != null)
             {
-                taskstatuslist.Insert(0, c);
+                taskstatuslist.Insert(0, allStatus);
             }
 
             this.Dispatcher.Invoke(new Action(() =>
@@ -299,8 +296,8 @@ namespace CaldeRia.Content
                                     // and a finished one runs from start to end.
                                     if (item.elapsedTime == null || item.elapsedTime == "")
                                     {
-                                        TimeSpan ts1 = new TimeSpan(System.DateTime.Now.Ticks);
-                                        TimeSpan ts2 = new TimeSpan(System.DateTime.Now.Ticks);
+                                        TimeSpan start = new TimeSpan(System.DateTime.Now.Ticks);
+                                        TimeSpan end = new TimeSpan(System.DateTime.Now.Ticks);
                                         if (item.startTime == null && item.endTime == null)
                                         {
                                             item.elapsedTime = "00:00:00";
@@ -317,33 +314,33 @@ namespace CaldeRia.Content
                                             }
                                             else
                                             {
-                                                ts1 = new TimeSpan(System.DateTime.Parse(item.startTime.ToString()).Ticks);
-                                                TimeSpan ts = ts2.Subtract(ts1);
-                                                if (ts.Days == 0)
+                                                start = new TimeSpan(System.DateTime.Parse(item.startTime.ToString()).Ticks);
+                                                TimeSpan elapsed = end.Subtract(start);
+                                                if (elapsed.Days == 0)
                                                 {
-                                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+                                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                                 }
                                                 else
                                                 {
                                                     // Days are folded into hours so the value never
                                                     // wraps. For example, 1 day 2:03:04 is shown as
                                                     // 26:03:04.
-                                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Days * 24 + ts.Hours, ts.Minutes, ts.Seconds);
+                                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Days * 24 + elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                                 }
                                             }
                                         }
                                         else if (item.startTime != null && item.endTime != null)
                                         {
-                                            ts1 = new TimeSpan(System.DateTime.Parse(item.startTime.ToString()).Ticks);
-                                            ts2 = new TimeSpan(System.DateTime.Parse(item.endTime.ToString()).Ticks);
-                                            TimeSpan ts = ts2.Subtract(ts1);
-                                            if (ts.Days == 0)
+                                            start = new TimeSpan(System.DateTime.Parse(item.startTime.ToString()).Ticks);
+                                            end = new TimeSpan(System.DateTime.Parse(item.endTime.ToString()).Ticks);
+                                            TimeSpan elapsed = end.Subtract(start);
+                                            if (elapsed.Days == 0)
                                             {
-                                                item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+                                                item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                             }
                                             else
                                             {
-                                                item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Days * 24 + ts.Hours, ts.Minutes, ts.Seconds);
+                                                item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Days * 24 + elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                             }
                                         }
 
@@ -368,15 +365,15 @@ namespace CaldeRia.Content
                                     // Failed jobs count in the total but not as done. Completed 3,
                                     // uncompleted 5 and failed 2 give 30%, a priorityproportion of
                                     // 15 and "(3/10)".
-                                    int sumLength = completedJobs + uncompletedJobs + failedJobs;
+                                    int totalJobs = completedJobs + uncompletedJobs + failedJobs;
                                     // A zero total would divide by zero, so it falls back to 0%
                                     // and (0/0).
-                                    if (sumLength != 0)
+                                    if (totalJobs != 0)
                                     {
-                                        double gl = Convert.ToDouble(completedJobs) / Convert.ToDouble(sumLength);
-                                        item.Progress = Convert.ToString((int)(gl * 100)) + "%";
-                                        item.priorityproportion = Convert.ToString((int)(gl * 50));
-                                        item.RenderProgress = "(" + completedJobs + "/" + sumLength + ")";
+                                        double completedRatio = Convert.ToDouble(completedJobs) / Convert.ToDouble(totalJobs);
+                                        item.Progress = Convert.ToString((int)(completedRatio * 100)) + "%";
+                                        item.priorityproportion = Convert.ToString((int)(completedRatio * 50));
+                                        item.RenderProgress = "(" + completedJobs + "/" + totalJobs + ")";
                                     }
                                     else
                                     {
@@ -390,29 +387,29 @@ namespace CaldeRia.Content
                                         // The integer part is read as hours and the fraction
                                         // becomes minutes, rounded up. 2.25 gives "02:15", and
                                         // 0.01 gives 0.6, which rounds up to "00:01".
-                                        double minute = double.Parse(item.taskTimeLeftSum);
-                                        double h = Math.Floor(minute);
-                                        double min = Math.Ceiling((minute - h) * 60);
-                                        string hs = string.Empty;
-                                        string mins = string.Empty;
-                                        if (h < 10)
+                                        double hoursLeft = double.Parse(item.taskTimeLeftSum);
+                                        double hours = Math.Floor(hoursLeft);
+                                        double minutes = Math.Ceiling((hoursLeft - hours) * 60);
+                                        string hoursText = string.Empty;
+                                        string minutesText = string.Empty;
+                                        if (hours < 10)
                                         {
-                                            hs = "0" + Convert.ToString(h);
+                                            hoursText = "0" + Convert.ToString(hours);
                                         }
                                         else
                                         {
-                                            hs = Convert.ToString(h);
+                                            hoursText = Convert.ToString(hours);
                                         }
 
-                                        if (min < 10)
+                                        if (minutes < 10)
                                         {
-                                            mins = "0" + Convert.ToString(min);
+                                            minutesText = "0" + Convert.ToString(minutes);
                                         }
                                         else
                                         {
-                                            mins = Convert.ToString(min);
+                                            minutesText = Convert.ToString(minutes);
                                         }
-                                        item.taskTimeLeftSum = hs + ":" + mins;
+                                        item.taskTimeLeftSum = hoursText + ":" + minutesText;
                                     }
                                     else
                                     {
@@ -478,8 +475,8 @@ namespace CaldeRia.Content
                     {
                         if (item.elapsedTime == null || item.elapsedTime == "")
                         {
-                            TimeSpan ts1 = new TimeSpan(System.DateTime.Now.Ticks);
-                            TimeSpan ts2 = new TimeSpan(System.DateTime.Now.Ticks);
+                            TimeSpan start = new TimeSpan(System.DateTime.Now.Ticks);
+                            TimeSpan end = new TimeSpan(System.DateTime.Now.Ticks);
                             if (item.startTime == null && item.endTime == null)
                             {
                                 item.elapsedTime = "00:00:00";
@@ -496,30 +493,30 @@ namespace CaldeRia.Content
                                 }
                                 else
                                 {
-                                    ts1 = new TimeSpan(DateTime.Parse(item.startTime.ToString()).Ticks);
-                                    TimeSpan ts = ts2.Subtract(ts1);
-                                    if (ts.Days == 0)
+                                    start = new TimeSpan(DateTime.Parse(item.startTime.ToString()).Ticks);
+                                    TimeSpan elapsed = end.Subtract(start);
+                                    if (elapsed.Days == 0)
                                     {
-                                        item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+                                        item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                     }
                                     else
                                     {
-                                        item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Days * 24 + ts.Hours, ts.Minutes, ts.Seconds);
+                                        item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Days * 24 + elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                     }
                                 }
                             }
                             else if (item.startTime != null && item.endTime != null)
                             {
-                                ts1 = new TimeSpan(DateTime.Parse(item.startTime.ToString()).Ticks);
-                                ts2 = new TimeSpan(DateTime.Parse(item.endTime.ToString()).Ticks);
-                                TimeSpan ts = ts2.Subtract(ts1);
-                                if (ts.Days == 0)
+                                start = new TimeSpan(DateTime.Parse(item.startTime.ToString()).Ticks);
+                                end = new TimeSpan(DateTime.Parse(item.endTime.ToString()).Ticks);
+                                TimeSpan elapsed = end.Subtract(start);
+                                if (elapsed.Days == 0)
                                 {
-                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                 }
                                 else
                                 {
-                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Days * 24 + ts.Hours, ts.Minutes, ts.Seconds);
+                                    item.elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}", elapsed.Days * 24 + elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
                                 }
                             }
 
@@ -541,10 +538,10 @@ namespace CaldeRia.Content
                             failedJobs = int.Parse(item.failedJobNum);
 
                         }
-                        int sumLength = completedJobs + uncompletedJobs + failedJobs;
-                        if (sumLength != 0)
+                        int totalJobs = completedJobs + uncompletedJobs + failedJobs;
+                        if (totalJobs != 0)
                         {
-                            item.RenderProgress = "(" + completedJobs + "/" + sumLength + ")";
+                            item.RenderProgress = "(" + completedJobs + "/" + totalJobs + ")";
                         }
                         else
                         {
@@ -553,29 +550,29 @@ namespace CaldeRia.Content
 
                         if (item.taskTimeLeftSum != "" && item.taskTimeLeftSum != null)
                         {
-                            double minute = double.Parse(item.taskTimeLeftSum);
-                            double h = Math.Floor(minute);
-                            double min = Math.Ceiling((minute - h) * 60);
-                            string hs = string.Empty;
-                            string mins = string.Empty;
-                            if (h < 10)
+                            double hoursLeft = double.Parse(item.taskTimeLeftSum);
+                            double hours = Math.Floor(hoursLeft);
+                            double minutes = Math.Ceiling((hoursLeft - hours) * 60);
+                            string hoursText = string.Empty;
+                            string minutesText = string.Empty;
+                            if (hours < 10)
                             {
-                                hs = "0" + Convert.ToString(h);
+                                hoursText = "0" + Convert.ToString(hours);
                             }
                             else
                             {
-                                hs = Convert.ToString(h);
+                                hoursText = Convert.ToString(hours);
                             }
 
-                            if (min < 10)
+                            if (minutes < 10)
                             {
-                                mins = "0" + Convert.ToString(min);
+                                minutesText = "0" + Convert.ToString(minutes);
                             }
                             else
                             {
-                                mins = Convert.ToString(min);
+                                minutesText = Convert.ToString(minutes);
                             }
-                            item.taskTimeLeftSum = hs + ":" + mins;
+                            item.taskTimeLeftSum = hoursText + ":" + minutesText;
                         }
                         else
                         {
@@ -853,8 +850,8 @@ namespace CaldeRia.Content
         /// <param name="e">触发事件</param>
         private void btnComplete_Click(object sender, RoutedEventArgs e)
         {
-            Button btnDelete = sender as Button;
-            requestid = btnDelete.CommandParameter.ToString();
+            Button btnComplete = sender as Button;
+            requestid = btnComplete.CommandParameter.ToString();
             try
             {
                 if (System.Windows.MessageBoxResult.OK == CustomMessageBox.Show("确定要强制完成这个场景吗?", "请选择", System.Windows.MessageBoxButton.OKCancel))
@@ -875,7 +872,7 @@ namespace CaldeRia.Content
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(ex, "访问接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_Post_forceCompleteRequest + "出错，参数：requestSid=" + btnDelete.CommandParameter.ToString());
+                LogHelper.WriteLog(ex, "访问接口：" + CONSTANT.PLATFORMURL + CONSTANT.RA_Post_forceCompleteRequest + "出错，参数：requestSid=" + btnComplete.CommandParameter.ToString());
                 CustomMessageBox.Show("删除失败！");
             }
         }
@@ -930,11 +927,11 @@ namespace CaldeRia.Content
         public void taskName_Click(object sender, RoutedEventArgs e)
         {
             // Uses the grid's selected row, not the clicked element.
-            Request hsi = (Request)dg1.SelectedItem;
-            this.requestid = hsi.requestSid;
+            Request scene = (Request)dg1.SelectedItem;
+            this.requestid = scene.requestSid;
             SceneInfoWindow si = new SceneInfoWindow();
-            si.DataInit(hsi);
-            si.onMouseDouble1Click += si_onMouseDouble1Click;
+            si.DataInit(scene);
+            si.onMouseDoubleClick += si_onMouseDoubleClick;
             si.ShowDialog();
         }
 
@@ -945,7 +942,6 @@ namespace CaldeRia.Content
         /// <param name="e">触发时间</param>
         private void btntiJobClose_Click(object sender, RoutedEventArgs e)
         {
-            Button btn = sender as Button;
             tcContent.Items.Remove(tiJob);
             if (tcContent.Items.Contains(tiTask))
             {
@@ -964,7 +960,6 @@ namespace CaldeRia.Content
         /// <param name="e">触发事件</param>
         private void btntiTaskClose_Click(object sender, RoutedEventArgs e)
         {
-            Button btn = sender as Button;
             tcContent.Items.Remove(tiTask);
             tiSceneNo.IsSelected = true;
         }
@@ -980,7 +975,7 @@ namespace CaldeRia.Content
             LoadAllDataGridAsync();
         }
 
-        #region//attention
+        #region scene row double-click
 
 
         private void dg1_MouseDoubleClick_1(object sender, MouseButtonEventArgs e)
@@ -991,12 +986,10 @@ namespace CaldeRia.Content
                 {
                     tcContent.Items.Insert(1, tiTask);
                 }
-                Button btn = sender as Button;
                 tiTask.Visibility = System.Windows.Visibility.Visible;
                 sceneNo = ((Request)dg1.SelectedItem).sceneNo;
                 string titletext = string.Format(LangHelper.GetLiteral("Content.ucRenderRequest.L23") + "（" + LangHelper.GetLiteral("Content.ucRenderRequest.L24") + "{0}）", ((Request)dg1.SelectedItem).sceneNo);
-                this.txtTaskTitle.Text = "";
-                this.txtTaskTitle.Text = titletext;
+                    this.txtTaskTitle.Text = titletext;
                 this.rt.requestSid = ((Request)dg1.SelectedItem).requestSid;
                 this.rt.btnFullRender.IsEnabled = false;
                 this.rt.btnTaskInfo.IsEnabled = false;
@@ -1009,17 +1002,17 @@ namespace CaldeRia.Content
         }
         #endregion
 
-        #region //attention1
+        #region scene row context menu
         private void dg1_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             object item = GetElementFromPoint(sender as ItemsControl, e.GetPosition(sender as ItemsControl));
             if (item != null)
             {
-                Request rc = (Request)item;
+                Request scene = (Request)item;
                 string imagePath = null;
                 // Bill confirmation is enabled only for rows whose label reads "完成". Because the
                 // check is on the shown label, it depends on the server's display text.
-                if (rc.currStatusLable == "完成")
+                if (scene.currStatusLable == "完成")
                 {
                     imagePath = "/CaldeRia;component/Images/QQ图片20150113202507.png";
                     this.Payment.IsEnabled = true;
@@ -1034,23 +1027,23 @@ namespace CaldeRia.Content
 
                 // Statuses 71 and 81 allow delete but not force-complete; every other status
                 // allows only force-complete.
-                if (rc.currStatus == "71" || rc.currStatus == "81")
+                if (scene.currStatus == "71" || scene.currStatus == "81")
                 {
-                    string ImagePath1 = "/CaldeRia;component/Images/Render_icon_4_1.png";
-                    string ImagePath2 = "/CaldeRia;component/Images/Render_icon_3_2.png";
+                    string completeImagePath = "/CaldeRia;component/Images/Render_icon_4_1.png";
+                    string deleteImagePath = "/CaldeRia;component/Images/Render_icon_3_2.png";
                     this.Complete.IsEnabled = false;
                     this.Delete.IsEnabled = true;
-                    this.Complete_image.Source = new BitmapImage(new Uri(ImagePath1, UriKind.Relative));
-                    this.Delete_image.Source = new BitmapImage(new Uri(ImagePath2, UriKind.Relative));
+                    this.Complete_image.Source = new BitmapImage(new Uri(completeImagePath, UriKind.Relative));
+                    this.Delete_image.Source = new BitmapImage(new Uri(deleteImagePath, UriKind.Relative));
                 }
                 else
                 {
-                    string ImagePath1 = "/CaldeRia;component/Images/Render_icon_4_2.png";
-                    string ImagePath2 = "/CaldeRia;component/Images/Render_icon_3_1.png";
+                    string completeImagePath = "/CaldeRia;component/Images/Render_icon_4_2.png";
+                    string deleteImagePath = "/CaldeRia;component/Images/Render_icon_3_1.png";
                     this.Delete.IsEnabled = false;
                     this.Complete.IsEnabled = true;
-                    this.Complete_image.Source = new BitmapImage(new Uri(ImagePath1, UriKind.Relative));
-                    this.Delete_image.Source = new BitmapImage(new Uri(ImagePath2, UriKind.Relative));
+                    this.Complete_image.Source = new BitmapImage(new Uri(completeImagePath, UriKind.Relative));
+                    this.Delete_image.Source = new BitmapImage(new Uri(deleteImagePath, UriKind.Relative));
                 }
             }
         }
@@ -1077,7 +1070,7 @@ namespace CaldeRia.Content
         }
         #endregion
 
-        #region //attention2
+        #region context menu commands
         private void Payment_Click(object sender, RoutedEventArgs e)
         {
             if (this.dg1.SelectedItem != null)
@@ -1171,11 +1164,11 @@ namespace CaldeRia.Content
             // Nothing happens when no row is selected.
             if (this.dg1.SelectedItem != null)
             {
-                Request hsi = (Request)dg1.SelectedItem;
-                this.requestid = hsi.requestSid;
+                Request scene = (Request)dg1.SelectedItem;
+                this.requestid = scene.requestSid;
                 SceneInfoWindow si = new SceneInfoWindow();
-                si.DataInit(hsi);
-                si.onMouseDouble1Click += si_onMouseDouble1Click;
+                si.DataInit(scene);
+                si.onMouseDoubleClick += si_onMouseDoubleClick;
                 si.ShowDialog();
             }
         }

@@ -90,14 +90,14 @@ namespace CaldeRia.Content
                 // placeholder entry.
                 LogHelper.WriteLog(ex, CONSTANT.PLATFORMURL + CONSTANT.RA_GETJOBSTATUS);
             }
-            task_status tasks_statsus = new task_status();
-            tasks_statsus.codeValue = "";
-            tasks_statsus.codeDisplay = LangHelper.GetLiteral("Content.ucMessage.L5");
+            task_status allStatus = new task_status();
+            allStatus.codeValue = "";
+            allStatus.codeDisplay = LangHelper.GetLiteral("Content.ucMessage.L5");
             // A response that deserializes to null leaves the combo box without items. Otherwise
             // the placeholder goes first so index 0 is the default.
             if (taskstatuslist != null)
             {
-                taskstatuslist.Insert(0, tasks_statsus);
+                taskstatuslist.Insert(0, allStatus);
             }
             //提交显示
             this.Dispatcher.BeginInvoke(new Action(() =>
@@ -363,7 +363,6 @@ namespace CaldeRia.Content
             // JSON literals such as digits.
             lock (this)
             {
-                string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
                     string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"confirmRender\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
@@ -492,7 +491,6 @@ namespace CaldeRia.Content
         {
             lock (this)
             {
-                string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
                     string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"pauseTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
@@ -528,7 +526,6 @@ namespace CaldeRia.Content
         {
             lock (this)
             {
-                string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
                     string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"resumeTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
@@ -560,7 +557,6 @@ namespace CaldeRia.Content
         {
             lock (this)
             {
-                string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
                     string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"cancelTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
@@ -592,7 +588,6 @@ namespace CaldeRia.Content
         {
             lock (this)
             {
-                string postUrl = "?taskId=" + taskSid + "&userId=" + userSid;
                 try
                 {
                     string jsonResult = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_MSP, "{\"module\":\"renderingService\",\"action\":\"restartTask\",\"taskId\":" + taskSid + ",\"userId\":" + userSid + "}");
@@ -741,54 +736,54 @@ namespace CaldeRia.Content
             {
                 dg1.SelectedItem = item;
                 RenderTask task = (RenderTask)item;
-                string pauseimage;
+                string imagePath;
                 if (task.taskStatus == "3")
                 {
-                    pauseimage = "/CaldeRia;component/Images/6a.png";
+                    imagePath = "/CaldeRia;component/Images/6a.png";
                     Pause.IsEnabled = true;
-                    Pause_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    Pause_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 else
                 {
-                    pauseimage = "/CaldeRia;component/Images/6b.png";
+                    imagePath = "/CaldeRia;component/Images/6b.png";
                     Pause.IsEnabled = false;
-                    Pause_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    Pause_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 if (task.taskStatus == "5")
                 {
-                    pauseimage = "/CaldeRia;component/Images/7a.png";
+                    imagePath = "/CaldeRia;component/Images/7a.png";
                     Start.IsEnabled = true;
-                    Start_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    Start_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 else
                 {
-                    pauseimage = "/CaldeRia;component/Images/7b.png";
+                    imagePath = "/CaldeRia;component/Images/7b.png";
                     Start.IsEnabled = false;
-                    Start_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    Start_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 if (task.taskStatus == "5" || task.taskStatus == "3")
                 {
-                    pauseimage = "/CaldeRia;component/Images/8a.png";
+                    imagePath = "/CaldeRia;component/Images/8a.png";
                     Stop.IsEnabled = true;
-                    Stop_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    Stop_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 else
                 {
-                    pauseimage = "/CaldeRia;component/Images/8b.png";
+                    imagePath = "/CaldeRia;component/Images/8b.png";
                     Stop.IsEnabled = false;
-                    Stop_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    Stop_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 if (task.taskStatus == "4" || task.taskStatus == "7")
                 {
-                    pauseimage = "/CaldeRia;component/Images/icon_06重试.png";
+                    imagePath = "/CaldeRia;component/Images/icon_06重试.png";
                     ReStart.IsEnabled = true;
-                    ReStart_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    ReStart_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
                 else
                 {
-                    pauseimage = "/CaldeRia;component/Images/icon_06重试_hgray.png";
+                    imagePath = "/CaldeRia;component/Images/icon_06重试_hgray.png";
                     ReStart.IsEnabled = false;
-                    ReStart_image.Source = new BitmapImage(new Uri(pauseimage, UriKind.RelativeOrAbsolute));
+                    ReStart_image.Source = new BitmapImage(new Uri(imagePath, UriKind.RelativeOrAbsolute));
                 }
             }
         }
