@@ -83,10 +83,10 @@ namespace CaldeRia.Content
         string payType = request.productPayType;
         double uprice = 0;
         //获取计算cpu和会员折扣
-        string paramRa = RestfulHelper.PostJoinData(CONSTANT.PLATFORMURL + CONSTANT.getBillingJobCpuAndUserLevelInfo, param, 1, 0);
+        string billingJson = RestfulHelper.PostJoinData(CONSTANT.PLATFORMURL + CONSTANT.getBillingJobCpuAndUserLevelInfo, param, 1, 0);
 
-        JObject jori = JsonConvert.DeserializeObject<JObject>(paramRa);
-        string jobCpuAndUserLevelRes = jori["data"].ToString().Trim();
+        JObject billingReply = JsonConvert.DeserializeObject<JObject>(billingJson);
+        string jobCpuAndUserLevelRes = billingReply["data"].ToString().Trim();
         datas datasLocal = JsonConvert.DeserializeObject<datas>(jobCpuAndUserLevelRes);//公式取值
         // TryParse failures leave zero, so a missing SumJobCpu or uprice shows 0.00 instead of
         // throwing.
@@ -104,7 +104,7 @@ namespace CaldeRia.Content
 
         // 应收 is the undiscounted amount: raw core-hours when pay-as-you-go ("0"), otherwise
         // core-hours times unit price. E.g. 12.5 core-hours at 0.80 gives 10.00.
-        price = payType == "0" ? sumJobCpu : System.Convert.ToDouble(sumJobCpu * uprice);
+        price = payType == "0" ? sumJobCpu : sumJobCpu * uprice;
         if (discountVip == "100"||discountVip=="1.00")
         {
           discountString = "无";
@@ -239,9 +239,9 @@ namespace CaldeRia.Content
       // Without a selected row there is no task to show.
       Task task = dg1.SelectedItem as Task;
       if (task == null) return;
-      BillJobDetailWindow w = new BillJobDetailWindow();
-      w.Datainit(task, request);
-      w.ShowDialog();
+      BillJobDetailWindow detailWindow = new BillJobDetailWindow();
+      detailWindow.Datainit(task, request);
+      detailWindow.ShowDialog();
     }
 
     /// <summary>

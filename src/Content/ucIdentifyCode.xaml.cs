@@ -24,7 +24,7 @@ namespace CaldeRia.Content
         /// <summary>
         /// 验证码长度
         /// </summary>
-        protected int WordLenght { get; set; }
+        protected int WordLength { get; set; }
         #endregion
 
         #region ctor
@@ -32,7 +32,7 @@ namespace CaldeRia.Content
         {
             this.InitializeComponent();
 
-            this.WordLenght = 4;
+            this.WordLength = 4;
             Create();
         }
 
@@ -40,7 +40,7 @@ namespace CaldeRia.Content
         {
             this.InitializeComponent();
 
-            this.WordLenght = wordLength;
+            this.WordLength = wordLength;
             Create();
         }
         #endregion
@@ -72,7 +72,7 @@ namespace CaldeRia.Content
         {
             // Each refresh replaces both the stored code and the picture, so any older image no
             // longer validates.
-            this.IdentifyCode = GetRandomIdentifyWords(this.WordLenght);
+            this.IdentifyCode = GetRandomIdentifyWords(this.WordLength);
             CreateIdentifyCodePicture(this.IdentifyCode);
         }
 
@@ -86,15 +86,15 @@ namespace CaldeRia.Content
         {
             StringBuilder result = new StringBuilder();
 
-            List<string> Words = new List<string>();
+            List<string> words = new List<string>();
             // The pool holds 26 lowercase, 26 uppercase and 10 digits, 62 characters in all.
             // Because checking ignores case, 'a' and 'A' count as the same answer.
             for (char index = 'a'; index <= 'z'; index++)
-                Words.Add(index.ToString());
+                words.Add(index.ToString());
             for (char index = 'A'; index <= 'Z'; index++)
-                Words.Add(index.ToString());
+                words.Add(index.ToString());
             for (char index = '0'; index <= '9'; index++)
-                Words.Add(index.ToString());
+                words.Add(index.ToString());
 
             // A time-seeded Random created twice within a short interval can repeat the same
             // sequence.
@@ -102,8 +102,8 @@ namespace CaldeRia.Content
 
             for (int i = 0; i < count; i++)
             {
-                int index = random.Next(Words.Count());
-                result.Append(Words[index]);
+                int index = random.Next(words.Count());
+                result.Append(words[index]);
             }
 
             return result.ToString();
@@ -116,7 +116,7 @@ namespace CaldeRia.Content
         protected void CreateIdentifyCodePicture(string showWords)
         {
             #region 颜色和随机数
-            SolidColorBrush[] Colors = new SolidColorBrush[] { Brushes.Green,
+            SolidColorBrush[] brushes = new SolidColorBrush[] { Brushes.Green,
                                                                    Brushes.Red,
                                                                    Brushes.Goldenrod,
                                                                    Brushes.SkyBlue};
@@ -126,8 +126,7 @@ namespace CaldeRia.Content
 
             #region 创建DrawingVisual
 
-            Canvas Canvas = IdentifyCodeCanvas;
-            Canvas.Background = new SolidColorBrush(Color.FromArgb(80, 230, 230, 230));
+            IdentifyCodeCanvas.Background = new SolidColorBrush(Color.FromArgb(80, 230, 230, 230));
             DrawingVisual vis = new DrawingVisual();
             DrawingContext dc = vis.RenderOpen();
 
@@ -140,7 +139,7 @@ namespace CaldeRia.Content
                                               FlowDirection.LeftToRight,
                                               new Typeface("Verdana"),
                                               20,
-                                              Colors[random.Next(100) % Colors.Length]),
+                                              brushes[random.Next(100) % brushes.Length]),
                             new Point(20 * i, 0));
             }
 
@@ -148,8 +147,8 @@ namespace CaldeRia.Content
 
             // The bitmap matches the canvas size at 96 DPI, so one bitmap pixel equals one
             // device-independent unit.
-            RenderTargetBitmap bitmap = new RenderTargetBitmap((int)Canvas.Width,
-                                                               (int)Canvas.Height,
+            RenderTargetBitmap bitmap = new RenderTargetBitmap((int)IdentifyCodeCanvas.Width,
+                                                               (int)IdentifyCodeCanvas.Height,
                                                                96d,
                                                                96d,
                                                                PixelFormats.Pbgra32);
@@ -161,27 +160,27 @@ namespace CaldeRia.Content
             img.Stretch = Stretch.Fill;
             img.Source = imgSource;
             // The old image and noise are cleared first so that refreshes do not pile up children.
-            Canvas.Children.Clear();
-            Canvas.Children.Add(img);
+            IdentifyCodeCanvas.Children.Clear();
+            IdentifyCodeCanvas.Children.Add(img);
             #endregion
 
             #region 绘制背景干扰噪点
-            Random RandomSeed = new Random();
+            Random noiseRandom = new Random();
 
-            double width = Canvas.Width;
-            double height = Canvas.Height;
+            double width = IdentifyCodeCanvas.Width;
+            double height = IdentifyCodeCanvas.Height;
 
             // The noise count is the area divided by 10, so 80 × 25 / 10 gives 200 gray 1 px dots
             // drawn over the text.
             for (int i = 0; i < ((width * height) / 10); i++)
             {
                 Rectangle shape = new Rectangle();
-                Canvas.SetLeft(shape, RandomSeed.Next((int)width));
-                Canvas.SetTop(shape, RandomSeed.Next((int)height));
+                Canvas.SetLeft(shape, noiseRandom.Next((int)width));
+                Canvas.SetTop(shape, noiseRandom.Next((int)height));
                 shape.Width = 1;
                 shape.Height = 1;
                 shape.Fill = Brushes.Gray;
-                Canvas.Children.Add(shape);
+                IdentifyCodeCanvas.Children.Add(shape);
             }
             #endregion
         }

@@ -29,9 +29,8 @@ namespace CaldeRia.Content
         {
             InitializeComponent();
             #region 系统语言
-            ComboBox ddl = cboLang;
-            ddl.ItemsSource = LangHelper.GetLangs();
-            ddl.SelectionChanged += (s, e) =>
+            cboLang.ItemsSource = LangHelper.GetLangs();
+            cboLang.SelectionChanged += (s, e) =>
             {
                 if (e.AddedItems.Count > 0) LangHelper.SwitchLang(e.AddedItems[0].ToString());
             };
@@ -49,7 +48,7 @@ namespace CaldeRia.Content
                 var maxTime = CustomerInfo.LoginUserNames.Max(u => u.LastLoginTime);
                 var last = CustomerInfo.LoginUserNames.First(u => u.LastLoginTime == maxTime);
                 this.txtUserName.Text = last.UserName;
-                ddl.SelectedValue = last.LangType;
+                cboLang.SelectedValue = last.LangType;
                 this.ckbRememberMe.IsChecked = last.IsSavePassword;
                 this.txtPassword.Password = last.Password;
                 txtUserName.LostFocus += (s, e) =>
@@ -59,7 +58,7 @@ namespace CaldeRia.Content
                     {
                         ckbRememberMe.IsChecked = found.IsSavePassword;
                         if (txtPassword.Password.Length == 0) txtPassword.Password = found.Password;
-                        ddl.SelectedValue = found.LangType;
+                        cboLang.SelectedValue = found.LangType;
                     }
                 };
             }
@@ -151,9 +150,9 @@ namespace CaldeRia.Content
                     XmlSerializer xml = new XmlSerializer(typeof(AutoUpdater));
                     using (FileStream file = new FileStream(filename, FileMode.Open))
                     {
-                        AutoUpdater _AutoUpdater = (AutoUpdater)xml.Deserialize(file) as AutoUpdater;
+                        AutoUpdater autoUpdater = (AutoUpdater)xml.Deserialize(file);
                         file.Close();
-                        return _AutoUpdater;
+                        return autoUpdater;
                     }
                 }
                 else
@@ -257,8 +256,8 @@ namespace CaldeRia.Content
             {
                 (sender as System.Net.WebClient).Dispose();
                 string filepath = temp + "\\" + System.IO.Path.GetFileName(MaxNewAutoUpdater.UpdateFile);
-                string zip_path = rootPath;
-                if (UnZip(filepath, zip_path))
+                string targetPath = rootPath;
+                if (UnZip(filepath, targetPath))
                 {
                     File.Delete(temp + "\\" + System.IO.Path.GetFileName(MaxNewAutoUpdater.UpdateFile));
                     SaveAutoUpdater(MaxNewAutoUpdater, "3dMaxPluginUpdater.xml");
@@ -278,8 +277,8 @@ namespace CaldeRia.Content
             {
                 (sender as System.Net.WebClient).Dispose();
                 string filepath = temp + "\\" + System.IO.Path.GetFileName(MayaNewAutoUpdater.UpdateFile);
-                string zip_path = rootPath;
-                if (UnZip(filepath, zip_path))
+                string targetPath = rootPath;
+                if (UnZip(filepath, targetPath))
                 {
                     File.Delete(temp + "\\" + System.IO.Path.GetFileName(MayaNewAutoUpdater.UpdateFile));
                     SaveAutoUpdater(MayaNewAutoUpdater, "MayaPluginUpdater.xml");
@@ -336,23 +335,21 @@ namespace CaldeRia.Content
                     {
                         iPlugin.ProductSetupPath = installedPluginInfo.ProductSetupPath;
                         iPlugin.ProductVersion = installedPluginInfo.ProductVersion;
-                        string newplgversion = iPlugin.GetPluginVersion(installedPluginInfo.ProductVersion);
-                        string oldplgversion = installedPluginInfo.PluginVersion;
-                        if (newplgversion != oldplgversion)
+                        string newPluginVersion = iPlugin.GetPluginVersion(installedPluginInfo.ProductVersion);
+                        string oldPluginVersion = installedPluginInfo.PluginVersion;
+                        if (newPluginVersion != oldPluginVersion)
                         {
-                            string processName1 = CONSTANT.PROCESSNAMES[installedPluginInfo.Name];
-                            Process[] hostProcesses = Process.GetProcessesByName(processName1);
+                            string processName = CONSTANT.PROCESSNAMES[installedPluginInfo.Name];
+                            Process[] hostProcesses = Process.GetProcessesByName(processName);
                             if (hostProcesses.Length > 0)
                             {
                                 bool isupdate = false;
                                 this.Dispatcher.Invoke(new Action(() =>
                                 {
-                                    bool _isupdate = false;
                                     if (MessageBoxResult.OK == CustomMessageBox.Show(string.Format(LangHelper.GetLiteral("Content.MainWindow.L15"), iPlugin.GetProductName()), LangHelper.GetLiteral("Content.MainWindow.L16"), MessageBoxButton.OKCancel))
                                     {
-                                        _isupdate = true;
+                                        isupdate = true;
                                     }
-                                    isupdate = _isupdate;
                                 }));
                                 if (isupdate)
                                 {
@@ -370,7 +367,7 @@ namespace CaldeRia.Content
                             bool issucceed = iPlugin.PluginSetup();
                             if (issucceed == true)
                             {
-                                installedPluginInfo.PluginVersion = newplgversion;
+                                installedPluginInfo.PluginVersion = newPluginVersion;
                                 installedPluginInfo.ClsType = iPlugin.GetClsType();
                                 installedPluginInfo.InstalledTime = DateTime.Now;
                                 installedPluginInfo.Name = iPlugin.GetProductName();
@@ -408,10 +405,10 @@ namespace CaldeRia.Content
                 throw ex;
             }
         }
-        private bool UnZip(string filepath, string zip_path)
+        private bool UnZip(string filepath, string targetPath)
         {
             string strError = string.Empty;
-            bool issucceed = UnZipFile(filepath, zip_path, out strError);
+            bool issucceed = UnZipFile(filepath, targetPath, out strError);
             if (strError != "")
             {
                 CustomMessageBox.Show("更新插件失败，" + strError + "！");
@@ -443,10 +440,10 @@ namespace CaldeRia.Content
             try
             {
                 string unZipFullDir = Path.GetFullPath(unZipDir);
-                using (ZipInputStream s = new ZipInputStream(File.OpenRead(zipFilePath)))
+                using (ZipInputStream zipStream = new ZipInputStream(File.OpenRead(zipFilePath)))
                 {
                     ZipEntry theEntry;
-                    while ((theEntry = s.GetNextEntry()) != null)
+                    while ((theEntry = zipStream.GetNextEntry()) != null)
                     {
                         string entryFullPath = Path.GetFullPath(unZipDir + theEntry.Name);
                         if (!entryFullPath.StartsWith(unZipFullDir, StringComparison.OrdinalIgnoreCase))
@@ -475,7 +472,7 @@ namespace CaldeRia.Content
                                 byte[] data = new byte[2048];
                                 while (true)
                                 {
-                                    size = s.Read(data, 0, data.Length);
+                                    size = zipStream.Read(data, 0, data.Length);
                                     if (size > 0)
                                     {
                                         streamWriter.Write(data, 0, size);
@@ -516,12 +513,12 @@ namespace CaldeRia.Content
         //客户端基础信息--登录验证
         private UserInfo ValidateUser(string username, string password)
         {
-            string p = "jalsalio" + password;
-            p = MD5Helper.GetMD5String(p);
+            string passwordHash = "jalsalio" + password;
+            passwordHash = MD5Helper.GetMD5String(passwordHash);
             var obj = new
             {
                 userName = username,
-                password = p
+                password = passwordHash
             };
             string baseServiceUrl = string.Empty;
             bool isInternet = false;
@@ -546,14 +543,14 @@ namespace CaldeRia.Content
             var userobj = JsonConvert.DeserializeObject<ResponseUserJson>(verifyResult);
             if (userobj != null && userobj.user != null && userobj.account != null)
             {
-                var u = new UserInfo()
+                var userInfo = new UserInfo()
                 {
                     UserName = username,
                     Password = password,
                     NickName = userobj.user.nickName,
                     AccountSID = userobj.user.userSid,
                     Email = userobj.user.email,
-                    VerityPara = p,
+                    VerityPara = passwordHash,
                     Token = userobj.user.token,
                     Money = "0",
                     MessageCount = "0",
@@ -578,7 +575,7 @@ namespace CaldeRia.Content
                 CONSTANT.SERVERWEBHOST = CONSTANT.PLATFORMURL + CONSTANT.SERVERWEBHOST;
                 CONSTANT.FTPUSERNAME = userobj.clientFtpUsername;
                 CONSTANT.FTPPASSWORD = userobj.clientFtpPassword;
-                return u;
+                return userInfo;
             }
             return null;
 
@@ -626,12 +623,12 @@ namespace CaldeRia.Content
                 loading.Start();
                 btnLogin.IsEnabled = false;
                 btnRegistration.IsEnabled = false;
-                Func<string, string, UserInfo> dn = (s1, s2) => { return ValidateUser(s1, s2); };
-                IAsyncResult result = dn.BeginInvoke(username, password, r =>
+                Func<string, string, UserInfo> validate = (s1, s2) => { return ValidateUser(s1, s2); };
+                IAsyncResult result = validate.BeginInvoke(username, password, r =>
                 {
                     try
                     {
-                        CustomerInfo.UserInfo = dn.EndInvoke(r);
+                        CustomerInfo.UserInfo = validate.EndInvoke(r);
                         if (CustomerInfo.UserInfo !=null)
                         {
                             CONSTANT.Lang = langtype;
@@ -682,11 +679,11 @@ namespace CaldeRia.Content
 
         private void UserLogin(string username, string password, string langtype, bool issavepassword, bool rememberme)
         {
-            var u1 = CustomerInfo.LoginUserNames.FirstOrDefault(u => u.UserName == username);
-            if (u1 != null)
+            var existing = CustomerInfo.LoginUserNames.FirstOrDefault(u => u.UserName == username);
+            if (existing != null)
             {
                 CustomerInfo.IsOpenOpenationGuide = false;
-                CustomerInfo.LoginUserNames.Remove(u1);
+                CustomerInfo.LoginUserNames.Remove(existing);
             }
             else
             {

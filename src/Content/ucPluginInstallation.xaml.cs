@@ -56,30 +56,30 @@ namespace CaldeRia.Content
 
         private void btnSetupPlugin_Click(object sender, RoutedEventArgs e)
         {
-            var productSetupPath = txtProductSetupPath.Text.Trim();
-            if (string.IsNullOrEmpty(productSetupPath))
+            var productExePath = txtProductSetupPath.Text.Trim();
+            if (string.IsNullOrEmpty(productExePath))
             {
                 CustomMessageBox.Show("请选择产品安装路径！");
                 return;
             }
 
-            string ProductSetupPath;
+            string productSetupPath;
             try
             {
                 // The user picks an executable; its containing folder is taken as the product
                 // install path.
-                ProductSetupPath = new FileInfo(productSetupPath).DirectoryName;
+                productSetupPath = new FileInfo(productExePath).DirectoryName;
 
                 // A trailing backslash keeps the duplicate-install comparison and the substring
                 // steps below consistent.
-                if (!ProductSetupPath.EndsWith(@"\"))
-                    ProductSetupPath += @"\";
+                if (!productSetupPath.EndsWith(@"\"))
+                    productSetupPath += @"\";
                 // For Maya the executable sits one folder below the product root, so one level is
                 // stripped. Example: C:\Maya2018\bin\ becomes C:\Maya2018\.
-                if (ProductSetupPath.Contains("Maya"))
+                if (productSetupPath.Contains("Maya"))
                 {
-                    var tempString = ProductSetupPath.Substring(0, ProductSetupPath.LastIndexOf(@"\"));
-                    ProductSetupPath = tempString.Substring(0, tempString.LastIndexOf(@"\") + 1);
+                    var trimmedPath = productSetupPath.Substring(0, productSetupPath.LastIndexOf(@"\"));
+                    productSetupPath = trimmedPath.Substring(0, trimmedPath.LastIndexOf(@"\") + 1);
                 }
             }
             catch
@@ -89,15 +89,15 @@ namespace CaldeRia.Content
             }
             // The chosen version string must appear somewhere in the path, for example "2018" in
             // C:\Maya2018\.
-            if (!ProductSetupPath.Contains(cboVersion.SelectedValue.ToString()))
+            if (!productSetupPath.Contains(cboVersion.SelectedValue.ToString()))
             {
                 CustomMessageBox.Show("产品安装路径与产品版本号不匹配");
             }
-            else if (ProductSetupPath.Contains("3ds Max Design"))
+            else if (productSetupPath.Contains("3ds Max Design"))
             {//这个直接不支持了
                 CustomMessageBox.Show("该产品不支持3ds max design！");
             }
-            else if (CustomerInfo.InstalledPluginInfos.FirstOrDefault(i => i.ProductSetupPath == ProductSetupPath) != null)
+            else if (CustomerInfo.InstalledPluginInfos.FirstOrDefault(i => i.ProductSetupPath == productSetupPath) != null)
             {
                 CustomMessageBox.Show("该产品已经安装过插件！");
             }
@@ -111,7 +111,7 @@ namespace CaldeRia.Content
                 if (plugin != null)
                 {
                     //判断版本是否存在
-                    if (CONSTANT.RENDERPRODUCTVERSIONDICT[plugin.GetProductName().ToUpper()].Exists(v => ProductSetupPath.IndexOf(v) != -1))
+                    if (CONSTANT.RENDERPRODUCTVERSIONDICT[plugin.GetProductName().ToUpper()].Exists(v => productSetupPath.IndexOf(v) != -1))
                     {
                         //判断指定产品是否正在运行
                         var processName = CONSTANT.PROCESSNAMES[cboProduct.SelectedValue.ToString().ToUpper()];
@@ -122,10 +122,10 @@ namespace CaldeRia.Content
                             // before every matching process is killed and awaited.
                             if (MessageBoxResult.OK == CustomMessageBox.Show(string.Format("安装插件需要关闭{0},是否关闭？", plugin.GetProductName()), "插件更新提示", MessageBoxButton.OKCancel))
                             {
-                                foreach (var p in processes)
+                                foreach (var process in processes)
                                 {
-                                    p.Kill();
-                                    p.WaitForExit();
+                                    process.Kill();
+                                    process.WaitForExit();
                                 }
                             }
                             else
@@ -138,17 +138,17 @@ namespace CaldeRia.Content
                         var productVersion = cboVersion.SelectedValue.ToString();
 
                         //判断版本号，在相应菜单栏安装插件(获取安装版本)
-                        if (plugin.IsProductExist(productSetupPath, productVersion))
+                        if (plugin.IsProductExist(productExePath, productVersion))
                         {
                             //设置插件属性
-                            plugin.ProductSetupPath = ProductSetupPath;
+                            plugin.ProductSetupPath = productSetupPath;
                             plugin.ProductVersion = productVersion;
 
                             //安装插件
-                            var r = plugin.PluginSetup();
+                            var isInstalled = plugin.PluginSetup();
 
                             //安装成功后，更新插件列表并回写配置文件安装信息
-                            if (r)
+                            if (isInstalled)
                             {
                                 CustomerInfo.InstalledPluginInfos.Add(new InstalledPluginInfo()
                                 {
@@ -192,20 +192,20 @@ namespace CaldeRia.Content
                     // The button's Tag carries the row's install path, which identifies the record
                     // to delete.
                     var productSetupPath = (sender as Button).Tag.ToString();
-                    var i = CustomerInfo.InstalledPluginInfos.FirstOrDefault(p => p.ProductSetupPath == productSetupPath);
-                    if (i != null)
+                    var installedPlugin = CustomerInfo.InstalledPluginInfos.FirstOrDefault(p => p.ProductSetupPath == productSetupPath);
+                    if (installedPlugin != null)
                     {
                         //通过反射创建插件实例
-                        var plugin = Activator.CreateInstance(Type.GetType(i.ClsType)) as IPlugin;
-                        plugin.ProductSetupPath = i.ProductSetupPath;
-                        plugin.ProductVersion = i.ProductVersion;
+                        var plugin = Activator.CreateInstance(Type.GetType(installedPlugin.ClsType)) as IPlugin;
+                        plugin.ProductSetupPath = installedPlugin.ProductSetupPath;
+                        plugin.ProductVersion = installedPlugin.ProductVersion;
 
                         // The plugin files are removed through a fresh instance of the class type
                         // recorded at install time.
                         plugin.PluginDelete();
 
                         //更新存储列表
-                        if (i != null) CustomerInfo.InstalledPluginInfos.Remove(i);
+                        if (installedPlugin != null) CustomerInfo.InstalledPluginInfos.Remove(installedPlugin);
                         LocalInfo<List<InstalledPluginInfo>>.Save(CustomerInfo.InstalledPluginInfos, CONSTANT.INSTALLEDPLUGININFO_GLOBALFILENAME);
 
                         CustomMessageBox.Show("已删除该插件！");

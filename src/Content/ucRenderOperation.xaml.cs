@@ -253,7 +253,7 @@ namespace CaldeRia.Content
             {
                 string result = string.Empty;
                 string urls = string.Empty;
-                Dictionary<string, string> requestLst = null;
+                Dictionary<string, string> imageUrls = null;
                 Button btn = sender as Button;
                 // CommandParameter is bound to the row's jobSid.
                 string id = btn.CommandParameter.ToString();
@@ -269,12 +269,12 @@ namespace CaldeRia.Content
                         {
                             JObject jo = JsonConvert.DeserializeObject<JObject>(result);
                             urls = jo["data"].ToString().Trim('"');
-                            requestLst = JsonConvert.DeserializeObject<Dictionary<string, string>>(urls);
+                            imageUrls = JsonConvert.DeserializeObject<Dictionary<string, string>>(urls);
                         }
                         // The event's sender is the image dictionary, not the control. It is null
                         // when the server returns an empty body.
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal,
-                        new Action(() => { onEyesImage(requestLst, null); }));
+                        new Action(() => { onEyesImage(imageUrls, null); }));
                     }
                     catch (Exception ex)
                     {
@@ -319,7 +319,7 @@ namespace CaldeRia.Content
             {              
                 string result = string.Empty;
                 string urls = string.Empty;
-                Dictionary<string, string> requestLst = null;
+                Dictionary<string, string> imageUrls = null;
                 // The context-menu action previews the selected row, not the row under the
                 // pointer.
                 string id = ((CaldeRia.ClassLib.Job)dg1.SelectedItem).jobSid;
@@ -333,10 +333,10 @@ namespace CaldeRia.Content
                         {
                             JObject jo = JsonConvert.DeserializeObject<JObject>(result);
                             urls = jo["data"].ToString().Trim('"');
-                            requestLst = JsonConvert.DeserializeObject<Dictionary<string, string>>(urls);
+                            imageUrls = JsonConvert.DeserializeObject<Dictionary<string, string>>(urls);
                         }
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal,
-                        new Action(() => { onEyesImage(requestLst, null); }));
+                        new Action(() => { onEyesImage(imageUrls, null); }));
                     }
                     catch (Exception ex)
                     {
@@ -404,10 +404,10 @@ namespace CaldeRia.Content
                }
                // ItemFromContainer returns DependencyProperty.UnsetValue for elements that are not
                // item containers, so the search keeps going upward.
-               object o = itemsControl.ItemContainerGenerator.ItemFromContainer(element);
-               if (!o.Equals(DependencyProperty.UnsetValue))
+               object item = itemsControl.ItemContainerGenerator.ItemFromContainer(element);
+               if (!item.Equals(DependencyProperty.UnsetValue))
                {
-                   return o;
+                   return item;
                }
                //继续往其父对象查找
                element = (UIElement)VisualTreeHelper.GetParent(element);

@@ -52,9 +52,9 @@ namespace CaldeRia.Content
             dg3.ItemsSource = completeTasks;
             // The timer is started here and never stopped, so it keeps rebuilding the lists for as
             // long as it is alive.
-            DispatcherTimer dtTest = new DispatcherTimer();
-            dtTest.Interval = new TimeSpan(0, 0, 5);
-            dtTest.Tick += (s1, e1) =>
+            DispatcherTimer refreshTimer = new DispatcherTimer();
+            refreshTimer.Interval = new TimeSpan(0, 0, 5);
+            refreshTimer.Tick += (s1, e1) =>
                 {
                     // While ClientTasks is null the grids and tab counts keep whatever the
                     // previous tick left.
@@ -65,8 +65,8 @@ namespace CaldeRia.Content
                         completeTasks.Clear();
                         // Iterates a snapshot copy, so a task removed by a delete handler between
                         // ticks does not disturb this loop.
-                        List<ClientTask> cts = CustomerInfo.ClientTasks.ToList();
-                        cts.ForEach(ct => {
+                        List<ClientTask> tasks = CustomerInfo.ClientTasks.ToList();
+                        tasks.ForEach(ct => {
                             // Completed takes priority: a finished task goes to the third tab
                             // whatever its transfer type or visibility.
                             if (ct.IsCompleted)
@@ -97,7 +97,7 @@ namespace CaldeRia.Content
                 
                 };
 
-            dtTest.Start();
+            refreshTimer.Start();
             
 
         }
@@ -128,7 +128,7 @@ namespace CaldeRia.Content
                 // Persisting is skipped when no user is set, so the toggle then holds only in
                 // memory.
                 if (CustomerInfo.UserInfo != null)
-                    UserLocalInfo<List<ClientTask>>.Save(CustomerInfo.ClientTasks, CONSTANT.USERCLIENTTASKS_LOCALFILENAME); //X20141118-1 保存客户端传输任务信息
+                    UserLocalInfo<List<ClientTask>>.Save(CustomerInfo.ClientTasks, CONSTANT.USERCLIENTTASKS_LOCALFILENAME); //保存客户端传输任务信息
             }
         }
 
@@ -156,13 +156,12 @@ namespace CaldeRia.Content
                             // in the base directory and in both plugin package folders.
                             string localMediaFileName = string.Format("{0}.zip", guid);
                             //主进程删除
-                            ClientTask task_localtask = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == guid);
-                            if (task_localtask != null)
+                            ClientTask localTask = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == guid);
+                            if (localTask != null)
                             {
                                 // Its jobs stop before the task and its packages go.
-                                task_localtask.Suspend();
-                                CustomerInfo.ClientTasks.Remove(task_localtask);
-                                task_localtask = null;
+                                localTask.Suspend();
+                                CustomerInfo.ClientTasks.Remove(localTask);
                             }
                             //删除进程通讯产生的文件
                             if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + localMediaFileName))
@@ -177,18 +176,18 @@ namespace CaldeRia.Content
                             // On any other reply the task is still removed locally, after its zip
                             // and upload jobs are suspended so they stop working on it; its
                             // package files are left in place.
-                            var t = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == task.TaskCode);
-                            if (t != null)
+                            var localTask = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == task.TaskCode);
+                            if (localTask != null)
                             {
-                                if (t.ZipJob != null)
+                                if (localTask.ZipJob != null)
                                 {
-                                    t.ZipJob.Suspend();
+                                    localTask.ZipJob.Suspend();
                                 }
-                                if (t.UploadJob != null)
+                                if (localTask.UploadJob != null)
                                 {
-                                    t.UploadJob.Suspend();
+                                    localTask.UploadJob.Suspend();
                                 }
-                                CustomerInfo.ClientTasks.Remove(t);
+                                CustomerInfo.ClientTasks.Remove(localTask);
                             }
 
                         }
@@ -199,7 +198,7 @@ namespace CaldeRia.Content
                     }
 
                     if (CustomerInfo.UserInfo != null)
-                        UserLocalInfo<List<ClientTask>>.Save(CustomerInfo.ClientTasks, CONSTANT.USERCLIENTTASKS_LOCALFILENAME); //X20141118-1 保存客户端传输任务信息
+                        UserLocalInfo<List<ClientTask>>.Save(CustomerInfo.ClientTasks, CONSTANT.USERCLIENTTASKS_LOCALFILENAME); //保存客户端传输任务信息
 
 
                 }
@@ -218,21 +217,21 @@ namespace CaldeRia.Content
                     var guid = task.TaskCode;
                     // Looked up by task code, so the shared list loses the matching entry even if
                     // the row's object is a different instance.
-                    var t = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == guid);
-                    if (t != null)
+                    var localTask = CustomerInfo.ClientTasks.FirstOrDefault(c => c.TaskCode == guid);
+                    if (localTask != null)
                     {
                         // Only the download job is suspended; this handler never contacts the
                         // platform or deletes files.
-                        if (t.DownloadJob != null)
+                        if (localTask.DownloadJob != null)
                         {
-                            t.DownloadJob.Suspend();
+                            localTask.DownloadJob.Suspend();
                         }
 
-                        CustomerInfo.ClientTasks.Remove(t);
+                        CustomerInfo.ClientTasks.Remove(localTask);
                     }
 
                     if (CustomerInfo.UserInfo != null)
-                        UserLocalInfo<List<ClientTask>>.Save(CustomerInfo.ClientTasks, CONSTANT.USERCLIENTTASKS_LOCALFILENAME); //X20141118-1 保存客户端传输任务信息
+                        UserLocalInfo<List<ClientTask>>.Save(CustomerInfo.ClientTasks, CONSTANT.USERCLIENTTASKS_LOCALFILENAME); //保存客户端传输任务信息
                 }
             }
 
@@ -294,9 +293,9 @@ namespace CaldeRia.Content
                                         double fY = 0;
                                         // Position is in this control's coordinates, which the
                                         // popup's margin also uses.
-                                        Point phForm1 = btn.TransformToAncestor(this).Transform(new Point(0, 0));//获得界面坐标
-                                        fX = phForm1.X;
-                                        fY = phForm1.Y;
+                                        Point buttonOrigin = btn.TransformToAncestor(this).Transform(new Point(0, 0));//获得界面坐标
+                                        fX = buttonOrigin.X;
+                                        fY = buttonOrigin.Y;
                                         lbFolder.ItemsSource = folderList;
                                         // Near the top the 200 high popup opens downward from the
                                         // button; further down it opens upward so its bottom edge
