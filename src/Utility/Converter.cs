@@ -59,13 +59,13 @@ namespace CaldeRia.Utility
                         // to 17 are two eight-digit fields, and Convert.ToInt32 drops their
                         // leading zeros. For example, "ab0000012300000045" gives "123" and "45".
                         // Any other length falls back to the plain zipping text.
-                        string para = task.ZipJob.Progress.ToString();
-                        if (para.Length == 18)
+                        string progressText = task.ZipJob.Progress.ToString();
+                        if (progressText.Length == 18)
                         {
                             // Substring(2, 8) takes exactly characters 2 to 9, so the length check
                             // above must stay in step with these offsets.
-                            string completedCount = System.Convert.ToInt32(para.Substring(2, 8)).ToString();
-                            string totalCount = System.Convert.ToInt32(para.Substring(10)).ToString();
+                            string completedCount = System.Convert.ToInt32(progressText.Substring(2, 8)).ToString();
+                            string totalCount = System.Convert.ToInt32(progressText.Substring(10)).ToString();
                             retval = string.Format(LangHelper.GetLiteral("Utility.Converter.L4"), completedCount, totalCount);
                         }
                         else
@@ -245,8 +245,7 @@ namespace CaldeRia.Utility
             }
             else if (progress < 1)
             {
-                string retval = LangHelper.GetLiteral("Utility.Converter.L19") + ((int)(progress * 100)).ToString() + "%";
-                return retval;
+                return LangHelper.GetLiteral("Utility.Converter.L19") + ((int)(progress * 100)).ToString() + "%";
             }
             else if (progress == 1)
             {
@@ -283,8 +282,7 @@ namespace CaldeRia.Utility
             }
             else if (progress < 1)
             {
-                string retval = LangHelper.GetLiteral("Utility.Converter.L7") + ((int)(progress * 100)).ToString() + "%";
-                return retval;
+                return LangHelper.GetLiteral("Utility.Converter.L7") + ((int)(progress * 100)).ToString() + "%";
             }
             else if (progress == 1)
             {

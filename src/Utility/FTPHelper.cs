@@ -369,7 +369,6 @@ namespace CaldeRia.Utility
             FtpWebResponse ftpResponse = null;
             try
             {
-                string uri = ftpFile;
                 reqFTP = getFTPwbRequest(ftpFile, WebRequestMethods.Ftp.MakeDirectory);
                 ftpResponse = (FtpWebResponse)reqFTP.GetResponse();
             }

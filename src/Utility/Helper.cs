@@ -185,16 +185,16 @@ namespace CaldeRia.Utility
         /// The input counts bytes. Integer division picks the unit, and the value is rounded to 2
         /// places, e.g. 1536 gives "1.5K", 1048576 gives "1M" and 500 gives "500B".
         /// </summary>
-        public static string ToGBMBKB(this long KSize)
+        public static string ToGBMBKB(this long size)
         {
-            if ((KSize / 1024 / 1024 / 1024) >= 1)//>=1GB
-                return (Math.Round(KSize / (1024f * 1024f * 1024f), 2)).ToString() + @"G";
-            else if ((KSize / 1024 / 1024) >= 1)
-                return (Math.Round(KSize / (1024f * 1024f), 2)).ToString() + @"M";
-            else if ((KSize / 1024) >= 1)
-                return (Math.Round(KSize / 1024f, 2)).ToString() + @"K";
+            if ((size / 1024 / 1024 / 1024) >= 1)//>=1GB
+                return (Math.Round(size / (1024f * 1024f * 1024f), 2)).ToString() + @"G";
+            else if ((size / 1024 / 1024) >= 1)
+                return (Math.Round(size / (1024f * 1024f), 2)).ToString() + @"M";
+            else if ((size / 1024) >= 1)
+                return (Math.Round(size / 1024f, 2)).ToString() + @"K";
             else
-                return KSize + "B";
+                return size + "B";
         }
 
         /// <summary>
@@ -202,19 +202,19 @@ namespace CaldeRia.Utility
         /// "1.5K" gives 1536 and "2M" gives 2097152. Unparsable text returns 0. ToGBMBKB and the
         /// conversion here both use the current culture's decimal separator.
         /// </summary>
-        public static long ToByteSize(this string Size)
+        public static long ToByteSize(this string size)
         {
             long result = 0;
             try
             {
-                if (Size.IndexOf(@"K") != -1)
-                    result = Convert.ToInt64(Convert.ToDecimal(Size.Replace("K", "")) * 1024);
-                else if (Size.IndexOf(@"M") != -1)
-                    result = Convert.ToInt64(Convert.ToDecimal(Size.Replace("M", "")) * 1024 * 1024);
-                else if (Size.IndexOf(@"G") != -1)
-                    result = Convert.ToInt64(Convert.ToDecimal(Size.Replace("G", "")) * 1024 * 1024 * 1024);
+                if (size.IndexOf(@"K") != -1)
+                    result = Convert.ToInt64(Convert.ToDecimal(size.Replace("K", "")) * 1024);
+                else if (size.IndexOf(@"M") != -1)
+                    result = Convert.ToInt64(Convert.ToDecimal(size.Replace("M", "")) * 1024 * 1024);
+                else if (size.IndexOf(@"G") != -1)
+                    result = Convert.ToInt64(Convert.ToDecimal(size.Replace("G", "")) * 1024 * 1024 * 1024);
                 else
-                    result = Convert.ToInt64(Convert.ToDecimal(Size.Replace("B", "")));
+                    result = Convert.ToInt64(Convert.ToDecimal(size.Replace("B", "")));
             }
             catch
             { }

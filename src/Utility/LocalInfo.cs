@@ -7,15 +7,14 @@ namespace CaldeRia.Utility
     {
         public static T Load(string fileName)
         {
-            string s=string.Format("\\{0}.xhy",fileName);
-            var t = Helper.XmlFileToObject<T>(s);
-            return t;
+            string path=string.Format("\\{0}.xhy",fileName);
+            return Helper.XmlFileToObject<T>(path);
         }
 
         public static bool Save(T t,string fileName)
         {
-            string s = string.Format("\\{0}.xhy", fileName);
-            return Helper.ToXmlFile(t, s);
+            string path = string.Format("\\{0}.xhy", fileName);
+            return Helper.ToXmlFile(t, path);
         }
     }
 }

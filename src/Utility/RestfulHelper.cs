@@ -144,7 +144,7 @@ namespace CaldeRia.Utility
                     // The full request data is logged; only the URL has the token masked.
                     LogHelper.WriteLog(ex, "调用接口：" + HideToken(url) + "出错，参数："+data);
 
-                    string str = string.Empty;
+                    string serverStack = string.Empty;
                     // Reads the server's error body line by line, trims each line and joins them
                     // with no separator. "  at A" and "  at B" become "at Aat B".
                     HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
@@ -153,19 +153,19 @@ namespace CaldeRia.Utility
                     if (errorResponse.StatusCode.ToString().Equals("InternalServerError"))
                     {
                         Stream errorStream = errorResponse.GetResponseStream();
-                        StreamReader response = new StreamReader(errorStream);
+                        StreamReader errorReader = new StreamReader(errorStream);
 
                         string read = "";
                         while (read!=null)
                         {
-                            read = response.ReadLine();
+                            read = errorReader.ReadLine();
                             if (read != null)
                             {
-                                str += read.Trim();
+                                serverStack += read.Trim();
                             }
                         }
-                        response.Close();
-                        LogHelper.WriteLog(ex, "服务器堆栈："+str);
+                        errorReader.Close();
+                        LogHelper.WriteLog(ex, "服务器堆栈："+serverStack);
                     }
                     new Action(LogHelper.UploadLog).BeginInvoke(null, null);
                     return "";
@@ -227,24 +227,24 @@ namespace CaldeRia.Utility
                 else if (ex.Message.IndexOf("500") != -1)
                 {
                     LogHelper.WriteLog(ex, "调用接口：" + HideToken(url) + "出错，参数：" + json);
-                    string str = string.Empty;
+                    string serverStack = string.Empty;
                     HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
                     if (errorResponse.StatusCode.ToString().Equals("InternalServerError"))
                     {
                         Stream errorStream = errorResponse.GetResponseStream();
-                        StreamReader response = new StreamReader(errorStream);
+                        StreamReader errorReader = new StreamReader(errorStream);
 
                         string read = "";
                         while (read != null)
                         {
-                            read = response.ReadLine();
+                            read = errorReader.ReadLine();
                             if (read != null)
                             {
-                                str += read.Trim();
+                                serverStack += read.Trim();
                             }
                         }
-                        response.Close();
-                        LogHelper.WriteLog(ex, "服务器堆栈：" + str);
+                        errorReader.Close();
+                        LogHelper.WriteLog(ex, "服务器堆栈：" + serverStack);
                     }
                     new Action(LogHelper.UploadLog).BeginInvoke(null, null);
                     return "";
@@ -301,24 +301,24 @@ namespace CaldeRia.Utility
                 else if (ex.Message.IndexOf("500") != -1)
                 {
                     LogHelper.WriteLog(ex, "调用接口：" + HideToken(url) + "出错，参数：" + data);
-                    string str = string.Empty;
+                    string serverStack = string.Empty;
                     HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
                     if (errorResponse.StatusCode.ToString().Equals("InternalServerError"))
                     {
                         Stream errorStream = errorResponse.GetResponseStream();
-                        StreamReader response = new StreamReader(errorStream);
+                        StreamReader errorReader = new StreamReader(errorStream);
 
                         string read = "";
                         while (read != null)
                         {
-                            read = response.ReadLine();
+                            read = errorReader.ReadLine();
                             if (read != null)
                             {
-                                str += read.Trim();
+                                serverStack += read.Trim();
                             }
                         }
-                        response.Close();
-                        LogHelper.WriteLog(ex, "服务器堆栈：" + str);
+                        errorReader.Close();
+                        LogHelper.WriteLog(ex, "服务器堆栈：" + serverStack);
                     }
                     new Action(LogHelper.UploadLog).BeginInvoke(null, null);
                     return "";
@@ -339,8 +339,8 @@ namespace CaldeRia.Utility
             try
             {
                 // The lambda fixes tryCount at 0, so the token is always added when a user is set.
-                Func<string, string, string> ss = (u, j) => PostJsonData(u, j);
-                ss.BeginInvoke(url, json, callback, obj);
+                Func<string, string, string> post = (u, j) => PostJsonData(u, j);
+                post.BeginInvoke(url, json, callback, obj);
             }
             catch (Exception ex)
             {

@@ -118,22 +118,22 @@ namespace CaldeRia.Utility
                 }
                 else
                 {
-                    Microsoft.Win32.RegistryKey temp = root.OpenSubKey(typeRoot);
-                    if (temp != null)
+                    Microsoft.Win32.RegistryKey typeKey = root.OpenSubKey(typeRoot);
+                    if (typeKey != null)
                     {
-                        description = (string)temp.GetValue(null);
-                        Microsoft.Win32.RegistryKey icon = temp.OpenSubKey("DefaultIcon");
+                        description = (string)typeKey.GetValue(null);
+                        Microsoft.Win32.RegistryKey icon = typeKey.OpenSubKey("DefaultIcon");
                         if (icon != null && icon.GetValue(null) != null)
                         {
                             string iconStr = (string)icon.GetValue(null);
                             // The index defaults to 0 when absent or unparsable.
                             // "\"C:\\x\\app.exe\",2" gives the unquoted path and index 2.
-                            string[] ss = iconStr.Split(',');
+                            string[] iconParts = iconStr.Split(',');
                             int index = 0;
-                            if (ss.Length > 1)
-                                int.TryParse(ss[1], out index);
+                            if (iconParts.Length > 1)
+                                int.TryParse(iconParts[1], out index);
                             IntPtr large = new IntPtr(), small = new IntPtr();
-                            ExtractIconExW(ss[0].Trim('\"'), index, ref large, ref small, 1);
+                            ExtractIconExW(iconParts[0].Trim('\"'), index, ref large, ref small, 1);
                             // A zero handle means nothing was extracted, so that output stays
                             // null.
                             if (large.ToInt32() > 0)

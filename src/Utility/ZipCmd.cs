@@ -7,7 +7,7 @@ namespace CaldeRia.Utility
     {
         String command;//要执行DOS命令
 
-        public string str
+        public string Command
         {
             get { return command; }
             set { command = value; }
@@ -31,7 +31,7 @@ namespace CaldeRia.Utility
             p.BeginErrorReadLine();
             // "&exit" makes cmd quit after the command. That closes standard output, so ReadToEnd
             // below can return; without it cmd keeps waiting for input.
-            p.StandardInput.WriteLine(str+ "&exit");
+            p.StandardInput.WriteLine(Command+ "&exit");
             p.StandardInput.AutoFlush = true;
 
             // 这里无论实际那种是否输出需要捕获输出信息否则异步操作p.WaitForExit()可能会一直挂起。   

@@ -75,7 +75,7 @@ namespace CaldeRia.Utility
 
                     for (int i = 0; i < filesAndDirectories.Count; i++)
                     {
-                        var zipFile = filesAndDirectories[i].ToString();
+                        var zipFile = filesAndDirectories[i];
                         try
                         {
                             // Only paths not ending in "/" are written. Directory.GetFiles returns
@@ -107,7 +107,7 @@ namespace CaldeRia.Utility
                                         zipOutputStream.Write(data, 0, count);
                                     }
                                     while (count > 0);
-                                };
+                                }
                             }
                         }
                         catch (Exception ex)
@@ -196,7 +196,7 @@ namespace CaldeRia.Utility
                                 }
                                 while (count > 0);
                                 fsr.Close();
-                            };
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -297,7 +297,7 @@ namespace CaldeRia.Utility
                     }
                     for (int i = 0; i < filesAndDirectories.Count; i++)
                     {
-                        var zipFile = filesAndDirectories[i].ToString();
+                        var zipFile = filesAndDirectories[i];
                         try
                         {
                             if (zipFile.Substring(zipFile.Length - 1) == @"/")
@@ -339,7 +339,7 @@ namespace CaldeRia.Utility
                                     }
                                     while (count > 0);
                                     fsr.Close();
-                                };
+                                }
                             }
                         }
                         catch (Exception)
@@ -407,10 +407,10 @@ namespace CaldeRia.Utility
                     ZipEntry entry = new ZipEntry(CONSTANT.TOPPROJECTINPUTFOLDERNAME + @"\");
                     entry.DateTime = DateTime.Now;
                     zipOutputStream.PutNextEntry(entry);
-                    string INFolder = CONSTANT.TOPPROJECTINPUTFOLDERNAME + @"\";
+                    string inputFolder = CONSTANT.TOPPROJECTINPUTFOLDERNAME + @"\";
                     for (int i = 0; i < filesAndDirectories.Count; i++)
                     {
-                        var zipFile = filesAndDirectories[i].ToString();
+                        var zipFile = filesAndDirectories[i];
                         try
                         {
                             if (zipFile.Substring(zipFile.Length - 1) == @"/")
@@ -420,7 +420,7 @@ namespace CaldeRia.Utility
                                 {
                                     entryName = entryName.Substring(1);
                                 }
-                                entryName = INFolder + entryName;
+                                entryName = inputFolder + entryName;
                                 ZipEntry zipEntry = new ZipEntry(GetString(entryName));
                                 zipEntry.IsUnicodeText = true;
                                 zipEntry.DateTime = DateTime.Now;
@@ -435,7 +435,7 @@ namespace CaldeRia.Utility
                                     // kept here.
                                     entryName = entryName.Substring(0);
                                 }
-                                entryName = INFolder + entryName;
+                                entryName = inputFolder + entryName;
                                 ZipEntry zipEntry = new ZipEntry(GetString(entryName));
                                 zipEntry.IsUnicodeText = true;
                                 zipEntry.DateTime = DateTime.Now;
@@ -453,7 +453,7 @@ namespace CaldeRia.Utility
                                     while (count > 0);
 
                                     fsr.Close();
-                                };
+                                }
                             }
                         }
                         catch (Exception)
@@ -541,7 +541,7 @@ namespace CaldeRia.Utility
                     zipOutputStream.Password = strPassword;
                     for (int i = 0; i < filesAndDirectories.Count; i++)
                     {
-                        var zipFile = filesAndDirectories[i].ToString();
+                        var zipFile = filesAndDirectories[i];
                         try
                         {
                             if (zipFile.Substring(zipFile.Length - 1) == @"/")
@@ -592,7 +592,7 @@ namespace CaldeRia.Utility
                                     while (count > 0);
 
                                     fsr.Close();
-                                };
+                                }
                             }
                         }
                         catch (Exception)
@@ -691,10 +691,10 @@ namespace CaldeRia.Utility
                     // when it sits inside the folder.
                     filenames = filenames.Where(f => !f.EndsWith(".zip")).ToArray();
                 }
-                using (ZipOutputStream OutStream = new ZipOutputStream(File.Create(zipFilePath)))
+                using (ZipOutputStream outStream = new ZipOutputStream(File.Create(zipFilePath)))
                 {
                     // Level 9 is the highest compression, the overload below uses 6.
-                    OutStream.SetLevel(9);
+                    outStream.SetLevel(9);
                     byte[] buffer = new byte[4096];
                     // Only files at the top of dirPath are packed; subfolders are not walked.
                     foreach (string file in filenames)
@@ -705,7 +705,7 @@ namespace CaldeRia.Utility
                         //设置Zip实体的DateTime为当前日期
                         entry.DateTime = DateTime.Now;
                         //添加
-                        OutStream.PutNextEntry(entry);
+                        outStream.PutNextEntry(entry);
 
                         using (FileStream fs = File.OpenRead(file))
                         {
@@ -715,17 +715,17 @@ namespace CaldeRia.Utility
                                 //读取文件
                                 sourceBytes = fs.Read(buffer, 0, buffer.Length);
                                 //写入Zip实体
-                                OutStream.Write(buffer, 0, sourceBytes);
+                                outStream.Write(buffer, 0, sourceBytes);
                             } while (sourceBytes > 0);
                         }
                     }
-                    OutStream.Finish();
-                    OutStream.Close();
+                    outStream.Finish();
+                    outStream.Close();
                 }
             }
-            catch (System.Exception err2)
+            catch (System.Exception ex)
             {
-                err = err2.Message;
+                err = ex.Message;
                 return false;
             }
 
@@ -778,10 +778,10 @@ namespace CaldeRia.Utility
                     // unanchored pattern matches anywhere in it.
                     filenames = filenames.Where(f => Regex.IsMatch(f, fileFilterRegular)).ToArray();
                 }
-                using (ZipOutputStream OutStream = new ZipOutputStream(File.Create(zipFilePath)))
+                using (ZipOutputStream outStream = new ZipOutputStream(File.Create(zipFilePath)))
                 {
                     //设置压缩率，0-9  数字越大，压缩率越高，电脑消耗性能越高
-                    OutStream.SetLevel(6);
+                    outStream.SetLevel(6);
                     byte[] buffer = new byte[4096];
                     foreach (string file in filenames)
                     {
@@ -791,7 +791,7 @@ namespace CaldeRia.Utility
                         //设置Zip实体的DateTime为当前日期
                         entry.DateTime = DateTime.Now;
                         //添加
-                        OutStream.PutNextEntry(entry);
+                        outStream.PutNextEntry(entry);
 
                         using (FileStream fs = File.OpenRead(file))
                         {
@@ -801,19 +801,19 @@ namespace CaldeRia.Utility
                                 //读取文件
                                 sourceBytes = fs.Read(buffer, 0, buffer.Length);
                                 //写入Zip实体
-                                OutStream.Write(buffer, 0, sourceBytes);
+                                outStream.Write(buffer, 0, sourceBytes);
                             } while (sourceBytes > 0);
                         }
                     }
-                    OutStream.Finish();
-                    OutStream.Close();
+                    outStream.Finish();
+                    outStream.Close();
                     LogHelper.WriteLog("ZipFile End");
                 }
             }
-            catch (System.Exception err2)
+            catch (System.Exception ex)
             {
-                LogHelper.WriteLog(err2.Message);
-                err = err2.Message;
+                LogHelper.WriteLog(ex.Message);
+                err = ex.Message;
                 return false;
             }
             return true;
@@ -865,10 +865,10 @@ namespace CaldeRia.Utility
             try
             {
                 string unZipFullDir = Path.GetFullPath(unZipDir);
-                using (ZipInputStream s = new ZipInputStream(File.OpenRead(zipFilePath)))
+                using (ZipInputStream zipStream = new ZipInputStream(File.OpenRead(zipFilePath)))
                 {
                     ZipEntry theEntry;
-                    while ((theEntry = s.GetNextEntry()) != null)
+                    while ((theEntry = zipStream.GetNextEntry()) != null)
                     {
                         // The entry name is joined to unZipDir, which always ends in "\" at this
                         // point, and resolved to a full path so the containment check below
@@ -905,7 +905,7 @@ namespace CaldeRia.Utility
                                 // next entry is not mixed in.
                                 while (true)
                                 {
-                                    size = s.Read(data, 0, data.Length);
+                                    size = zipStream.Read(data, 0, data.Length);
                                     if (size > 0)
                                     {
                                         streamWriter.Write(data, 0, size);
@@ -919,12 +919,12 @@ namespace CaldeRia.Utility
                             }
                         }
                     }
-                    s.Close();
+                    zipStream.Close();
                 }
             }
-            catch (System.Exception err2)
+            catch (System.Exception ex)
             {
-                err = err2.Message;
+                err = ex.Message;
                 return false;
             }
             return true;
