@@ -116,8 +116,8 @@ namespace CaldeRia
                         // Type.GetType returns null for anything else, and CreateInstance then
                         // throws.
                         var page = Type.GetType(selectedItem.ItemUrl);
-                        UIElement ele = Activator.CreateInstance(page) as UIElement;
-                        spcContent.Children.Add(ele);
+                        UIElement pageElement = Activator.CreateInstance(page) as UIElement;
+                        spcContent.Children.Add(pageElement);
                         CustomerInfo.StatusInfo.StatusMessage = "\"" + CONSTANT.MENUPAGE[selectedItem.Code] + "\" " + LangHelper.GetLiteral("Content.MainWindow.L7") + ".";
                     }
                 };
@@ -303,10 +303,10 @@ namespace CaldeRia
 
                         // The balance comes back as the JSON "data" value, with surrounding quotes
                         // trimmed. A missing "data" key throws and is logged by the catch below.
-                        var toString = result["data"].ToString().Trim('"');
-                        if (!string.IsNullOrEmpty(toString))
+                        var balance = result["data"].ToString().Trim('"');
+                        if (!string.IsNullOrEmpty(balance))
                         {
-                            CustomerInfo.UserInfo.Money = toString;
+                            CustomerInfo.UserInfo.Money = balance;
                         }
                         else
                         {
@@ -336,11 +336,11 @@ namespace CaldeRia
                         string jsonMessageRes = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.GET_USER_MESSAGE, postJson);
                         var result = JsonConvert.DeserializeObject<JObject>(jsonMessageRes);
 
-                        var toString =
+                        var unreadCount =
                             result["TotalRows"].ToString().Trim('"');
-                        if (!string.IsNullOrEmpty(toString))
+                        if (!string.IsNullOrEmpty(unreadCount))
                         {
-                            CustomerInfo.UserInfo.MessageCount = toString;
+                            CustomerInfo.UserInfo.MessageCount = unreadCount;
                         }
                         else
                         {
@@ -370,8 +370,8 @@ namespace CaldeRia
         {
             try
             {
-                var jsonBalanceRes = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_GETSPACE, "");
-                var result = JsonConvert.DeserializeObject<JObject>(jsonBalanceRes);
+                var jsonSpaceRes = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.RA_GETSPACE, "");
+                var result = JsonConvert.DeserializeObject<JObject>(jsonSpaceRes);
 
                 var availableSpace = result["availableSpace"].ToString().Trim('"');
                 var useSpace = result["useSpace"].ToString().Trim('"');
@@ -744,21 +744,21 @@ namespace CaldeRia
 
         private void btnContactUs_Click_1(object sender, RoutedEventArgs e)
         {
-            string pageName = CONSTANT.WebHost;
-            Process.Start(pageName);
+            string url = CONSTANT.WebHost;
+            Process.Start(url);
         }
 
         private void Logo_Click(object sender, MouseButtonEventArgs e)
         {
-            string pageName = CONSTANT.WebHost;
-            Process.Start(pageName);
+            string url = CONSTANT.WebHost;
+            Process.Start(url);
         }
 
         private void btnWebHelp_Click(object sender, RoutedEventArgs e)
         {
-            string pageName = CONSTANT.WebHost;
-            pageName += "/self_flow.html";
-            Process.Start(pageName);
+            string url = CONSTANT.WebHost;
+            url += "/self_flow.html";
+            Process.Start(url);
         }
     }
 }
