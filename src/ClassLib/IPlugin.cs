@@ -465,7 +465,7 @@ namespace CaldeRia.ClassLib
         /// <param name="productSetupPath"></param>
         /// <param name="productVersion"></param>
         /// <returns></returns>
-        public virtual bool IsPluginUnistall(string productSetupPath, string productVersion)
+        public virtual bool IsPluginUninstalled(string productSetupPath, string productVersion)
         {
             string clientPath;
             string billingSuitePath;

@@ -286,18 +286,18 @@ namespace CaldeRia.ClassLib
                                                 // The size is converted from bytes to MB, so
                                                 // 5,242,880 bytes becomes 5 MB and is sent as text.
                                                 double sizeMB = double.Parse(size.ToString()) / 1024 / 1024;
-                                                Dictionary<string, string> GARequestDic = new Dictionary<string, string>()
+                                                Dictionary<string, string> spaceRequest = new Dictionary<string, string>()
                                                 {{"AccountName",CustomerInfo.UserInfo.AccountName},{"size",sizeMB.ToString()}};
                                                 if (task.IsSuspend == false)
                                                 {
-                                                    LogHelper.WriteLog("开始调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "，参数：" + Helper.ToJson(GARequestDic));
+                                                    LogHelper.WriteLog("开始调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "，参数：" + Helper.ToJson(spaceRequest));
                                                 }
-                                                string GARet = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(GARequestDic));
+                                                string spaceReply = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(spaceRequest));
                                                 if (task.IsSuspend == false)
                                                 {
-                                                    LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "结束，返回：" + GARet);
+                                                    LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "结束，返回：" + spaceReply);
                                                 }
-                                                jd = (JObject)JsonConvert.DeserializeObject(GARet);
+                                                jd = (JObject)JsonConvert.DeserializeObject(spaceReply);
                                                 string spaceSize = jd["result"].ToString().Trim('"');
                                                 // A minus sign in the result means the space is
                                                 // short by that many MB. For example, "-12.5" is
@@ -334,18 +334,18 @@ namespace CaldeRia.ClassLib
                                             //先获取空间大小
                                             Int64 size = task.TaskDesc.AssetFileList.Sum(e => { if (!e.IsMissing) return new System.IO.FileInfo(e.Path).Length; else return 0; });
                                             double sizeMB = double.Parse(size.ToString()) / 1024 / 1024;
-                                            Dictionary<string, string> GARequestDic = new Dictionary<string, string>()
+                                            Dictionary<string, string> spaceRequest = new Dictionary<string, string>()
                                             {{"AccountName",CustomerInfo.UserInfo.AccountName},{"size",sizeMB.ToString()}};
                                             if (task.IsSuspend == false)
                                             {
-                                                LogHelper.WriteLog("开始调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "，参数：" + Helper.ToJson(GARequestDic));
+                                                LogHelper.WriteLog("开始调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "，参数：" + Helper.ToJson(spaceRequest));
                                             }
-                                            string GARet = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(GARequestDic));
+                                            string spaceReply = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(spaceRequest));
                                             if (task.IsSuspend == false)
                                             {
-                                                LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "结束，返回：" + GARet);
+                                                LogHelper.WriteLog("调用接口：" + CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH + "结束，返回：" + spaceReply);
                                             }
-                                            jd = (JObject)JsonConvert.DeserializeObject(GARet);
+                                            jd = (JObject)JsonConvert.DeserializeObject(spaceReply);
                                             string spaceSize = jd["result"].ToString().Trim('"');
                                             if (spaceSize.IndexOf('-') != -1)
                                             {
@@ -766,9 +766,9 @@ namespace CaldeRia.ClassLib
                                             //先获取空间大小
                                             Int64 size = task.ManualUploadTask.AssetFileList.Sum(e => e.Size);
                                             double sizeMB = double.Parse(size.ToString()) / 1024 / 1024;
-                                            Dictionary<string, string> GARequestDic = new Dictionary<string, string>() { { "AccountName", CustomerInfo.UserInfo.AccountName }, { "size", sizeMB.ToString() } };
-                                            string GARet = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(GARequestDic));
-                                            JObject jd = (JObject)JsonConvert.DeserializeObject(GARet);
+                                            Dictionary<string, string> spaceRequest = new Dictionary<string, string>() { { "AccountName", CustomerInfo.UserInfo.AccountName }, { "size", sizeMB.ToString() } };
+                                            string spaceReply = RestfulHelper.PostJsonData(CONSTANT.PLATFORMURL + CONSTANT.CHEDK_SPACE_ENOUGH, Helper.ToJson(spaceRequest));
+                                            JObject jd = (JObject)JsonConvert.DeserializeObject(spaceReply);
                                             string spaceSize = jd["result"].ToString().Trim('"');
                                             if (spaceSize.IndexOf('-') != -1)
                                             {
@@ -1111,19 +1111,19 @@ namespace CaldeRia.ClassLib
                     if (CustomerInfo.MayaAbundants.Count > 0)
                     { 
                         taskid = CustomerInfo.MayaAbundants.Keys.First(); 
-                        TaskDesc taskOri = CustomerInfo.MayaAbundants[taskid];
-                        LogHelper.WriteLog(string.Format("开始执行maya预处理任务,原始XML：{0}", Helper.ToJson(taskOri)));
-                        if (taskOri.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) == null)
+                        TaskDesc taskDesc = CustomerInfo.MayaAbundants[taskid];
+                        LogHelper.WriteLog(string.Format("开始执行maya预处理任务,原始XML：{0}", Helper.ToJson(taskDesc)));
+                        if (taskDesc.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) == null)
                             CustomerInfo.MayaAbundants.Remove(taskid);
                         // The loop exits only once every flagged asset has been zipped. A zip
                         // that returns false is a failure, reported and retried like an
                         // exception.
-                        while (taskOri.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) != null)
+                        while (taskDesc.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) != null)
                         {
                             LogHelper.WriteLog("MayaAbundantPreprocess while");
                             string zipName = Guid.NewGuid().ToString();
                             LogHelper.WriteLog("zipName:"+ zipName);
-                            Asset asset = taskOri.AssetFileList.First(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG);
+                            Asset asset = taskDesc.AssetFileList.First(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG);
                             ZipHelper zipHelper = new ZipHelper();
                             string outMsg = string.Empty;
                             string newPath = string.Format("{0}\\{1}.zip", asset.Path.TrimEnd('\\'), zipName);
@@ -1146,9 +1146,9 @@ namespace CaldeRia.ClassLib
                             File.Delete(xmlPath);
                         // The entry is dequeued only after the XML is rewritten with no flagged
                         // assets left, so DoPluginTask never reads a half-updated file.
-                        if (Helper.ToXmlFile(taskOri, xmlPath))
+                        if (Helper.ToXmlFile(taskDesc, xmlPath))
                         {
-                            if (taskOri.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) == null)
+                            if (taskDesc.AssetFileList.FirstOrDefault(a => a.ExProperty == CONSTANT.MAYAABUNDANTFLAG) == null)
                                 CustomerInfo.MayaAbundants.Remove(taskid);
                         }
                     }
@@ -1192,7 +1192,7 @@ namespace CaldeRia.ClassLib
                         // Type.GetType needs a type name the app can resolve. A null type or
                         // instance throws and is logged, and that pass over the plugins ends.
                         IPlugin pluginIns = Activator.CreateInstance(Type.GetType(item.ClsType)) as IPlugin;
-                        if (pluginIns.IsPluginUnistall(item.ProductSetupPath, item.ProductVersion))
+                        if (pluginIns.IsPluginUninstalled(item.ProductSetupPath, item.ProductVersion))
                         {
                             lock (new object())
                             {
