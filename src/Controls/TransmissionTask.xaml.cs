@@ -66,13 +66,13 @@ namespace CaldeRia.Controls
             this.btnShowTask.Visibility = Visibility.Visible;
             this.bg.Visibility = Visibility.Collapsed;
         }
-        public void ShowTransmissionComplete(int i)
+        public void ShowTransmissionComplete(int tabIndex)
         {
             this.csContent.Visibility = Visibility.Visible;
             this.btnShowTask.Visibility = Visibility.Collapsed;
             this.bg.Visibility = Visibility.Visible;
             // The index is passed straight to the tab control, so it must match an existing tab.
-            taskList.tcContent.SelectedIndex = i;
+            taskList.tcContent.SelectedIndex = tabIndex;
         }
     }
 }
